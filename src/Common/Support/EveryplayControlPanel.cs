@@ -1,0 +1,13 @@
+using UnityEngine;
+using VGL;
+
+namespace Common.Support
+{
+	/// <summary>
+	/// Empty component with no members of its own.
+	/// </summary>
+	public class EveryplayControlPanel : MonoBehaviour
+	{
+
+	}
+}

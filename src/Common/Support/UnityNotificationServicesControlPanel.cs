@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Common.Support
+{
+	/// <summary>
+	/// Empty component with no members of its own.
+	/// </summary>
+	public class UnityNotificationServicesControlPanel : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,31 @@
+using System;
+
+
+/// <summary>
+/// Used when purchases are disabled; every call returns false and no callback ever fires.
+/// </summary>
+public class DummyIAP : IAPSystem
+{
+	#region IAPSystem
+
+	public override void Init( string key = null )
+	{
+	}
+	
+	public override bool Request( string[] ids, Action<bool, string, IAP.ProductList> action = null )
+	{
+		return false;
+	}
+
+	public override bool Purchase( IAP.Product product, Action<IAP.PurchaseResult, string, IAP.Transaction> action = null )
+	{
+		return false;
+	}
+	
+	public override bool Restore( Action<bool, string, IAP.TransactionList> action = null )
+	{
+		return false;
+	}
+		
+	#endregion
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace FuseMisc
+{
+	[StructLayout(LayoutKind.Sequential)]
+	public struct Product
+	{
+		public string ProductId;
+
+		public float Price;
+
+		public string PriceLocale;
+
+		/// <summary>
+		/// Produces JSON with one outer "Product" key wrapping id, price and locale; Price is
+		/// written as a float.
+		/// </summary>
+		public override string ToString()
+		{
+			JSONObject obj2 = new JSONObject(JSONObject.Type.OBJECT);
+			JSONObject obj = new JSONObject(JSONObject.Type.OBJECT);
+			obj.AddField("ProductId", this.ProductId);
+			obj.AddField("Price", this.Price);
+			obj.AddField("PriceLocale", this.PriceLocale);
+			obj2.AddField("Product", obj);
+			return obj2.ToString();
+		}
+	}
+}

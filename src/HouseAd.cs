@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker for one in-house ad, found by its object name.
+/// </summary>
+public class HouseAd : MonoBehaviour
+{
+	void Awake()
+	{
+	}
+}

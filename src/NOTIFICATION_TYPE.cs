@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public enum NOTIFICATION_TYPE
+{
+    Unknown,
+    MissionComplete,
+    MissionSetComplete,
+    AchievementComplete,
+    DailyChallengeProgress,
+    DailyChallengeComplete,
+    MissionHint,
+	WeeklyChallengeProgress,
+    WeeklyChallengeComplete,
+	/// <summary>
+	/// The spanners notification is raised by the video reward grant in MidasTab.
+	/// </summary>
+	Spanners,
+}

@@ -1,0 +1,14 @@
+using UnityEngine.UI;
+
+public static class TextExtensions
+{
+	// Alpha
+
+	public static void SetColorAlpha (this Text text, float val)
+	{
+		// color is a struct copy and must be written back to take effect.
+		var cgb = text.color;
+		cgb.a = val;
+		text.color = cgb;
+	}
+}
