@@ -9,7 +9,7 @@ public class Alert : MonoBehaviour {
 
     void Awake() { _instance = this; }
 
-    public void Show(string title, string message, string button) {
+    public void Show(string title, string message, string button = "OK") {
         EtceteraAndroid.showAlert(title, message, button);
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Toolbox;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Text = Toolbox.Text;
 
 /// <summary>

@@ -156,7 +156,7 @@ public class PersistentData : MonoBehaviour, IControlPanelDrawer
   /// Only sets flags; the write happens on the next frame in SaveCR, so several calls within one
   /// frame produce a single write carrying the last writeOut value.
   /// </summary>
-  public void Save(bool writeOut)
+  public void Save(bool writeOut = true)
   {
     _saveNow = true;
     _writeOut = writeOut;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using P31.FernAnimations;
 
 /// <summary>
 /// Trackside spot that may hold one pooled pickup; it decides the type, moves the pickup along the

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using P31.FernAnimations;
 using UnityEngine;
 
 /// <summary>

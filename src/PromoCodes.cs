@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Toolbox;
-using JalmeZo.SampleClassLibrary;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

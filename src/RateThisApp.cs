@@ -1,6 +1,5 @@
 using System;
 using Common.Support;
-using JalmeZo.SampleClassLibrary;
 using UnityEngine;
 
 public class RateThisApp : MySingletonMonoBehaviour<RateThisApp>, IControlPanelDrawer

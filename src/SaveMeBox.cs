@@ -210,7 +210,7 @@ public class SaveMeBox : MySingletonMonoBehaviour<SaveMeBox>
                 Currency.instance.DecreaseBy(CurrencyType.Spanners, saveMeCost);
                 // Forces a save straight after the spend so the deducted spanners are stored
                 // before play carries on.
-                PersistentData.instance.Save(forceSave:true);
+                PersistentData.instance.Save(true);
 
                 this.ActivateSaveMe();
             }

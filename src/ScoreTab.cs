@@ -118,7 +118,7 @@ public class ScoreTab : UITab {
     UIHelper.SetText(Popup.instance.miscText1, Text.Get("get_it_now_for", product.formattedPrice));
     UIHelper.SetText(Popup.instance.okButtonLabel, Text.Get("buy"));
     System.Action<PopupResult> fnDone = popupResult => {
-      if (popupResult == PopupResult.One) {
+      if (popupResult == PopupResult.Ok) {
         Action<bool> onDone = result => {
           if (result) { // Purchase succeeded
             // The boost is granted and saved only when the purchase reports success.

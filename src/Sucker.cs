@@ -1,6 +1,5 @@
 using System.Collections;
 using Toolbox;
-using tk2dRuntime.TileMap;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,7 @@ public static class TextExtensions
 {
 	// Alpha
 
-	public static void SetColorAlpha (this Text text, float val)
+	public static void SetColorAlpha (this UnityEngine.UI.Text text, float val)
 	{
 		// color is a struct copy and must be written back to take effect.
 		var cgb = text.color;

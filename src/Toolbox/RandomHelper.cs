@@ -17,7 +17,7 @@ namespace Toolbox
             return RandomElement(p);
         }
 
-        public static T RandomElement<T>(T[] p)
+        public static T RandomElement<T>(this T[] p)
         {
             return RandomElement(p, p.Length);
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Common.CustomMath;
 
 namespace Common.Support {
 	/// <summary>

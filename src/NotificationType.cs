@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public enum NOTIFICATION_TYPE
+public enum NotificationType
 {
     Unknown,
     MissionComplete,

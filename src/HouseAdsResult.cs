@@ -1,0 +1,7 @@
+/// <summary>
+/// How a house ad was closed.
+/// </summary>
+public enum HouseAdsResult
+{
+	Closed,
+}

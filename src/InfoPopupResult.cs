@@ -1,0 +1,7 @@
+/// <summary>
+/// How the InfoPopup was closed.
+/// </summary>
+public enum InfoPopupResult
+{
+	Closed,
+}

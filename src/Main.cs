@@ -1,0 +1,39 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The scene's start: loads the save, waits for Config, moves the game from Startup to Idle, then
+/// sets isStartDone and raises onStartDone.
+/// </summary>
+public class Main : MonoBehaviour
+{
+	public static bool isStartDone;
+	public static Action onStartDone;
+
+	void Awake()
+	{
+		isStartDone = false;
+	}
+
+	IEnumerator Start()
+	{
+		PersistentData.instance.Load();
+
+		yield return StartCoroutine(Config.instance.WaitUntilInitialised());
+
+		// Two frames more, so objects that subscribe in Start after waiting for the load or for a
+		// frame (Missions, Analytics...) see Startup_To_Idle and onStartDone.
+		yield return null;
+		yield return null;
+
+		GameStateManager.instance.ChangeState(GameState.Idle);
+
+		isStartDone = true;
+
+		if (onStartDone != null)
+		{
+			onStartDone();
+		}
+	}
+}

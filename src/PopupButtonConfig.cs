@@ -1,0 +1,11 @@
+/// <summary>
+/// Which buttons Popup.Show lays out.
+/// </summary>
+public enum PopupButtonConfig
+{
+	OneButton,
+	TwoButtons,
+	TwoButtonsPlusPayByMobile,
+	GooglePlaySignIn,
+	GooglePlayLeaderboardsAndAchievements,
+}

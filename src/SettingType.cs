@@ -1,0 +1,8 @@
+/// <summary>
+/// The setting a Settings.onSet call reports as changed.
+/// </summary>
+public enum SettingType
+{
+	Music,
+	Sfx,
+}

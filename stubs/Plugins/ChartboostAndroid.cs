@@ -1,0 +1,74 @@
+// Stand-in for the Prime31 Chartboost Android plugin (ChartboostAndroid): every cache request is cached and every show is shown and finished, answered through ChartboostAndroidManager on the next frame; no network.
+using System.Collections.Generic;
+
+public static class ChartboostAndroid
+{
+	/// <summary>
+	/// How the next shows finish, as the plugin reports it: "close" (default), "click" or "dismiss".
+	/// </summary>
+	public static string finishReason = "close";
+
+	// Record of calls, for tests.
+	public static string appId;
+	public static string appSignature;
+	public static string lastShownLocation;
+
+	private static readonly List<string> _cachedInterstitials = new List<string>();
+
+	public static void init( string appId, string appSignature, bool shouldRequestInterstitialsInFirstSession )
+	{
+		ChartboostAndroid.appId = appId;
+		ChartboostAndroid.appSignature = appSignature;
+	}
+
+	public static void cacheInterstitial( string location )
+	{
+		PluginAnswers.Later( () =>
+		{
+			if( !_cachedInterstitials.Contains( location ) )
+				_cachedInterstitials.Add( location );
+			if( ChartboostAndroidManager.didCacheInterstitialEvent != null )
+				ChartboostAndroidManager.didCacheInterstitialEvent( location );
+		} );
+	}
+
+	public static bool hasCachedInterstitial( string location )
+	{
+		return _cachedInterstitials.Contains( location );
+	}
+
+	/// <summary>
+	/// Showing uses up the cached interstitial of that location.
+	/// </summary>
+	public static void showInterstitial( string location )
+	{
+		lastShownLocation = location;
+		_cachedInterstitials.Remove( location );
+		string reason = finishReason;
+		PluginAnswers.Later( () =>
+		{
+			if( ChartboostAndroidManager.didFinishInterstitialEvent != null )
+				ChartboostAndroidManager.didFinishInterstitialEvent( location, reason );
+		} );
+	}
+
+	public static void cacheMoreApps( string location )
+	{
+		PluginAnswers.Later( () =>
+		{
+			if( ChartboostAndroidManager.didCacheMoreAppsEvent != null )
+				ChartboostAndroidManager.didCacheMoreAppsEvent( location );
+		} );
+	}
+
+	public static void showMoreApps( string location )
+	{
+		lastShownLocation = location;
+		string reason = finishReason;
+		PluginAnswers.Later( () =>
+		{
+			if( ChartboostAndroidManager.didFinishMoreAppsEvent != null )
+				ChartboostAndroidManager.didFinishMoreAppsEvent( location, reason );
+		} );
+	}
+}
