@@ -1,5 +1,6 @@
 // The start: builds the scene, runs the frame loop and answers typed commands (see README).
 using System;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -7,26 +8,78 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Scene.Build();
-		StandIn.Frames(10);
-		Console.WriteLine("ready");
+		StandIn.RunUntil(() => global::Main.isStartDone, 600);
+		Console.WriteLine(Screen());
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0)
+			string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
 				continue;
-			switch (words[0])
-			{
-			case "frames":
-				StandIn.Frames(words.Length > 1 ? int.Parse(words[1]) : 1);
-				break;
-			case "quit":
+			string arg = words.Length > 1 ? words[1] : "";
+			if (words[0] == "quit")
 				return 0;
-			default:
-				Console.WriteLine("unknown command: " + words[0]);
-				break;
-			}
+			Console.WriteLine(Command(words[0], arg));
+			if (StandIn.quitRequested)
+				return 0;
 		}
 		return 0;
+	}
+
+	/// <summary>Runs one command and returns what it shows.</summary>
+	public static string Command(string verb, string arg)
+	{
+		switch (verb)
+		{
+		case "frames":
+			StandIn.Frames(arg.Length > 0 ? int.Parse(arg) : 1);
+			return Screen();
+		case "tap":
+			GameObject go = Scene.Path(arg);
+			if (go == null)
+				return "no object " + arg;
+			return Tap(Scene.ScreenPoint(go));
+		case "tapat":
+			float[] xy = arg.Split(' ').Select(float.Parse).ToArray();
+			return Tap(new Vector2(xy[0], xy[1]));
+		case "swipe":
+			Vector2 from = new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
+			Vector2 by = arg == "left" ? new Vector2(-300, 0) : arg == "right" ? new Vector2(300, 0) : arg == "up" ? new Vector2(0, 300) : new Vector2(0, -300);
+			StandIn.TouchDown(from);
+			StandIn.TouchMove(from + by * 0.5f);
+			StandIn.TouchMove(from + by);
+			StandIn.TouchUp(from + by);
+			StandIn.Frames(10);
+			return Screen();
+		case "back":
+			StandIn.PressKey(KeyCode.Escape);
+			StandIn.Frames(30);
+			return Screen();
+		case "gui":
+			StandIn.ClickGUI(arg);
+			StandIn.Frames(2);
+			return string.Join("\n", StandIn.GuiLabels);
+		case "type":
+			StandIn.TypeGUI(arg);
+			return "";
+		case "show":
+			return Screen();
+		default:
+			return "unknown command: " + verb;
+		}
+	}
+
+	static string Tap(Vector2 point)
+	{
+		StandIn.TouchDown(point);
+		StandIn.TouchUp(point);
+		StandIn.Frames(45);
+		return Screen();
+	}
+
+	/// <summary>What the screen shows: the game state, the screen and tab, the texts and buttons on it.</summary>
+	public static string Screen()
+	{
+		return Scene.Describe();
 	}
 }

@@ -1,13 +1,26 @@
 // The start: builds the objects of the game's scene in code, as Unity would load them, for the host and the tests.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
+/// <summary>
+/// The scene is laid out in scene.txt, one object a line: its path, its components and the plain values of
+/// their inspector fields (`path Type,Type field=value`). Types not in the build are skipped. Inspector fields
+/// that hold a component and are left empty are wired as the editor would have: to the object below named
+/// like the field, else to the only object of that type, else to a new child named like the field.
+/// </summary>
 public static class Scene
 {
 	/// <summary>The config texts (data/ of the repository), copied beside the program.</summary>
-	public static string dataFolder = Path.Combine(AppContext.BaseDirectory, "data");
+	public static string dataFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "data");
+	/// <summary>The layout files, read in this order: the managers, the UI, the run's world.</summary>
+	public static string[] layoutFiles = { "scene.txt", "ui.txt", "run.txt" };
+
+	static readonly Assembly game = typeof(Data).Assembly;
+	static readonly Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
 
 	/// <summary>Resets the world and builds the scene; persistentDataPath keeps the save between two builds.</summary>
 	public static void Build(string persistentDataPath = null)
@@ -15,8 +28,172 @@ public static class Scene
 		StandIn.Reset();
 		if (persistentDataPath != null)
 			StandIn.SetPersistentDataPath(persistentDataPath);
+		objects.Clear();
+		var created = new List<Component>();
+		foreach (string raw in layoutFiles.SelectMany(f => File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, f))))
+		{
+			string line = raw.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			GameObject go = Object(words[0]);
+			var added = new List<Component>();
+			foreach (string typeName in words.Length > 1 ? words[1].Split(',') : new string[0])
+			{
+				Type type = game.GetType(typeName) ?? typeof(Component).Assembly.GetType("UnityEngine." + typeName);
+				if (type != null)
+					added.Add(go.GetComponent(type) ?? go.AddComponent(type));
+			}
+			foreach (string assignment in words.Skip(2))
+			{
+				string[] kv = assignment.Split('=', 2);
+				if (kv[0] == "tag") { go.tag = kv[1]; continue; }
+				if (kv[0] == "layer") { go.layer = int.Parse(kv[1]); continue; }
+				foreach (Component c in added)
+					SetValue(c, kv[0], kv[1]);
+			}
+			created.AddRange(added);
+		}
+		foreach (Data data in Find<Data>())
+			data.dataAsset = LoadDataAsset();
+		for (int i = 0; i < created.Count; i++)
+			Wire(created[i], created);
+		foreach (GameObject root in objects.Values.Where(o => o.transform.parent == null).ToList())
+			root.SetActive(true);
+	}
 
-		new GameObject("Data").AddComponent<Data>().dataAsset = LoadDataAsset();
+	/// <summary>The object at a path like "UI/homeScreen/tabs", made (inactive at the root) if missing.</summary>
+	static GameObject Object(string path)
+	{
+		GameObject go;
+		if (objects.TryGetValue(path, out go))
+			return go;
+		int slash = path.LastIndexOf('/');
+		go = new GameObject(path.Substring(slash + 1));
+		if (slash < 0)
+			go.SetActive(false);
+		else
+			go.transform.parent = Object(path.Substring(0, slash)).transform;
+		objects[path] = go;
+		return go;
+	}
+
+	static IEnumerable<T> Find<T>() where T : Component
+	{
+		return objects.Values.SelectMany(o => o.GetComponents<T>());
+	}
+
+	static void SetValue(Component c, string name, string value)
+	{
+		var f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		if (f == null)
+			return;
+		Type t = f.FieldType;
+		f.SetValue(c, t.IsEnum ? Enum.Parse(t, value) : t == typeof(string) ? value : Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture));
+	}
+
+	static IEnumerable<FieldInfo> InspectorFields(Type type)
+	{
+		for (; type != null && type.Assembly == game; type = type.BaseType)
+			foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly)
+					yield return f;
+	}
+
+	/// <summary>Fills the empty component fields of c as the editor's scene would have them.</summary>
+	static void Wire(Component c, List<Component> created)
+	{
+		foreach (FieldInfo f in InspectorFields(c.GetType()))
+		{
+			Type t = f.FieldType;
+			bool plain = t == typeof(Transform) || t == typeof(GameObject);
+			if (!(plain || typeof(Component).IsAssignableFrom(t)) || (f.GetValue(c) as UnityEngine.Object) != null)
+				continue;
+			Transform named = c.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == f.Name);
+			if (plain)
+			{
+				Transform tr = named ?? new GameObject(f.Name).transform;
+				tr.parent = tr.parent ?? c.transform;
+				f.SetValue(c, t == typeof(GameObject) ? (object)tr.gameObject : tr);
+				continue;
+			}
+			Component target = named != null ? named.GetComponent(t) : null;
+			if (target == null && f.Name.EndsWith("Prefab"))
+			{
+				var prefab = new GameObject(f.Name);
+				prefab.SetActive(false);
+				target = prefab.AddComponent(t);
+				StandIn.RegisterResource(f.Name, prefab);
+				prefab.SetActive(true);
+				Wire(target, created);
+			}
+			if (target == null)
+			{
+				var all = objects.Values.SelectMany(o => o.GetComponents(t)).Distinct().ToList();
+				if (all.Count == 1 && !all[0].transform.IsChildOf(c.transform))
+					target = all[0];
+			}
+			if (target == null && Depth(c.transform) < 8)
+			{
+				GameObject child = named != null ? named.gameObject : new GameObject(f.Name);
+				child.transform.parent = c.transform;
+				target = child.AddComponent(t);
+				created.Add(target);
+			}
+			f.SetValue(c, target);
+		}
+	}
+
+	static int Depth(Transform t)
+	{
+		int d = 0;
+		for (; t.parent != null; t = t.parent)
+			d++;
+		return d;
+	}
+
+	/// <summary>The live object at a path of names like "UI/homeScreen/tabs/homeTab/playButton".</summary>
+	public static GameObject Path(string path)
+	{
+		return StandIn.AllGameObjects.FirstOrDefault(o => Name(o) == path);
+	}
+
+	/// <summary>An object's path of names from its root.</summary>
+	public static string Name(GameObject go)
+	{
+		return go.transform.parent == null ? go.name : Name(go.transform.parent.gameObject) + "/" + go.name;
+	}
+
+	/// <summary>Where on the screen an object is seen, through the camera its touch box uses.</summary>
+	public static Vector2 ScreenPoint(GameObject go)
+	{
+		TouchBox box = go.GetComponent<TouchBox>();
+		Camera cam = box != null && box.camera != null ? box.camera : Helper.FindFirstOrthoCameraThatRendersLayer(go.layer);
+		Vector3 world = go.transform.position + (box != null ? (Vector3)box.offset : Vector3.zero);
+		return cam != null ? (Vector2)cam.WorldToScreenPoint(world) : new Vector2(world.x, world.y);
+	}
+
+	/// <summary>What the screen shows: the game state, the screen and tab, and the texts and buttons on view.</summary>
+	public static string Describe()
+	{
+		var sb = new System.Text.StringBuilder();
+		sb.AppendLine("state: " + GameStateManager.state);
+		UI ui = UI.instance;
+		if (ui != null && ui.currentScreen != null)
+		{
+			UITab tab = ui.currentScreen.tabGroup != null ? ui.currentScreen.tabGroup.currentTab : null;
+			sb.AppendLine("screen: " + ui.currentScreen.name + (tab != null ? "  tab: " + tab.name : ""));
+		}
+		foreach (GameObject go in StandIn.AllGameObjects.Where(o => o.activeInHierarchy))
+		{
+			SpriteMeshGlyphExt text = go.GetComponent<SpriteMeshGlyphExt>();
+			if (text != null && text.visible && !string.IsNullOrEmpty(text.text))
+				sb.AppendLine("text " + Name(go) + ": " + text.text.Replace("\n", " "));
+			Button button = go.GetComponent<Button>();
+			if (button != null && button.enabled)
+				sb.AppendLine("button " + Name(go) + " (" + button.state + ")");
+		}
+		return sb.ToString().TrimEnd();
 	}
 
 	/// <summary>A DataAsset whose android list holds every text of data/ as a TextAsset named after its file.</summary>
@@ -24,7 +201,7 @@ public static class Scene
 	{
 		var list = ScriptableObject.CreateInstance<DataListAsset>();
 		list.textAssets = Directory.GetFiles(dataFolder).OrderBy(f => f)
-			.Select(f => new TextAsset(Path.GetFileNameWithoutExtension(f), File.ReadAllText(f))).ToArray();
+			.Select(f => new TextAsset(System.IO.Path.GetFileNameWithoutExtension(f), File.ReadAllText(f))).ToArray();
 		var asset = ScriptableObject.CreateInstance<DataAsset>();
 		asset.android = list;
 		return asset;

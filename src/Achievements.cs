@@ -291,7 +291,7 @@ public class Achievements : MonoBehaviour
         if (m == CurrentGameMetric.PowerupCount) {
             CheckAchievement(AchievementId.rts_ach_powerplayer, 1);
         }
-        else if (m == CurrentGameMetric.Distance) {
+        else if (m == CurrentGameMetric.Points) {
             // Distance and nuts advance by the change in the metric, not by 1.
             CheckAchievement(AchievementId.rts_ach_onemillionclub, to - from);
         }

@@ -332,7 +332,7 @@ public class Analytics : MyMonoBehaviour {
     }
 
     private void OnPurchaseProductEnded(IAP.Product product, IAP.PurchaseResult result) {
-        if (result == IAP.PurchaseResult.Success) {
+        if (result == IAP.PurchaseResult.Succeeded) {
             ConfigData_Shop_Item data = Shop.instance.FindIAPItemWithProductId(product.id);
             // The lifetime tier total is updated before logging so LifetimeTotalIAPValue includes
             // this purchase. Assumes the shop finds the product; data is not null-checked.

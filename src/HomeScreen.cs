@@ -74,7 +74,7 @@ public class HomeScreen : UIScreen
                 var message = Text.Get(id);
                 var arrowLocation = this._hintArrowLocations[index];
 
-                HintBar.instance.Show(message, move: true, arrowLocation: arrowLocation);
+                HintBar.instance.Show(message, arrowOn: true, arrowLocation: arrowLocation);
 
                 // for showing no.4 of hint on back to number 1
                 if (index == NumHints - 1)

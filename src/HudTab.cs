@@ -179,9 +179,9 @@ public class HudTab : UITab {
         // Sampling the slide-on clip after Reset puts both button sets at the clip's first frame
         // ready for the next race.
         buttonSet1.animation.Reset();
-        buttonSet1.animation.Sample("HudButtonSetSlideOn");
+        buttonSet1.animation.Sample("HudButtonSetSlideOn", 0);
         buttonSet2.animation.Reset();
-        buttonSet2.animation.Sample("HudButtonSetSlideOn");
+        buttonSet2.animation.Sample("HudButtonSetSlideOn", 0);
         break;
     }
   }
@@ -212,7 +212,7 @@ public class HudTab : UITab {
           buttonSet2.animation.Play("HudButtonSetSlideOn");
         }
         break;
-      case CurrentGameMetric.Score:
+      case CurrentGameMetric.Points:
         // Scoring really high results in beating friends quickly
         if (fromValue > 1 && _mateScore >= 0 && toValue > _mateScore && !_isMateScoreSliding) {
           if (FindNextMateScore()) { // Bring in the next on

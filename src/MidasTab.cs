@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Common;
 using Common.Support;
-using GardeVel;
 
 using Object = UnityEngine.Object;
 
@@ -68,7 +67,7 @@ public class MidasTab : UITab
 	private void OnRewardsButton(Button button, MyTouch touch)
 	{
         string message = Text.Get("enter_promo_code");
-		PromoCodes.instance.EnterCode(message);
+		PromoCodes.instance.EnterCode();
 	}
 	
     private void OnFacebookButton(Button button, MyTouch touch)

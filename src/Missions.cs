@@ -649,7 +649,7 @@ public class Missions : MonoBehaviour, IControlPanelDrawer
 				update = true;
 			else if (mission.type == MissionType.DriveUpRamp && metric == CurrentGameMetric.DriveOnRampCount)
 				update = true;
-			else if (mission.type == MissionType.CrashAtCrossroads && metric == CurrentGameMetric.CrossroadsCrashCount)
+			else if (mission.type == MissionType.CrashAtCrossroads && metric == CurrentGameMetric.CrossroadCrashCount)
 				update = true;
 			else if (mission.type == MissionType.DuelStig && metric == CurrentGameMetric.StigDuelCount)
 				update = true;
@@ -667,7 +667,7 @@ public class Missions : MonoBehaviour, IControlPanelDrawer
 				update = true;
 			else if (mission.type == MissionType.CrashIntoStig && metric == CurrentGameMetric.StigCrashCount)
 				update = true;
-			else if (mission.type == MissionType.Crossroads && metric == CurrentGameMetric.CrossroadsCount)
+			else if (mission.type == MissionType.Crossroads && metric == CurrentGameMetric.CrossroadCount)
 				update = true;
 			else if (mission.type == MissionType.DuckUnderBarrier && metric == CurrentGameMetric.DuckUnderCount)
 				update = true;
@@ -751,7 +751,7 @@ public class Missions : MonoBehaviour, IControlPanelDrawer
 			
 			if (mission.type == MissionType.Plus5 && e == CurrentGameEvent.Plus5)
 				update = true;
-			if (mission.type == MissionType.BeatHighscore && e == CurrentGameEvent.BeatHighscore)
+			if (mission.type == MissionType.BeatHighscore && e == CurrentGameEvent.Highscore)
 				update = true;
 			if (mission.type == MissionType.CompleteDailyChallenge && e == CurrentGameEvent.DailyChallenge)
 				update = true;

@@ -42,7 +42,7 @@ public class MissionsTab : UITab {
   void OnAboutMultiplierButton (Button button, MyTouch touch) {
     UIHelper.SetText(Popup.instance.titleText, Text.Get("score_multiplier"));
     UIHelper.SetText(Popup.instance.mainText, Text.Get("score_multiplier_desc"));
-    Popup.instance.Show(PopupButtonConfig.OneButton);
+    Popup.instance.Show(PopupButtonConfig.OneButton, null);
   }
 
   void OnSkipMission (int index) {

@@ -5,7 +5,8 @@ public enum NutLocatorGroupState
   NotYetPrepared,
   PreparedAndInUse,
   PreparedButRejected,
-  Finished
+  Finished,
+  Initial = NotYetPrepared
 };
 
 /// <summary>

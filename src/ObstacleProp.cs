@@ -23,7 +23,13 @@ public enum ObstaclePropType
 	DinoEgg,
 	EvilBatteryFan,
 	Big,
-	BigCrossing
+	BigCrossing,
+	Duck,
+	DuckJump,
+	Caravan,
+	TrafficCarSideways,
+	TrafficVanSideways,
+	Ramp
 }
 
 /// <summary>

@@ -113,6 +113,9 @@ public class PersistentDataRoot
     // Key = (int)CarKind / (int)DriverKind.
     public Dictionary<int, PlayerCarId> currentCarVariations = new Dictionary<int, PlayerCarId>();
     public Dictionary<int, PlayerCarDriverId> currentDriverVariations = new Dictionary<int, PlayerCarDriverId>();
+
+    // Ids of the garage items the player has been shown (NewContent); empty until first recorded.
+    public List<string> seenItems = new List<string>();
   }
 
   [Serializable]
@@ -221,6 +224,8 @@ public class PersistentDataRoot
     public int dayOfYearCompleted;
     public int numCompleted;
     public int cogsCollected;
+    // The day cogsCollected counts for.
+    public int dayOfYear;
   }
 
   [Serializable]
@@ -228,6 +233,8 @@ public class PersistentDataRoot
   {
     public int helmetsCollected;
     public int numCompleted;
+    // The week helmetsCollected counts for: year * 100 + week of the year.
+    public int week;
   }
 
   [Serializable]
@@ -249,6 +256,8 @@ public class PersistentDataRoot
     // The current or last sale; none yet while both are DateTime.MinValue.
     public DateTime startTime;
     public DateTime endTime;
+    // How much more a spanner pack gives during the sale, in percent.
+    public int spannersPercent;
   }
 
   [Serializable]
@@ -288,6 +297,7 @@ public class PersistentDataRoot
     if (garage.ownedDrivers == null) garage.ownedDrivers = new List<PlayerCarDriverId>();
     if (garage.currentCarVariations == null) garage.currentCarVariations = new Dictionary<int, PlayerCarId>();
     if (garage.currentDriverVariations == null) garage.currentDriverVariations = new Dictionary<int, PlayerCarDriverId>();
+    if (garage.seenItems == null) garage.seenItems = new List<string>();
     if (!garage.ownedCars.Contains(Garage.StartingCar)) garage.ownedCars.Add(Garage.StartingCar);
     if (!garage.ownedDrivers.Contains(Garage.StartingDriver)) garage.ownedDrivers.Add(Garage.StartingDriver);
 

@@ -16,7 +16,15 @@ public enum PickupType
   Silver,
   Bronze,
   Nut,
-  Key
+  Key,
+  Cog,
+  StigHelmet,
+  Spanner,
+  MysteryBox,
+  PowerupHoover,
+  PowerupRobin,
+  PowerupMultiplierTimes2,
+  PowerupMegaNut
 }
 
 public class Pickup : MyMonoBehaviour

@@ -38,7 +38,7 @@ public class PitstopScreen : UIScreen
                 var message = Text.Get("hintsbar_morenuts");
                 var arrowLocation = HintBar.ArrowLocation.Location3of4;
 
-                HintBar.instance.Show(message, move: true, arrowLocation: arrowLocation);
+                HintBar.instance.Show(message, arrowOn: true, arrowLocation: arrowLocation);
 
                 break;
             }

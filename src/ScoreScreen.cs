@@ -77,7 +77,7 @@ public class ScoreScreen : UIScreen
                 var message = Text.Get(id);
                 var arrowLocation = this._hintArrowLocations[index];
 
-                HintBar.instance.Show(message, move: true, arrowLocation: arrowLocation);
+                HintBar.instance.Show(message, arrowOn: true, arrowLocation: arrowLocation);
 
                 if (index == NumHints - 1)
                 {

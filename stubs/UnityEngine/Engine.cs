@@ -25,8 +25,29 @@ namespace UnityEngine
 			c.m_gameObject = go;
 			go.m_components.Add(c);
 			var mb = c as MonoBehaviour;
-			if (mb != null) behaviours.Add(mb);
+			if (mb != null) { behaviours.Add(mb); FillSerialized(mb, 0); }
 			return c;
+		}
+
+		// As Unity's serializer does for a script: empty serialized arrays and lists, and new instances of
+		// [Serializable] classes, in the fields that the script's constructor left null.
+		static void FillSerialized(object o, int depth)
+		{
+			if (depth > 7) return;
+			for (var t = o.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					var ft = f.FieldType;
+					if (!Cloner.IsSerialized(f) || f.GetValue(o) != null || typeof(Object).IsAssignableFrom(ft) || ft == typeof(string) || typeof(Delegate).IsAssignableFrom(ft)) continue;
+					if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					else if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsSerializable && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						var v = Activator.CreateInstance(ft);
+						f.SetValue(o, v);
+						FillSerialized(v, depth + 1);
+					}
+				}
 		}
 
 		internal static Component AddComponent(GameObject go, Type type, int depth)

@@ -89,7 +89,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool IsSerialized(FieldInfo f)
+		internal static bool IsSerialized(FieldInfo f)
 		{
 #pragma warning disable SYSLIB0050 // [NonSerialized] is how scripts opt out, as in Unity
 			if (f.IsInitOnly || f.IsNotSerialized) return false;

@@ -13,14 +13,13 @@ namespace Common.Support {
 						IsEnabled			= null,
 						OnDone				= null;
 		public int		Group				= 0;
+		public string	groupName			= null;
 		
 		public Tweak () {
 		}
-		/// <summary>
-		/// The arguments are never stored; Arguments stays null.
-		/// </summary>
 		public Tweak ( params object[] arguments ) {
 			Label = IsEnabled = OnDone = null;
+			Arguments = arguments;
 		}
 		
 		public object[]	Arguments			{ get; private set; }

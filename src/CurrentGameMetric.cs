@@ -1,0 +1,43 @@
+/// <summary>
+/// The counters of one run that CurrentGame raises through onMetricChanged, each with its old and
+/// new value. Points is the run's growing score.
+/// </summary>
+public enum CurrentGameMetric
+{
+	Points,
+	Nuts,
+	Seconds,
+	Ticks,
+	ShuttleTicks,
+	ShieldTicks,
+	LeftLaneTicks,
+	CentreLaneTicks,
+	RightLaneTicks,
+	CogCount,
+	SpannerCount,
+	MysteryBoxCount,
+	SuckerCount,
+	ShuttleCount,
+	X2Count,
+	MegaNutCount,
+	PowerupCount,
+	UniquePowerupCount,
+	ShieldCount,
+	SaveMeCount,
+	JumpCount,
+	DuckCount,
+	SlamCount,
+	DuckUnderCount,
+	LaneChangeCount,
+	DriveOnRampCount,
+	DriveOnCaravanCount,
+	DriveOnParkedCarCount,
+	DriveOnMovingCarCount,
+	DriveOnTrainCount,
+	CaravanCrashCount,
+	BounceOffParkedVehicleCount,
+	StigCrashCount,
+	StigDuelCount,
+	CrossroadCount,
+	CrossroadCrashCount,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Outcome of FacebookLogin.Login.
+/// </summary>
+public enum FacebookLoginResult
+{
+	Failed,
+	DidLoginForReadOnly
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace IAP
+{
+	public class TransactionList : List<Transaction>
+	{
+	}
+}

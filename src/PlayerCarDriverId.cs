@@ -1,0 +1,53 @@
+/// <summary>
+/// Every driver (helmet) the player can wear. Saved as a number (selected, owned and current
+/// variations), so new ids go at the end. Unknown (0) is none, as promo codes read it;
+/// ComingSoon is the spinner shown for an unreleased garage entry.
+/// </summary>
+public enum PlayerCarDriverId
+{
+	Unknown = 0,
+	ComingSoon,
+	AmericanFootball,
+	BeerHat,
+	BoB,
+	Bobby,
+	Carnival,
+	Cheetah,
+	Colander,
+	Cowboy,
+	CowHead,
+	DeepSeaDiver,
+	DrQ,
+	F1,
+	Firefighter,
+	FlagAustralia,
+	FlagBelgium,
+	FlagBrazil,
+	FlagEngland,
+	FlagFrance,
+	FlagGermany,
+	FlagItaly,
+	FlagNetherlands,
+	FlagPortugal,
+	FlagRussia,
+	FlagSpain,
+	FlagUSA,
+	Football,
+	Highwayman,
+	Interceptor,
+	Knight,
+	Liberty,
+	Lion,
+	MotoX,
+	Panda,
+	Pumpkin,
+	RetroRacer,
+	Roman,
+	Rudolph,
+	ScooterMint,
+	ScooterPink,
+	ScooterVanilla,
+	Snowman,
+	Turkey,
+	Witch
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The part of a car or driver a PlayerMesh is.
+/// </summary>
+public enum PlayerMeshType
+{
+	CarBody,
+	CarWheel,
+	DriverHelmet,
+	DriverBody
+}
