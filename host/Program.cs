@@ -7,6 +7,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		StandIn.echoLog = args.Contains("--log");
 		Scene.Build();
 		StandIn.RunUntil(() => global::Main.isStartDone, 600);
 		Console.WriteLine(Screen());
@@ -64,6 +65,8 @@ public static class Program
 			return "";
 		case "show":
 			return Screen();
+		case "errors":
+			return string.Join("\n", StandIn.exceptions.Select(e => e.GetType().Name + ": " + e.Message));
 		default:
 			return "unknown command: " + verb;
 		}

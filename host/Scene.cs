@@ -12,7 +12,7 @@ using UnityEngine;
 /// that hold a component and are left empty are wired as the editor would have: to the object below named
 /// like the field, else to the only object of that type, else to a new child named like the field.
 /// </summary>
-public static class Scene
+public static partial class Scene
 {
 	/// <summary>The config texts (data/ of the repository), copied beside the program.</summary>
 	public static string dataFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "data");
@@ -40,7 +40,7 @@ public static class Scene
 			var added = new List<Component>();
 			foreach (string typeName in words.Length > 1 ? words[1].Split(',') : new string[0])
 			{
-				Type type = game.GetType(typeName) ?? typeof(Component).Assembly.GetType("UnityEngine." + typeName);
+				Type type = game.GetType(typeName) ?? typeof(FuseSDK).Assembly.GetType(typeName) ?? typeof(Component).Assembly.GetType("UnityEngine." + typeName);
 				if (type != null)
 					added.Add(go.GetComponent(type) ?? go.AddComponent(type));
 			}
@@ -56,11 +56,21 @@ public static class Scene
 		}
 		foreach (Data data in Find<Data>())
 			data.dataAsset = LoadDataAsset();
+		foreach (AudioClips clips in Find<AudioClips>())
+			clips.mappings = Enum.GetValues(typeof(AudioClipId)).Cast<AudioClipId>().Select(id => new AudioClips.ClipMapping
+			{ id = id, audioClips = new[] { AudioClip.Create(id.ToString(), 0, 1, 44100, false) } }).ToArray();
 		for (int i = 0; i < created.Count; i++)
 			Wire(created[i], created);
+		UiPlaceholders();
+		RunPlaceholders();
 		foreach (GameObject root in objects.Values.Where(o => o.transform.parent == null).ToList())
 			root.SetActive(true);
 	}
+
+	/// <summary>Blank placeholder art and the other editor-made values the UI needs (UiArt.cs).</summary>
+	static partial void UiPlaceholders();
+	/// <summary>Blank placeholder art and the other editor-made values the run's world needs (RunArt.cs).</summary>
+	static partial void RunPlaceholders();
 
 	/// <summary>The object at a path like "UI/homeScreen/tabs", made (inactive at the root) if missing.</summary>
 	static GameObject Object(string path)
