@@ -9,7 +9,8 @@ public static class Program
 	{
 		StandIn.echoLog = args.Contains("--log");
 		Scene.Build();
-		StandIn.RunUntil(() => global::Main.isStartDone, 600);
+		// Runs until the start is done and the first screen (Home) is on view.
+		StandIn.RunUntil(() => global::Main.isStartDone && UI.instance != null && UI.instance.currentScreen != null, 600);
 		Console.WriteLine(Screen());
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -56,14 +57,31 @@ public static class Program
 			StandIn.PressKey(KeyCode.Escape);
 			StandIn.Frames(30);
 			return Screen();
+		case "menu":
+			StandIn.PressKey(KeyCode.Menu);
+			StandIn.Frames(2);
+			return string.Join("\n", StandIn.GuiLabels);
 		case "gui":
 			StandIn.ClickGUI(arg);
 			StandIn.Frames(2);
 			return string.Join("\n", StandIn.GuiLabels);
 		case "type":
-			StandIn.TypeGUI(arg);
+			string[] field = arg.Split(' ', 2);
+			int index;
+			if (field.Length == 2 && int.TryParse(field[0], out index))
+				StandIn.TypeGUI(field[1], index);
+			else
+				StandIn.TypeGUI(arg);
 			return "";
 		case "show":
+			return Screen();
+		case "hit":
+			string missed = Scene.Hit(arg);
+			StandIn.Frames(30);
+			return missed ?? Screen();
+		case "land":
+			Scene.Land();
+			StandIn.Frames(2);
 			return Screen();
 		case "errors":
 			return string.Join("\n", StandIn.exceptions.Select(e => e.GetType().Name + ": " + e.Message));

@@ -10,7 +10,8 @@ using UnityEngine;
 /// The scene is laid out in scene.txt, one object a line: its path, its components and the plain values of
 /// their inspector fields (`path Type,Type field=value`). Types not in the build are skipped. Inspector fields
 /// that hold a component and are left empty are wired as the editor would have: to the object below named
-/// like the field, else to the only object of that type, else to a new child named like the field.
+/// like the field, else to the only object of that type, else to a new child named like the field. A field named
+/// *Prefab (or prefab) points to a registered prefab: the object below named like it, taken out of the scene, else a blank one.
 /// </summary>
 public static partial class Scene
 {
@@ -26,9 +27,22 @@ public static partial class Scene
 	public static void Build(string persistentDataPath = null)
 	{
 		StandIn.Reset();
+		// A launch starts the random numbers (chunk choice, pickups...) afresh, whatever ran before it.
+		UnityEngine.Random.seed = 0;
 		if (persistentDataPath != null)
 			StandIn.SetPersistentDataPath(persistentDataPath);
+		// Toolbox.Coroutines makes its shared coroutine host (Task's default) once, in a static constructor;
+		// a build is a new launch, so the host is made again once Reset has destroyed it.
+		if (Toolbox.Coroutines.surrogate == null)
+			typeof(Toolbox.Coroutines).GetField("_surrogate", BindingFlags.NonPublic | BindingFlags.Static)
+				.SetValue(null, new GameObject("[Toolbox.Coroutines.Surrogate]").AddComponent<MonoBehaviour>());
+		// Static events outlive Reset; the handlers of the last build's (destroyed) objects are dropped.
+		foreach (Type type in game.GetTypes().Concat(typeof(FuseSDK).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters))
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && f.GetValue(null) is Delegate d)
+					f.SetValue(null, d.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o) || o != null).Aggregate((Delegate)null, Delegate.Combine));
 		objects.Clear();
+		Store.ListShopProducts();
 		var created = new List<Component>();
 		foreach (string raw in layoutFiles.SelectMany(f => File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, f))))
 		{
@@ -54,8 +68,11 @@ public static partial class Scene
 			}
 			created.AddRange(added);
 		}
+		DataAsset dataAsset = LoadDataAsset();
 		foreach (Data data in Find<Data>())
-			data.dataAsset = LoadDataAsset();
+			data.dataAsset = dataAsset;
+		foreach (DataDownload download in Find<DataDownload>())
+			download.dataAsset = dataAsset;
 		foreach (AudioClips clips in Find<AudioClips>())
 			clips.mappings = Enum.GetValues(typeof(AudioClipId)).Cast<AudioClipId>().Select(id => new AudioClips.ClipMapping
 			{ id = id, audioClips = new[] { AudioClip.Create(id.ToString(), 0, 1, 44100, false) } }).ToArray();
@@ -128,7 +145,16 @@ public static partial class Scene
 				continue;
 			}
 			Component target = named != null ? named.GetComponent(t) : null;
-			if (target == null && f.Name.EndsWith("Prefab"))
+			bool isPrefab = f.Name.EndsWith("Prefab") || f.Name == "prefab";
+			if (target != null && isPrefab)
+			{
+				// The object laid out under the field's name is the prefab: an asset, out of the scene.
+				target.gameObject.SetActive(false);
+				target.transform.parent = null;
+				StandIn.RegisterResource(f.Name, target.gameObject);
+				target.gameObject.SetActive(true);
+			}
+			if (target == null && isPrefab)
 			{
 				var prefab = new GameObject(f.Name);
 				prefab.SetActive(false);
@@ -210,6 +236,7 @@ public static partial class Scene
 	public static DataAsset LoadDataAsset()
 	{
 		var list = ScriptableObject.CreateInstance<DataListAsset>();
+		list.name = "data";
 		list.textAssets = Directory.GetFiles(dataFolder).OrderBy(f => f)
 			.Select(f => new TextAsset(System.IO.Path.GetFileNameWithoutExtension(f), File.ReadAllText(f))).ToArray();
 		var asset = ScriptableObject.CreateInstance<DataAsset>();

@@ -124,7 +124,7 @@ public class DataDownload : MonoBehaviour
 		return null;
 	}
 
-	public int GetVersionAsInt()
+	public long GetVersionAsInt()
 	{
 		if (_completed && isValid) {
 			return GetVersionAsInt( _wadDic );
@@ -151,7 +151,7 @@ public class DataDownload : MonoBehaviour
 	private IEnumerator DownloadCR( bool isLive ) {
 
 		bool wait = true;
-		int cachedDataVersion = 0;
+		long cachedDataVersion = 0;
 		bool downloadWad = false;
 
 		if (_cachedWadDic == null) {
@@ -168,9 +168,9 @@ public class DataDownload : MonoBehaviour
 				
 				if (success) {
 					
-					// A non-numeric reply makes int.Parse throw inside the callback, so wait would
+					// A non-numeric reply makes long.Parse throw inside the callback, so wait would
 					// never clear.
-					int newVersion = int.Parse (www.text);
+					long newVersion = long.Parse (www.text);
 					if(newVersion > cachedDataVersion){
 						downloadWad = true;
 					} else {
@@ -247,13 +247,13 @@ public class DataDownload : MonoBehaviour
 		return v;
 	}
 
-	private int GetVersionAsInt(Dictionary<string,string> dic)
+	private long GetVersionAsInt(Dictionary<string,string> dic)
 	{
-		int v = 0;
+		long v = 0;
 		string s = GetVersion (dic);
 		// A missing or non-numeric version yields 0, so any server version above 0 counts as
 		// newer.
-		if (s != null && !int.TryParse (s, out v)) {
+		if (s != null && !long.TryParse (s, out v)) {
 		}
 		return v;
 	}

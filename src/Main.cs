@@ -3,8 +3,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The scene's start: loads the save, waits for Config, moves the game from Startup to Idle, then
-/// sets isStartDone and raises onStartDone.
+/// The scene's start: begins the data download when the scene has a DataDownload (Config waits for
+/// it), waits for Config, loads the save (those waiting on the load, like Missions, read Config),
+/// moves the game from Startup to Idle, then sets isStartDone and raises onStartDone.
 /// </summary>
 public class Main : MonoBehaviour
 {
@@ -18,9 +19,14 @@ public class Main : MonoBehaviour
 
 	IEnumerator Start()
 	{
-		PersistentData.instance.Load();
+		if (DataDownload.instance != null)
+		{
+			DataDownload.instance.BeginDownload(LiveOrTest.isLive);
+		}
 
 		yield return StartCoroutine(Config.instance.WaitUntilInitialised());
+
+		PersistentData.instance.Load();
 
 		// Two frames more, so objects that subscribe in Start after waiting for the load or for a
 		// frame (Missions, Analytics...) see Startup_To_Idle and onStartDone.

@@ -16,18 +16,21 @@ namespace Toolbox
 
 		private static Text _instance;
 		private static Data _source;
+		private static bool _downloaded;
 
 		/// <summary>
-		/// Loads the table on first use once Data is up (and again if Data is replaced); until then
-		/// every key comes back as itself.
+		/// Loads the table on first use once Data is up (and again if Data is replaced or a data
+		/// download has come in since); until then every key comes back as itself.
 		/// </summary>
 		public static Text instance
 		{
 			get
 			{
-				if (Data.instance != null && (_instance == null || _source != Data.instance))
+				bool downloaded = DataDownload.instance != null && DataDownload.instance.isValid;
+				if (Data.instance != null && (_instance == null || _source != Data.instance || _downloaded != downloaded))
 				{
 					_source = Data.instance;
+					_downloaded = downloaded;
 					_instance = new Text(_source.GetText(DataName));
 				}
 				return _instance ?? _empty;

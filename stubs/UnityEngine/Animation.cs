@@ -90,7 +90,12 @@ namespace UnityEngine
 			_enabled = true; weight = 1f; _time = 0f;
 			_synced = Mathf.Min(startTime, Time.time);
 			playFrame = Time.frameCount;
+			firedUpTo = -1f;
+			if (clip != null && clip.events.Length > 0 && !Animation.s_withEvents.Contains(this)) Animation.s_withEvents.Add(this);
 		}
+
+		// Clip time up to which the clip's events have been sent.
+		internal float firedUpTo = -1f;
 
 		internal void Halt() { _enabled = false; _time = 0f; _synced = Time.time; }
 
@@ -200,6 +205,36 @@ namespace UnityEngine
 		public void Sample() { }
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(States).GetEnumerator(); }
+
+		// Playing states whose clips have events; once a frame (after Update) the events their time has passed are sent
+		// to the animated object's scripts, with the parameter their receiving method takes, as Unity does.
+		internal static readonly List<AnimationState> s_withEvents = new List<AnimationState>();
+
+		internal static void SendEvents()
+		{
+			foreach (var s in s_withEvents.ToArray())
+			{
+				Animation a = s.owner;
+				if (a == null || a.m_destroyed || (!s.enabled && s.firedUpTo >= s.length)) { s_withEvents.Remove(s); continue; }
+				if (!a.gameObject.activeInHierarchy) continue;
+				bool ended = !a.IsPlaying(s.name);
+				float upTo = ended ? s.length : s.time;
+				foreach (var e in s.clip.events)
+					if (e.time > s.firedUpTo && e.time <= upTo)
+						foreach (var c in a.gameObject.GetComponents<MonoBehaviour>())
+							foreach (var m in Messages.Find(c.GetType(), e.functionName))
+							{
+								var ps = m.GetParameters();
+								Type t = ps.Length == 0 ? null : ps[0].ParameterType;
+								object value = t == null ? null : t == typeof(int) ? e.intParameter : t == typeof(float) ? e.floatParameter
+									: t == typeof(string) ? e.stringParameter : t == typeof(AnimationEvent) ? (object)e : e.objectReferenceParameter;
+								Messages.Call(m, c, value);
+								break;
+							}
+				s.firedUpTo = upTo;
+				if (ended) s_withEvents.Remove(s);
+			}
+		}
 	}
 
 	public struct Keyframe

@@ -57,7 +57,6 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_logCallback = null;
 			targetFrameRate = -1;
 			backgroundLoadingPriority = ThreadPriority.Normal;
 			runInBackground = false;

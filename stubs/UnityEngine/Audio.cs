@@ -58,7 +58,9 @@ namespace UnityEngine
 		}
 
 		public void Play(ulong delay) { Play(); _start += delay / 44100f; }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+		/// <summary>Stand-in only: the clips given to PlayOneShot, in order.</summary>
+		public readonly System.Collections.Generic.List<AudioClip> oneShots = new System.Collections.Generic.List<AudioClip>();
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) oneShots.Add(clip); }
 		public void Stop() { _playing = false; _paused = false; }
 		public void Pause() { if (isPlaying) { _pausedAt = Elapsed; _paused = true; } }
 	}

@@ -260,6 +260,7 @@ namespace UnityEngine
 				Scheduler.Resume(true);
 				foreach (var mb in behaviours.ToArray())
 					if (mb.m_messages.Update != null && Runs(mb)) Messages.Call(mb.m_messages.Update, mb, null);
+				Animation.SendEvents();
 				Scheduler.Resume(false);
 				foreach (var mb in behaviours.ToArray())
 					if (mb.m_messages.LateUpdate != null && Runs(mb)) Messages.Call(mb.m_messages.LateUpdate, mb, null);
@@ -302,6 +303,7 @@ namespace UnityEngine
 		// Destroys everything at once (OnDisable/OnDestroy run, their exceptions are dropped) and empties the registries.
 		internal static void Reset()
 		{
+			Animation.s_withEvents.Clear();
 			bool savedThrow = StandIn.throwExceptions;
 			StandIn.throwExceptions = false;
 			resetting = true;

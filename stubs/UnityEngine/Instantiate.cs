@@ -125,7 +125,7 @@ namespace UnityEngine
 			if (v == null) return null;
 			if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
 			var t = v.GetType();
-			if (t.IsPrimitive || t.IsEnum || v is string || IsEngineType(t)) return v;
+			if (t.IsPrimitive || t.IsEnum || v is string || (IsEngineType(t) && !t.IsArray)) return v;   // an array of engine types (Transform[]...) is copied below
 			if (v is Array a)
 			{
 				var et = t.GetElementType();

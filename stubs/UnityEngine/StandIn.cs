@@ -21,7 +21,7 @@ namespace UnityEngine
 		/// <summary>When true, every Debug.Log* message is also written to Console.Error.</summary>
 		public static bool echoLog;
 
-		/// <summary>Destroys every object (OnDisable/OnDestroy run), clears resources, coroutines, log callback, input, GUI requests,
+		/// <summary>Destroys every object (OnDisable/OnDestroy run), clears resources, coroutines, input, GUI requests,
 		/// time (0, frame 0, timeScale 1), the recorded requests and exceptions; PlayerPrefs are re-read from the file on next use.</summary>
 		public static void Reset()
 		{
@@ -78,11 +78,12 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { Input.s_pendingKeys.Add(key); }
 
 		static string s_guiClick, s_guiText, s_activeClick, s_activeText;
+		static int s_guiField, s_activeField;
 		internal static readonly List<string> guiLabelsDrawn = new List<string>();
 		/// <summary>During the next OnGUI pass the button/toggle drawn with exactly this label is clicked once.</summary>
 		public static void ClickGUI(string label) { s_guiClick = label; }
-		/// <summary>During the next OnGUI pass the first TextField/TextArea drawn returns this text.</summary>
-		public static void TypeGUI(string text) { s_guiText = text; }
+		/// <summary>During the next OnGUI pass the TextField/TextArea drawn in that place (0 = first) returns this text.</summary>
+		public static void TypeGUI(string text, int field = 0) { s_guiText = text; s_guiField = field; }
 		/// <summary>The labels drawn in the last OnGUI pass, in drawing order.</summary>
 		public static IReadOnlyList<string> GuiLabels { get { return guiLabelsDrawn; } }
 
@@ -94,7 +95,7 @@ namespace UnityEngine
 		}
 		internal static string ConsumeGuiText(string current)
 		{
-			if (s_activeText == null) return current;
+			if (s_activeText == null || s_activeField-- > 0) return current;
 			var t = s_activeText;
 			s_activeText = null;
 			return t;
@@ -103,7 +104,7 @@ namespace UnityEngine
 		internal static void BeginGuiPass()
 		{
 			guiLabelsDrawn.Clear();
-			s_activeClick = s_guiClick; s_activeText = s_guiText;
+			s_activeClick = s_guiClick; s_activeText = s_guiText; s_activeField = s_guiField;
 			s_guiClick = s_guiText = null;
 		}
 		internal static void EndGuiPass() { s_activeClick = s_activeText = null; }

@@ -39,19 +39,12 @@ public class ControlPanelTests
 	[Fact]
 	public void H1_PanelOpensAfterItsDelayAndItsPagesWorkThroughGuiClicks()
 	{
-		StandIn.Reset();
-		StandIn.SetPersistentDataPath(NewFolder());
-		new GameObject("PersistentData").AddComponent<PersistentData>();
-		var debug = new GameObject("DebugPanels");
-		debug.AddComponent<ControlPanelCreator>().delay = 1f;
-		debug.AddComponent<UnityApplicationControlPanel>();
+		Scene.Build(NewFolder());
 		int shown = 0;
 		ControlPanel.onShow += () => shown++;
-
-		StandIn.Frames(10, 0.05f);
-		Assert.True(ControlPanel.instance == null);
-		StandIn.Frames(12, 0.05f);
-		Assert.False(ControlPanel.instance == null);
+		Assert.True(StandIn.RunUntil(() => ControlPanel.instance != null, 100));
+		StandIn.RunUntil(() => Main.isStartDone, 600);
+		StandIn.Frame();
 		Assert.Empty(StandIn.GuiLabels);
 
 		// Android's menu key opens it: Close, then a button per page.
@@ -74,15 +67,22 @@ public class ControlPanelTests
 		StandIn.Frame();
 		Assert.Contains("Max Score: 42", StandIn.GuiLabels);
 
-		StandIn.ClickGUI("Save (Write Out)");
-		StandIn.Frames(2);
-		Assert.True(PlayerPrefs.HasKey("PersistentData.15"));
+		StandIn.ClickGUI("Missions");
+		StandIn.Frame();
+		StandIn.TypeGUI("5");
+		StandIn.Frame();
+		StandIn.ClickGUI("Change Mission Set number to 5");
+		StandIn.Frame();
+		Assert.Equal(5, Missions.instance.GetSetNumber());
+		StandIn.ClickGUI("Reset all");
+		StandIn.Frame();
+		Assert.Equal(1, Missions.instance.GetSetNumber());
 
 		StandIn.ClickGUI("UnityApplicationControlPanel");
 		StandIn.Frame();
-		StandIn.ClickGUI("Set targetFrameRate to 30");
+		StandIn.ClickGUI("Set targetFrameRate to 15");
 		StandIn.Frame();
-		Assert.Equal(30, Application.targetFrameRate);
+		Assert.Equal(15, Application.targetFrameRate);
 
 		StandIn.ClickGUI("Close");
 		StandIn.Frames(2);

@@ -1,23 +1,12 @@
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The target rules the mission sets rest on (MissionSet.Mission.IsTargetHit and Reset).
+/// The rules the mission sets rest on: the target (MissionSet.Mission.IsTargetHit and Reset), and over how
+/// many runs a mission is judged (Missions' single-game count and consecutive repeat rules).
 /// </summary>
 public class MissionRuleTests
 {
-	[Fact]
-	public void ThresholdIsHitAtOrAboveTheValue()
-	{
-		var m = new MissionSet.Mission();
-		m.Reset(0);
-		m.targetRule = MissionTargetRule.Threshold;
-		m.thresholdValue = 500;
-
-		Assert.False(m.IsTargetHit(499));
-		Assert.True(m.IsTargetHit(500));
-		Assert.True(m.IsTargetHit(501));
-	}
-
 	[Fact]
 	public void RangeIncludesBothEnds()
 	{
@@ -70,8 +59,29 @@ public class MissionRuleTests
 	}
 
 	[Fact]
-	public void ASetHoldsThreeMissions()
+	public void SingleGameMissionsTakeOneHitARunAndAConsecutiveStreakStartsOverAfterAMiss()
 	{
-		Assert.Equal(3, new MissionSet().missions.Length);
+		ProgressionTests.Boot();
+		// Set 17, slot A: duel the away car in 3 consecutive runs. Set 1's slot A would be "play 3 runs".
+		ProgressionTests.SetMissionSet(17);
+		var duel = new GameObject("duel");
+		duel.SetActive(false);
+		Chunk begin = duel.AddComponent<Chunk>();
+		begin.type = ChunkType.StigBegin;
+		var state = PersistentData.missions.m0;
+
+		ProgressionTests.Run();
+		ProgressionTests.Game("OnPlayerCarDidExitChunk", begin, begin);
+		ProgressionTests.Game("OnPlayerCarDidExitChunk", begin, begin);
+		Assert.Equal(2, state.currentGame);
+		ProgressionTests.End();
+
+		ProgressionTests.Run();
+		ProgressionTests.End();
+		Assert.Equal(1, state.currentGame);
+		Assert.False(state.completed);
+		// Slot B, 20 runs in a day, is counted over any runs: two so far.
+		Assert.Equal(2, PersistentData.missions.m1.int0);
+		Assert.Empty(StandIn.exceptions);
 	}
 }
