@@ -209,6 +209,12 @@ public static partial class Scene
 		return cam != null ? (Vector2)cam.WorldToScreenPoint(world) : new Vector2(world.x, world.y);
 	}
 
+	static bool OnScreen(GameObject go)
+	{
+		Vector2 p = ScreenPoint(go);
+		return p.x >= 0 && p.y >= 0 && p.x <= UnityEngine.Screen.width && p.y <= UnityEngine.Screen.height;
+	}
+
 	/// <summary>What the screen shows: the game state, the screen and tab, and the texts and buttons on view.</summary>
 	public static string Describe()
 	{
@@ -220,7 +226,7 @@ public static partial class Scene
 			UITab tab = ui.currentScreen.tabGroup != null ? ui.currentScreen.tabGroup.currentTab : null;
 			sb.AppendLine("screen: " + ui.currentScreen.name + (tab != null ? "  tab: " + tab.name : ""));
 		}
-		foreach (GameObject go in StandIn.AllGameObjects.Where(o => o.activeInHierarchy))
+		foreach (GameObject go in StandIn.AllGameObjects.Where(o => o.activeInHierarchy && OnScreen(o)))
 		{
 			SpriteMeshGlyphExt text = go.GetComponent<SpriteMeshGlyphExt>();
 			if (text != null && text.visible && !string.IsNullOrEmpty(text.text))
