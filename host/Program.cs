@@ -73,6 +73,10 @@ public static class Program
 			else
 				StandIn.TypeGUI(arg);
 			return "";
+		case "prompt":
+			// The text the player will type into the next native text prompt (none: the prompt is cancelled).
+			EtceteraAndroid.nextPromptText = arg;
+			return "";
 		case "show":
 			return Screen();
 		case "hit":
@@ -101,6 +105,9 @@ public static class Program
 	/// <summary>What the screen shows: the game state, the screen and tab, the texts and buttons on it.</summary>
 	public static string Screen()
 	{
-		return Scene.Describe();
+		// A native alert shown since the last look (the Etcetera stand-in records it).
+		string alert = EtceteraAndroid.lastAlertTitle == null ? "" : "\nalert: " + EtceteraAndroid.lastAlertTitle + ": " + EtceteraAndroid.lastAlertMessage;
+		EtceteraAndroid.lastAlertTitle = null;
+		return Scene.Describe() + alert;
 	}
 }
