@@ -352,10 +352,12 @@ public class SocialAdsTests
 		InfoPopup popup = InfoPopup.instance;
 		Assert.False(popup.CanShow("Camaro"));  // no picture of it
 
-		// What GarageTab.OnVideoButton does for the highlighted car.
-		Assert.True(popup.CanShow("Kombi"));
-		popup.Show("Kombi");
-		StandIn.Frames(3);
+		// The garage's video button for the highlighted car.
+		StandIn.RunUntil(() => UI.instance.currentScreen != null, 300);
+		UI.instance.Forward(UI.instance.meScreen);
+		StandIn.Frames(30);
+		Program.Command("tap", "UI/meScreen/tabs/garageTab/scrollingCarButtonsRoot/2 CarKind.Kombi (15)/Button");
+		Program.Command("tap", "UI/meScreen/tabs/garageTab/videoButton");
 		Assert.True(popup.gfx.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		Press(popup, "OnButton", popup.watchButton);
