@@ -14,13 +14,6 @@ public class ControlPanelTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-	static string NewFolder()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "cp-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		return path;
-	}
-
 	/// <summary>Runs the tweak on target's method that has this label (or, with no label, the given argument).</summary>
 	static void RunTweak(object target, string method, Func<Tweak, bool> which)
 	{
@@ -39,7 +32,7 @@ public class ControlPanelTests
 	[Fact]
 	public void H1_PanelOpensAfterItsDelayAndItsPagesWorkThroughGuiClicks()
 	{
-		Scene.Build(NewFolder());
+		Scene.Build(Launch.NewFolder());
 		int shown = 0;
 		ControlPanel.onShow += () => shown++;
 		Assert.True(StandIn.RunUntil(() => ControlPanel.instance != null, 100));
@@ -165,7 +158,7 @@ public class ControlPanelTests
 	public void H3_H5_LogsCollectMessagesAndTheirContextMenuWritesLogsHtml()
 	{
 		StandIn.Reset();
-		string folder = NewFolder();
+		string folder = Launch.NewFolder();
 		StandIn.SetPersistentDataPath(folder);
 		var logs = new GameObject("Logs").AddComponent<Logs>();
 		// LogDelegate registers with the engine once, in its static constructor; an earlier test's

@@ -15,15 +15,11 @@ public class EconomyTests
 	/// <summary>A fresh start; owned: the store products the player's account has bought before.</summary>
 	static void Boot(params string[] owned)
 	{
-		string path = Path.Combine(Path.GetTempPath(), "econ-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		StandIn.throwExceptions = false;
 		GoogleIAB.purchasesSucceed = false;
 		GoogleIAB.consumedProducts.Clear();
 		GoogleIAB.purchases = owned.Select(sku => new GooglePurchase { productId = sku, orderId = "order." + sku, purchaseToken = "token." + sku }).ToList();
 		EtceteraAndroid.nextPromptText = null;
-		Scene.Build(path);
-		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600));
+		Launch.Start();
 		StandIn.Frames(5);
 		Assert.Equal(ShopIAPCacheState.ProductsAvailable, ShopIAP.instance.cacheState);
 		StandIn.exceptions.Clear();

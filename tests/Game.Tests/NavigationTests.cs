@@ -15,14 +15,8 @@ public class NavigationTests
 	/// <summary>Builds the scene on a save (fresh unless given) and runs it until Home is on view.</summary>
 	static string Boot(string folder = null)
 	{
-		if (folder == null)
-		{
-			folder = Path.Combine(Path.GetTempPath(), "nav-tests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-		}
-		StandIn.throwExceptions = false;
-		Scene.Build(folder);
-		Assert.True(StandIn.RunUntil(() => Main.isStartDone && UI.instance.currentScreen == UI.instance.homeScreen, 600), string.Join("\n", StandIn.exceptions));
+		folder = Launch.Start(folder);
+		Assert.True(StandIn.RunUntil(() => UI.instance.currentScreen == UI.instance.homeScreen, 600), string.Join("\n", StandIn.exceptions));
 		StandIn.Frames(10);
 		return folder;
 	}

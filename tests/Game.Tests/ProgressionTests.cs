@@ -17,14 +17,10 @@ public class ProgressionTests
 	/// <summary>Builds the scene on a fresh save and runs it to Idle.</summary>
 	internal static void Boot()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "prog-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
 		// The Facebook stand-in keeps its session and scores for the process: start signed out, with none.
 		FacebookAndroid.logout();
 		FacebookScores().Clear();
-		StandIn.throwExceptions = false;
-		Scene.Build(folder);
-		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600), string.Join("\n", StandIn.exceptions));
+		Launch.Start();
 		StandIn.Frames(5);
 	}
 

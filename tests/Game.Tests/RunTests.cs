@@ -16,11 +16,7 @@ public class RunTests
 	/// <summary>Boots a fresh game to Home; tutorialDone marks the tutorial as played (the first Home was shown before it).</summary>
 	static void Boot(bool tutorialDone = true)
 	{
-		string path = Path.Combine(Path.GetTempPath(), "run-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		StandIn.throwExceptions = false;
-		Scene.Build(path);
-		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600));
+		Launch.Start();
 		StandIn.Frames(90); // Home settles (its arrival may bring an ad that holds input for a second)
 		PersistentData.lifetime.completedTutorial = tutorialDone;
 	}

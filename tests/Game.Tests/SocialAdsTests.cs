@@ -43,9 +43,7 @@ public class SocialAdsTests
 	{
 		ResetPlugins();
 		StandIn.throwExceptions = false;
-		string folder = Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		Scene.Build(folder);
+		Scene.Build(Launch.NewFolder());
 		if (before != null)
 			before();
 		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600));

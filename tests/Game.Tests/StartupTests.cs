@@ -20,13 +20,6 @@ public class StartupTests
 	const string SaveKey = "PersistentData.15";
 	const string ChecksumKey = "PersistentData.15.Checksum.2";
 
-	static string NewFolder()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "startup-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		return path;
-	}
-
 	/// <summary>Builds the scene and runs it to the end of the start; returns what the save's Load reported.</summary>
 	static PersistentDataLoadResult Boot(string folder)
 	{
@@ -50,7 +43,7 @@ public class StartupTests
 	[Fact]
 	public void A1_StartLoadsTheSaveReadsConfigReachesIdleAndStartsTheMusic()
 	{
-		Assert.Equal(PersistentDataLoadResult.NoData, Boot(NewFolder()));
+		Assert.Equal(PersistentDataLoadResult.NoData, Boot(Launch.NewFolder()));
 		Assert.Equal(GameState.Idle, GameStateManager.state);
 		Assert.True(Scene.Path("Music").GetComponent<AudioSource>().isPlaying);
 
@@ -71,7 +64,7 @@ public class StartupTests
 	public void TaskGroupPauseHoldsEveryTaskUntilResumed()
 	{
 		// In a built scene, as the game's groups run (on the shared coroutine host when given none).
-		Boot(NewFolder());
+		Boot(Launch.NewFolder());
 		int a = 0, b = 0;
 		var group = new TaskGroup(Count(() => a++, null), Count(() => b++, new WaitForSeconds(0.05f)));
 		group.Run();
@@ -101,7 +94,7 @@ public class StartupTests
 	[Fact]
 	public void A2_A3_ProgressSavedOnTheNextFrameIsLoadedByARestart()
 	{
-		string folder = NewFolder();
+		string folder = Launch.NewFolder();
 		Boot(folder);
 		int saves = 0;
 		Action<bool> onSave = w => saves++;
@@ -127,7 +120,7 @@ public class StartupTests
 	[Fact]
 	public void A3_A4_AChangedChecksumKeepsTheFreshSave_ClearAndDeleteDoWhatTheySay()
 	{
-		string folder = NewFolder();
+		string folder = Launch.NewFolder();
 		Boot(folder);
 		int fresh = Currency.instance.nuts;
 		Currency.instance.IncreaseBy(CurrencyType.Nuts, 250);
@@ -183,14 +176,14 @@ public class StartupTests
 			}
 		}) { IsBackground = true }.Start();
 
-		string layout = Path.Combine(NewFolder(), "download.txt");
+		string layout = Path.Combine(Launch.NewFolder(), "download.txt");
 		File.WriteAllText(layout, string.Format("DataDownload DataDownload testBucketUrl=http://127.0.0.1:{0} liveBucketUrl=http://127.0.0.1:{0}\n", port));
 		// No UI: screens that read Config in Start (GarageTab) come after the download in the game
 		// (DataDownload outlives its scene: it is loaded before them), not beside it.
 		string[] files = Scene.layoutFiles;
 		Scene.layoutFiles = new[] { layout, "scene.txt", "run.txt" };
 		try {
-			string folder = NewFolder();
+			string folder = Launch.NewFolder();
 			Boot(folder);
 			Assert.Equal(new[] { "/data/android/data/live/dv.txt", "/data/android/data/live/data.txt" }, requests);
 			Assert.Equal(texts["strings"], Data.instance.GetText("strings"));
