@@ -244,7 +244,7 @@ public static class IAPHelper
 	private static void InfoPopup(CurrencyType currencyType, System.Action onClosed)
 	{
 		//display unavailable popup
-		var titleText = (CurrencyType.Spanners == currencyType)
+		var titleText = (CurrencyType.Nuts == currencyType)
 			? Text.Get("not_enough_nuts")
 				: Text.Get("not_enough_spanners");
 		
@@ -258,11 +258,11 @@ public static class IAPHelper
 	
 	private static void PurchasePopup(CurrencyType currencyType, int cost, ConfigData_Shop_Item item, System.Action<bool> onClosed)
 	{
-		var titleText = (CurrencyType.Spanners == currencyType)
+		var titleText = (CurrencyType.Nuts == currencyType)
 			? Text.Get("not_enough_nuts")
 				: Text.Get("not_enough_spanners");
 		
-		var mainText = (CurrencyType.Spanners == currencyType)
+		var mainText = (CurrencyType.Nuts == currencyType)
 			? Text.Get("get_more_nuts")
 				: Text.Get("get_more_spanners");
 		

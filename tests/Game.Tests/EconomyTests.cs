@@ -127,6 +127,7 @@ public class EconomyTests
 
 		Highlight(tab, "Kombi");
 		Tap("UI/meScreen/tabs/garageTab/mainButton");
+		Assert.Equal(Text.Get("not_enough_nuts"), Popup.instance.titleText.text);
 		Assert.Equal(Text.Get("get_now_for", 5000, "£0.99"), Popup.instance.miscText1.text);
 		Tap("UI/popup/okButton");
 		Tap("UI/popup/okButton");
