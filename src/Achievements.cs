@@ -281,6 +281,7 @@ public class Achievements : MonoBehaviour
 
             // Show
             SocialGamingManager.system.EnableAchievementBanner();
+            ReportAchievements();
         }
     }
 

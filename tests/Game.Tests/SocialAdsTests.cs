@@ -132,12 +132,15 @@ public class SocialAdsTests
 		HomeTab home = (HomeTab)UnityEngine.Object.FindObjectOfType(typeof(HomeTab));
 		Popup popup = Popup.instance;
 
+		// An achievement completed before signing in is reported once signed in.
+		PersistentData.achievements.GetAchievement(0).comp = 1;
 		Press(home, "OnGooglePlayButton", home.googlePlayButton);
 		StandIn.Frames(3);
 		Assert.True(popup.googlePlaySignInButton.gameObject.activeSelf);
 		Press(popup, "OnButton", popup.googlePlaySignInButton);
 		StandIn.Frames(10);
 		Assert.True(SocialGamingManager.system.IsAuthenticated());
+		Assert.Contains(((AchievementId)0).ToString(), PlayGameServices.unlockedAchievements);
 
 		Press(home, "OnGooglePlayButton", home.googlePlayButton);
 		StandIn.Frames(3);
