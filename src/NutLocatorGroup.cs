@@ -5,8 +5,7 @@ public enum NutLocatorGroupState
   NotYetPrepared,
   PreparedAndInUse,
   PreparedButRejected,
-  Finished,
-  Initial = NotYetPrepared
+  Finished
 };
 
 /// <summary>

@@ -198,7 +198,7 @@ public class ObstacleGroup : MyMonoBehaviour
 
 			// Nut groups are prepared lazily once their far edge comes within the (-10, 110)
 			// window, and prepared only once while still in the Initial state.
-			if ( (nutLocatorGroup.state == NutLocatorGroupState.Initial) && (nutLocatorPositionZ > finishedZThreshold) && (nutLocatorPositionZ < prepareZThreshold) ) {
+			if ( (nutLocatorGroup.state == NutLocatorGroupState.NotYetPrepared) && (nutLocatorPositionZ > finishedZThreshold) && (nutLocatorPositionZ < prepareZThreshold) ) {
 				nutLocatorGroup.PrepareForUse ();
 			}
 			
