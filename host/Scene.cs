@@ -17,13 +17,16 @@ public static partial class Scene
 {
 	/// <summary>The config texts (data/ of the repository), copied beside the program.</summary>
 	public static string dataFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "data");
-	/// <summary>The layout files, read in this order: the managers, the UI, the run's world.</summary>
-	public static string[] layoutFiles = { "scene.txt", "ui.txt", "run.txt" };
+	/// <summary>The first level's layout: the managers, loaded at the start.</summary>
+	public static string[] layoutFiles = { "scene.txt" };
+	/// <summary>The game's level, which Main loads once Config is read: its name and its layout files (the UI, the run's world).</summary>
+	public static string gameLevel = "Game";
+	public static string[] gameLevelFiles = { "ui.txt", "run.txt" };
 
 	static readonly Assembly game = typeof(Data).Assembly;
 	static readonly Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
 
-	/// <summary>Resets the world and builds the scene; persistentDataPath keeps the save between two builds.</summary>
+	/// <summary>Resets the world and builds the first level; persistentDataPath keeps the save between two builds.</summary>
 	public static void Build(string persistentDataPath = null)
 	{
 		StandIn.Reset();
@@ -43,8 +46,17 @@ public static partial class Scene
 					f.SetValue(null, d.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o) || o != null).Aggregate((Delegate)null, Delegate.Combine));
 		objects.Clear();
 		Store.ListShopProducts();
+		StandIn.RegisterLevel("Start", () => Load(layoutFiles));
+		StandIn.RegisterLevel(gameLevel, () => Load(gameLevelFiles, () => { UiPlaceholders(); RunPlaceholders(); }));
+		Load(layoutFiles);
+	}
+
+	/// <summary>Makes the objects of the layout files, wires them, gives them their art and activates them (Awake and OnEnable run).</summary>
+	static void Load(string[] files, Action art = null)
+	{
+		var before = new HashSet<GameObject>(objects.Values);
 		var created = new List<Component>();
-		foreach (string raw in layoutFiles.SelectMany(f => File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, f))))
+		foreach (string raw in files.SelectMany(f => File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, f))))
 		{
 			string line = raw.Trim();
 			if (line.Length == 0 || line.StartsWith("#"))
@@ -69,18 +81,18 @@ public static partial class Scene
 			created.AddRange(added);
 		}
 		DataAsset dataAsset = LoadDataAsset();
-		foreach (Data data in Find<Data>())
+		foreach (Data data in created.OfType<Data>())
 			data.dataAsset = dataAsset;
-		foreach (DataDownload download in Find<DataDownload>())
+		foreach (DataDownload download in created.OfType<DataDownload>())
 			download.dataAsset = dataAsset;
-		foreach (AudioClips clips in Find<AudioClips>())
+		foreach (AudioClips clips in created.OfType<AudioClips>())
 			clips.mappings = Enum.GetValues(typeof(AudioClipId)).Cast<AudioClipId>().Select(id => new AudioClips.ClipMapping
 			{ id = id, audioClips = new[] { AudioClip.Create(id.ToString(), 0, 1, 44100, false) } }).ToArray();
 		for (int i = 0; i < created.Count; i++)
 			Wire(created[i], created);
-		UiPlaceholders();
-		RunPlaceholders();
-		foreach (GameObject root in objects.Values.Where(o => o.transform.parent == null).ToList())
+		if (art != null)
+			art();
+		foreach (GameObject root in objects.Values.Where(o => o.transform.parent == null && !before.Contains(o)).ToList())
 			root.SetActive(true);
 	}
 
@@ -93,7 +105,7 @@ public static partial class Scene
 	static GameObject Object(string path)
 	{
 		GameObject go;
-		if (objects.TryGetValue(path, out go))
+		if (objects.TryGetValue(path, out go) && go != null)
 			return go;
 		int slash = path.LastIndexOf('/');
 		go = new GameObject(path.Substring(slash + 1));

@@ -3,14 +3,18 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The scene's start: begins the data download when the scene has a DataDownload (Config waits for
-/// it), waits for Config, loads the save (those waiting on the load, like Missions, read Config),
-/// moves the game from Startup to Idle, then sets isStartDone and raises onStartDone.
+/// The start level's start: begins the data download when the level has a DataDownload (Config waits
+/// for it), waits for Config, loads the game's level (its screens read Config in Start), loads the
+/// save (those waiting on the load, like Missions, read Config), moves the game from Startup to
+/// Idle, then sets isStartDone and raises onStartDone.
 /// </summary>
 public class Main : MonoBehaviour
 {
 	public static bool isStartDone;
 	public static Action onStartDone;
+
+	/// <summary>The game's level: the UI and the run's world.</summary>
+	public string gameLevel = "Game";
 
 	void Awake()
 	{
@@ -25,6 +29,9 @@ public class Main : MonoBehaviour
 		}
 
 		yield return StartCoroutine(Config.instance.WaitUntilInitialised());
+
+		Toolbox.SceneLoad.BeginAsyncLoad(gameLevel);
+		yield return StartCoroutine(Toolbox.SceneLoad.WaitForLoadToFinish());
 
 		PersistentData.instance.Load();
 

@@ -31,7 +31,7 @@ namespace UnityEngine
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 		public static bool runInBackground { get; set; }
 		public static bool isLoadingLevel { get { return false; } }
-		public static int levelCount { get { return 1; } }
+		public static int levelCount { get { return Math.Max(1, StandIn.levels.Count); } }
 		public static int loadedLevel { get; private set; }
 		public static string loadedLevelName { get; private set; } = "";
 
@@ -40,11 +40,23 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string filename) { }
 		public static void RegisterLogCallback(LogCallback handler) { s_logCallback = handler; }
 
-		// Level loads are only recorded ("LoadLevel 2", "LoadLevelAdditiveAsync Game" ...): there are no scenes.
+		// Level loads are recorded ("LoadLevel 2", "LoadLevelAdditiveAsync Game" ...) and build the layout the host registered
+		// for that level (StandIn.RegisterLevel) at once; a load that isn't additive first destroys the objects that
+		// DontDestroyOnLoad didn't keep. A level with no layout is only recorded.
 		static void Record(string call, object level)
 		{
 			StandIn.loadedLevelRequests.Add(call + " " + level);
-			if (level is int i) loadedLevel = i; else loadedLevelName = (string)level;
+			int index = level is int i ? i : StandIn.levels.FindIndex(l => l.Key == (string)level);
+			if (level is int) loadedLevel = index; else loadedLevelName = (string)level;
+			if (index < 0 || index >= StandIn.levels.Count)
+				return;
+			if (!call.Contains("Additive"))
+				foreach (var root in StandIn.RootGameObjects)
+					if (!root.m_keptOnLoad)
+						Object.DestroyImmediate(root);
+			loadedLevel = index;
+			loadedLevelName = StandIn.levels[index].Key;
+			StandIn.levels[index].Value();
 		}
 		public static void LoadLevel(int index) { Record("LoadLevel", index); }
 		public static void LoadLevel(string name) { Record("LoadLevel", name); }

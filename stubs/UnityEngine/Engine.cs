@@ -254,6 +254,7 @@ namespace UnityEngine
 			s_inFrame = true;
 			try
 			{
+				WWW.WaitWhilePending(seconds);
 				Time.Advance(seconds);
 				Input.BeginFrame();
 				RunPendingStarts();

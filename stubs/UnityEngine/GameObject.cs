@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal Transform m_transform;
 		internal bool m_activeSelf = true;
 		internal bool m_isAsset;   // registered as a resource (prefab): outside the scene
+		internal bool m_keptOnLoad; // DontDestroyOnLoad: a level load that is not additive keeps it
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, typeof(Transform), true) { }

@@ -45,7 +45,11 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
 		public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
-		public static void DontDestroyOnLoad(Object target) { }
+		public static void DontDestroyOnLoad(Object target)
+		{
+			var go = target as GameObject ?? (target is Component c ? c.gameObject : null);
+			if (go != null) go.transform.root.m_gameObject.m_keptOnLoad = true;
+		}
 
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation); }

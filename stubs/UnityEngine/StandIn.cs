@@ -14,6 +14,10 @@ namespace UnityEngine
 		public static readonly List<string> openedUrls = new List<string>();
 		/// <summary>Every Application.LoadLevel* call, as "MethodName level" (e.g. "LoadLevelAdditiveAsync Game").</summary>
 		public static readonly List<string> loadedLevelRequests = new List<string>();
+		/// <summary>The levels' layouts in build order (index 0 first): what Application.LoadLevel* builds for each name.</summary>
+		public static readonly List<KeyValuePair<string, Action>> levels = new List<KeyValuePair<string, Action>>();
+		/// <summary>Application.LoadLevel*(name) (or the level's index) runs build, which makes the level's objects.</summary>
+		public static void RegisterLevel(string name, Action build) { levels.Add(new KeyValuePair<string, Action>(name, build)); }
 		/// <summary>Exceptions thrown by scripts (messages, coroutines, SendMessage) that the engine caught and logged.</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
 		/// <summary>When true, such exceptions are rethrown out of the engine call (e.g. out of Frame) after being recorded.</summary>
@@ -36,6 +40,7 @@ namespace UnityEngine
 			quitRequested = false;
 			openedUrls.Clear();
 			loadedLevelRequests.Clear();
+			levels.Clear();
 			exceptions.Clear();
 		}
 

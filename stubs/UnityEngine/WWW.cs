@@ -19,10 +19,22 @@ namespace UnityEngine
 		string m_error;
 		readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
 
+		static int s_pending;
+
 		public WWW(string url)
 		{
 			this.url = url;
+			Interlocked.Increment(ref s_pending);
 			Task.Run(() => Fetch(url));
+		}
+
+		// While a request is on its way, a frame lasts its length in real time too (as on a device), so an
+		// answer comes in the frames a device would see it in, not after a timeout counted in frames alone.
+		internal static void WaitWhilePending(float seconds)
+		{
+			var end = DateTime.UtcNow.AddSeconds(seconds);
+			while (Volatile.Read(ref s_pending) > 0 && DateTime.UtcNow < end)
+				Thread.Sleep(1);
 		}
 
 		public string url { get; private set; }
@@ -65,7 +77,7 @@ namespace UnityEngine
 			}
 			catch (OperationCanceledException) { m_error = "Aborted"; }
 			catch (Exception e) { m_error = e.Message; }
-			finally { m_done = true; }
+			finally { m_done = true; Interlocked.Decrement(ref s_pending); }
 		}
 	}
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Xml.Linq;
 using UnityEngine;
@@ -28,8 +27,7 @@ public class StartupTests
 		PersistentData.onLoad += onLoad;
 		StandIn.throwExceptions = false;
 		Scene.Build(folder);
-		// Real time passes too (a download's answer comes from another thread).
-		bool started = StandIn.RunUntil(() => { Thread.Sleep(10); return Main.isStartDone; }, 300);
+		bool started = StandIn.RunUntil(() => Main.isStartDone, 300);
 		PersistentData.onLoad -= onLoad;
 		Assert.True(started, string.Join("\n", StandIn.exceptions));
 		return result;
@@ -157,13 +155,12 @@ public class StartupTests
 		};
 		var wad = Toolbox.TextWad.CreateWad(texts);
 
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		// The loopback server answers on the bucket URL that the scene's DataDownload is set to.
+		string bucket = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "scene.txt")).First(l => l.StartsWith("DataDownload "))
+			.Split(' ').First(w => w.StartsWith("liveBucketUrl=")).Substring("liveBucketUrl=".Length);
 		var requests = new List<string>();
 		var server = new HttpListener();
-		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		server.Prefixes.Add(bucket + "/");
 		server.Start();
 		new Thread(() => {
 			while (server.IsListening) {
@@ -176,12 +173,6 @@ public class StartupTests
 			}
 		}) { IsBackground = true }.Start();
 
-		string layout = Path.Combine(Launch.NewFolder(), "download.txt");
-		File.WriteAllText(layout, string.Format("DataDownload DataDownload testBucketUrl=http://127.0.0.1:{0} liveBucketUrl=http://127.0.0.1:{0}\n", port));
-		// No UI: screens that read Config in Start (GarageTab) come after the download in the game
-		// (DataDownload outlives its scene: it is loaded before them), not beside it.
-		string[] files = Scene.layoutFiles;
-		Scene.layoutFiles = new[] { layout, "scene.txt", "run.txt" };
 		try {
 			string folder = Launch.NewFolder();
 			Boot(folder);
@@ -205,7 +196,6 @@ public class StartupTests
 			Assert.Equal(texts["strings"], Data.instance.GetText("strings"));
 			Assert.Empty(StandIn.exceptions);
 		} finally {
-			Scene.layoutFiles = files;
 			server.Stop();
 		}
 	}
