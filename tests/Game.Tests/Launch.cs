@@ -6,21 +6,30 @@ using Xunit;
 /// <summary>What the tests share: a fresh save folder, and a launch of the scene through the host's code.</summary>
 static class Launch
 {
+	/// <summary>The save folders of this test run, deleted when the run ends.</summary>
+	static readonly string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+	static Launch()
+	{
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => { try { Directory.Delete(root, true); } catch (IOException) { } };
+	}
+
 	/// <summary>A new empty folder for Application.persistentDataPath, so each test starts with no save.</summary>
 	public static string NewFolder()
 	{
-		string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		string path = Path.Combine(root, Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(path);
 		return path;
 	}
 
-	/// <summary>Builds the scene on the save in folder (a fresh one if none) and runs it to the end of the start.</summary>
+	/// <summary>Builds the scene on the save in folder (a fresh one if none) and runs it to the end of the start, which raises no exception.</summary>
 	public static string Start(string folder = null)
 	{
 		folder = folder ?? NewFolder();
 		StandIn.throwExceptions = false;
 		Scene.Build(folder);
 		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600), string.Join("\n", StandIn.exceptions));
+		Assert.Empty(StandIn.exceptions);
 		return folder;
 	}
 }
