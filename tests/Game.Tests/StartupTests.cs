@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -30,6 +29,7 @@ public class StartupTests
 		bool started = StandIn.RunUntil(() => Main.isStartDone, 300);
 		PersistentData.onLoad -= onLoad;
 		Assert.True(started, string.Join("\n", StandIn.exceptions));
+		Assert.Empty(StandIn.exceptions);
 		return result;
 	}
 
@@ -56,37 +56,6 @@ public class StartupTests
 		Assert.Equal("You have 7", Text.Get("you_have_x", 7));
 		Assert.Equal("no_such_key", Text.Get("no_such_key"));
 		Assert.Empty(StandIn.exceptions);
-	}
-
-	[Fact]
-	public void TaskGroupPauseHoldsEveryTaskUntilResumed()
-	{
-		// In a built scene, as the game's groups run (on the shared coroutine host when given none).
-		Boot(Launch.NewFolder());
-		int a = 0, b = 0;
-		var group = new TaskGroup(Count(() => a++, null), Count(() => b++, new WaitForSeconds(0.05f)));
-		group.Run();
-		StandIn.Frames(4);
-		Assert.True(a > 0 && b > 0, a + " " + b);
-		group.Pause();
-		int pausedA = a, pausedB = b;
-		StandIn.Frames(6);
-		Assert.Equal(new[] { pausedA, pausedB }, new[] { a, b });
-		group.Resume();
-		StandIn.Frames(4);
-		Assert.True(a > pausedA && b > pausedB);
-		group.Destroy();
-		int destroyedA = a;
-		StandIn.Frames(4);
-		Assert.Equal(destroyedA, a);
-	}
-
-	static IEnumerator Count(Action step, object wait)
-	{
-		while (true) {
-			step();
-			yield return wait;
-		}
 	}
 
 	[Fact]

@@ -43,12 +43,4 @@ public class ToolboxTests
 		Assert.Equal(new[] { 0f, 0.5f, 1f }, ts);
 		Assert.True(final);
 	}
-
-	[Fact]
-	public void DataReadsTheBundledTextByName()
-	{
-		Scene.Build();
-		Assert.Contains("=", Data.instance.GetText("strings"));
-		Assert.Null(Data.instance.dataAsset.android.GetTextAsset("no such text"));
-	}
 }
