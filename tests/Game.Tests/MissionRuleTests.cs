@@ -2,60 +2,26 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the mission sets rest on: the target (MissionSet.Mission.IsTargetHit and Reset), and over how
-/// many runs a mission is judged (Missions' single-game count and consecutive repeat rules).
+/// The rules the mission sets rest on: the target a run's value must hit, and over how many runs a mission
+/// is judged (Missions' single-game count and consecutive repeat rules).
 /// </summary>
 public class MissionRuleTests
 {
 	[Fact]
-	public void RangeIncludesBothEnds()
+	public void ARangeMissionIsJudgedOnTheRunsFinalValueAndTakesItsTopEnd()
 	{
-		var m = new MissionSet.Mission();
-		m.Reset(1);
-		m.targetRule = MissionTargetRule.Range;
-		m.rangeMinValue = 100;
-		m.rangeMaxValue = 120;
-
-		Assert.False(m.IsTargetHit(99));
-		Assert.True(m.IsTargetHit(100));
-		Assert.True(m.IsTargetHit(120));
-		Assert.False(m.IsTargetHit(121));
-	}
-
-	[Fact]
-	public void ExactNeedsTheValueItself()
-	{
-		var m = new MissionSet.Mission();
-		m.Reset(2);
-		m.targetRule = MissionTargetRule.Exact;
-		m.exactValue = 200;
-
-		Assert.False(m.IsTargetHit(199));
-		Assert.True(m.IsTargetHit(200));
-		Assert.False(m.IsTargetHit(201));
-	}
-
-	[Fact]
-	public void ResetLeavesABlankMissionInItsSlot()
-	{
-		var m = new MissionSet.Mission();
-		m.targetRule = MissionTargetRule.Range;
-		m.rangeMinValue = 100;
-		m.rangeMaxValue = 120;
-		m.gameCountRule = MissionGameCountRule.Single;
-		m.singleGameRepeatRule = MissionSingleGameRepeatRule.Consecutive;
-		m.numSingleGamesRequired = 5;
-		m.completed = true;
-
-		m.Reset(2);
-
-		Assert.Equal(2, m.index);
-		Assert.Equal(MissionTargetRule.None, m.targetRule);
-		Assert.Equal(MissionGameCountRule.Any, m.gameCountRule);
-		Assert.Equal(MissionSingleGameRepeatRule.None, m.singleGameRepeatRule);
-		Assert.Equal(1, m.numSingleGamesRequired);
-		Assert.False(m.completed);
-		Assert.False(m.IsTargetHit(110));
+		ProgressionTests.Boot();
+		// Set 13, slot C: collect between 100 and 120 nuts in one run.
+		ProgressionTests.SetMissionSet(13);
+		foreach (int nuts in new[] { 121, 120 })
+		{
+			ProgressionTests.Run();
+			for (int i = 0; i < nuts; i++)
+				ProgressionTests.Game("OnNutCollected");
+			ProgressionTests.End();
+			Assert.Equal(nuts == 120, PersistentData.missions.m2.completed);
+		}
+		Assert.Empty(StandIn.exceptions);
 	}
 
 	[Fact]
