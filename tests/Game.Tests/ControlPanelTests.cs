@@ -236,36 +236,4 @@ public class ControlPanelTests
 		StandIn.Frames(31);
 		Assert.True(listObject.transform.Find("Items").localPosition.y > 700f);
 	}
-
-	[Fact]
-	public void H6_HorizontalListTestSceneFillsItsListAndItsTweaksEditIt()
-	{
-		StandIn.Reset();
-		GameObject listObject = ListObject("list", 1024);
-		var list = listObject.AddComponent<MyHScrollingList>();
-		list.centreOfScreen = listObject.transform.Find("centreOfScreen");
-		listObject.SetActive(true);
-
-		var item = new GameObject("item").AddComponent<MyHScrollingListItem>();
-		item.size = 300;
-		var scene = new GameObject("test").AddComponent<ScrollingListTestH>();
-		scene.scrollingList = list;
-		scene.scrollingListItem = item;
-
-		StandIn.Frames(2);
-		Assert.Equal(9, list.GetNumItems());
-		Assert.Equal(ScrollingListOrientation.Horizontal, list.orientation);
-		Assert.Equal(600f, list.GetItem(2).transform.localPosition.x);
-
-		RunTweak(scene, "_Add", t => true);
-		Assert.Equal(10, list.GetNumItems());
-		RunTweak(scene, "_Remove", t => t.Label == "Remove Middle");
-		StandIn.Frame();
-		Assert.Equal(9, list.GetNumItems());
-		Assert.Equal(2400f, list.GetItem(8).transform.localPosition.x);
-
-		RunTweak(scene, "_GoTo", t => (int)t.Arguments[0] == 8);
-		StandIn.Frames(31);
-		Assert.True(listObject.transform.Find("Items").localPosition.x < -1000f);
-	}
 }

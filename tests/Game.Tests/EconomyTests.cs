@@ -22,7 +22,6 @@ public class EconomyTests
 		Launch.Start();
 		StandIn.Frames(5);
 		Assert.Equal(ShopIAPCacheState.ProductsAvailable, ShopIAP.instance.cacheState);
-		StandIn.exceptions.Clear();
 	}
 
 	static void Tap(string path)
