@@ -1,6 +1,8 @@
 // The start: builds the scene, runs the frame loop and answers typed commands (see README).
 using System;
 using System.Linq;
+using System.Reflection;
+using Common.Support;
 using UnityEngine;
 
 public static class Program
@@ -77,6 +79,20 @@ public static class Program
 			// The text the player will type into the next native text prompt (none: the prompt is cancelled).
 			EtceteraAndroid.nextPromptText = arg;
 			return "";
+		case "review":
+			// How the next native review prompt is answered: `review store` opens the store, else it is closed.
+			EtceteraAndroid.nextReviewOpensMarket = arg == "store";
+			return "";
+		case "call":
+			string[] target = arg.Split(' ', 2);
+			GameObject on = Scene.Path(target[0]);
+			if (on == null)
+				return "no object " + target[0];
+			string note;
+			if (!Call(on, target.Length > 1 ? target[1] : "", out note))
+				return note;
+			StandIn.Frames(30);
+			return note + Screen();
 		case "show":
 			return Screen();
 		case "hit":
@@ -94,6 +110,65 @@ public static class Program
 		}
 	}
 
+	/// <summary>
+	/// Runs on go's components what the editor's inspector or tweaker would for a label: the method of that
+	/// ContextMenu entry, or a Tweak method named by its Label or by its name and the Tweak's arguments
+	/// ("_Show Limo"); a Tweak with no arguments on a method that takes some is given the words after the name.
+	/// False for an unknown label, with the labels there are as the note; else the note tells of a Tweak run
+	/// though its IsEnabled says no, or of an exception.
+	/// </summary>
+	static bool Call(GameObject go, string label, out string note)
+	{
+		const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		var labels = new System.Collections.Generic.List<string>();
+		foreach (Component c in go.GetComponents<Component>())
+			foreach (MethodInfo m in c.GetType().GetMethods(any))
+			{
+				object[] args = null;
+				note = "";
+				bool found = false;
+				foreach (ContextMenu menu in m.GetCustomAttributes<ContextMenu>())
+				{
+					labels.Add(menu.menuItem);
+					found |= menu.menuItem == label;
+				}
+				ParameterInfo[] ps = m.GetParameters();
+				foreach (Tweak tweak in m.GetCustomAttributes<Tweak>())
+				{
+					bool typed = !tweak.hasArguments && ps.Length > 0;
+					string name = m.Name + (tweak.hasArguments ? " " + string.Join(" ", tweak.Arguments) : "");
+					labels.Add(tweak.hasLabel ? tweak.Label : typed ? name + " " + string.Join(" ", ps.Select(p => p.Name)) : name);
+					if (found)
+						continue;
+					if (typed && label.StartsWith(name + " "))
+					{
+						string[] words = label.Substring(name.Length + 1).Split(' ');
+						args = ps.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i]) : Convert.ChangeType(words[i], p.ParameterType)).ToArray();
+					}
+					else if (!typed && (label == tweak.Label || label == name))
+						args = tweak.hasArguments ? tweak.Arguments : null;
+					else
+						continue;
+					found = true;
+					if (tweak.hasIsEnabled && !(bool)c.GetType().GetMethod(tweak.IsEnabled, any).Invoke(c, args))
+						note = "(run though " + tweak.IsEnabled + " says no)\n";
+				}
+				if (!found)
+					continue;
+				try
+				{
+					m.Invoke(c, args);
+				}
+				catch (TargetInvocationException e)
+				{
+					note += "exception: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n";
+				}
+				return true;
+			}
+		note = "no ContextMenu entry or Tweak \"" + label + "\" on " + Scene.Name(go) + "; there are: " + string.Join(", ", labels.Distinct());
+		return false;
+	}
+
 	static string Tap(Vector2 point)
 	{
 		StandIn.TouchDown(point);
@@ -108,6 +183,11 @@ public static class Program
 		// A native alert shown since the last look (the Etcetera stand-in records it).
 		string alert = EtceteraAndroid.lastAlertTitle == null ? "" : "\nalert: " + EtceteraAndroid.lastAlertTitle + ": " + EtceteraAndroid.lastAlertMessage;
 		EtceteraAndroid.lastAlertTitle = null;
-		return Scene.Describe() + alert;
+		// The review prompt and the web view opened since, likewise.
+		string review = EtceteraAndroid.lastReviewTitle == null ? "" : "\nreview prompt: " + EtceteraAndroid.lastReviewTitle + ": " + EtceteraAndroid.lastReviewMessage;
+		EtceteraAndroid.lastReviewTitle = null;
+		string web = EtceteraAndroid.lastWebViewUrl == null ? "" : "\nweb view: " + EtceteraAndroid.lastWebViewUrl;
+		EtceteraAndroid.lastWebViewUrl = null;
+		return Scene.Describe() + alert + review + web;
 	}
 }
