@@ -23,6 +23,7 @@ public static class AmazonIAP
 	public static void initiateItemDataRequest( string[] items )
 	{
 		lastRequestedSkus = items;
+		UnityEngine.Debug.Log( "AmazonIAP.initiateItemDataRequest " + string.Join( ", ", items ) );
 		List<string> unavailable = new List<string>();
 		List<AmazonItem> available = new List<AmazonItem>();
 		foreach( string sku in items )
@@ -62,6 +63,7 @@ public static class AmazonIAP
 			receipt = new AmazonReceipt { type = item.type, sku = sku, token = sku + "." + ( receipts.Count + 1 ) };
 			receipts.Add( receipt );
 		}
+		UnityEngine.Debug.Log( "AmazonIAP.initiatePurchaseRequest " + sku + " -> " + ( receipt != null ? "paid, " + receipt.token : error ) );
 		PluginAnswers.Later( () =>
 		{
 			if( receipt != null )

@@ -23,6 +23,7 @@ public static class ChartboostAndroid
 
 	public static void cacheInterstitial( string location )
 	{
+		UnityEngine.Debug.Log( "ChartboostAndroid.cacheInterstitial " + location );
 		PluginAnswers.Later( () =>
 		{
 			if( !_cachedInterstitials.Contains( location ) )
@@ -43,7 +44,8 @@ public static class ChartboostAndroid
 	public static void showInterstitial( string location )
 	{
 		lastShownLocation = location;
-		_cachedInterstitials.Remove( location );
+		bool cached = _cachedInterstitials.Remove( location );
+		UnityEngine.Debug.Log( "ChartboostAndroid.showInterstitial " + location + ( cached ? "" : " (not cached)" ) );
 		string reason = finishReason;
 		PluginAnswers.Later( () =>
 		{
@@ -54,6 +56,7 @@ public static class ChartboostAndroid
 
 	public static void cacheMoreApps( string location )
 	{
+		UnityEngine.Debug.Log( "ChartboostAndroid.cacheMoreApps " + location );
 		PluginAnswers.Later( () =>
 		{
 			if( ChartboostAndroidManager.didCacheMoreAppsEvent != null )
@@ -64,6 +67,7 @@ public static class ChartboostAndroid
 	public static void showMoreApps( string location )
 	{
 		lastShownLocation = location;
+		UnityEngine.Debug.Log( "ChartboostAndroid.showMoreApps " + location );
 		string reason = finishReason;
 		PluginAnswers.Later( () =>
 		{

@@ -31,6 +31,7 @@ public static class EtceteraAndroid
 	{
 		lastAlertTitle = title;
 		lastAlertMessage = message;
+		UnityEngine.Debug.Log( "EtceteraAndroid.showAlert " + title + ": " + message );
 		PluginAnswers.Later( () =>
 		{
 			if( EtceteraAndroidManager.alertButtonClickedEvent != null )
@@ -44,6 +45,7 @@ public static class EtceteraAndroid
 		lastPromptMessage = message;
 		string text = nextPromptText;
 		nextPromptText = null;
+		UnityEngine.Debug.Log( "EtceteraAndroid.showAlertPrompt " + title + ": " + message + " -> " + ( text == null ? "cancelled" : "\"" + text + "\"" ) );
 		PluginAnswers.Later( () =>
 		{
 			if( text == null )
@@ -61,12 +63,14 @@ public static class EtceteraAndroid
 	public static void showWebView( string url )
 	{
 		lastWebViewUrl = url;
+		UnityEngine.Debug.Log( "EtceteraAndroid.showWebView " + url );
 	}
 
 	public static void showProgressDialog( string title, string message )
 	{
 		progressDialogShowing = true;
 		progressDialogMessage = message;
+		UnityEngine.Debug.Log( "EtceteraAndroid.showProgressDialog " + title + ": " + message );
 	}
 
 	public static void hideProgressDialog()
@@ -80,6 +84,7 @@ public static class EtceteraAndroid
 		lastReviewMessage = message;
 		bool opensMarket = nextReviewOpensMarket;
 		nextReviewOpensMarket = false;
+		UnityEngine.Debug.Log( "EtceteraAndroid.askForReviewNow " + title + ": " + message + ( isAmazonAppStore ? " (Amazon)" : "" ) + " -> " + ( opensMarket ? "opens the store" : "closed" ) );
 		if( opensMarket )
 		{
 			PluginAnswers.Later( () =>

@@ -71,6 +71,7 @@ public static class FacebookAndroid
 	public static void reauthorizeWithPublishPermissions( string[] permissions, FacebookSessionDefaultAudience defaultAudience )
 	{
 		string error = loginError;
+		UnityEngine.Debug.Log( "FacebookAndroid.reauthorizeWithPublishPermissions " + string.Join( ", ", permissions ) + " " + defaultAudience );
 		PluginAnswers.Later( () =>
 		{
 			if( error == null && !_sessionOpen )
@@ -104,6 +105,7 @@ public static class FacebookAndroid
 	{
 		lastDialog = dialogType;
 		lastDialogParameters = options;
+		UnityEngine.Debug.Log( "FacebookAndroid.showDialog " + dialogType + ( options == null ? "" : " " + string.Join( ", ", options ) ) );
 		string error = postError;
 		string postId = userId + "_" + newId();
 		PluginAnswers.Later( () =>

@@ -25,16 +25,19 @@ public static class FlurryAndroid
 	public static void setUserID( string userId )
 	{
 		FlurryAndroid.userId = userId;
+		UnityEngine.Debug.Log( "FlurryAndroid.setUserID " + userId );
 	}
 
 	public static void setAge( int age )
 	{
 		FlurryAndroid.age = age;
+		UnityEngine.Debug.Log( "FlurryAndroid.setAge " + age );
 	}
 
 	public static void setGender( string gender )
 	{
 		FlurryAndroid.gender = gender;
+		UnityEngine.Debug.Log( "FlurryAndroid.setGender " + gender );
 	}
 
 	/// <summary>
@@ -43,12 +46,14 @@ public static class FlurryAndroid
 	public static void logEvent( string eventName, Dictionary<string, string> parameters, bool isTimed )
 	{
 		loggedEvents.Add( eventName );
+		UnityEngine.Debug.Log( "FlurryAndroid.logEvent " + eventName + ( parameters == null ? "" : " " + string.Join( ", ", parameters ) ) + ( isTimed ? " (timed)" : "" ) );
 		lastEventParameters = parameters == null ? null : new Dictionary<string, string>( parameters );
 	}
 
 	public static void fetchAdsForSpace( string adSpace, FlurryAdPlacement adSize )
 	{
 		string error = fetchError;
+		UnityEngine.Debug.Log( "FlurryAndroid.fetchAdsForSpace " + adSpace + " " + adSize );
 		PluginAnswers.Later( () =>
 		{
 			if( error != null )
@@ -76,6 +81,7 @@ public static class FlurryAndroid
 	public static void displayAd( string adSpace, FlurryAdPlacement adSize, long timeout )
 	{
 		bool available = _fetchedSpaces.Remove( adSpace );
+		UnityEngine.Debug.Log( "FlurryAndroid.displayAd " + adSpace + " " + adSize + ( available ? "" : " (no ad)" ) );
 		if( available )
 			lastShownSpace = adSpace;
 		PluginAnswers.Later( () =>

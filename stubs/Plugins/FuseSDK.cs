@@ -25,6 +25,7 @@ public class FuseSDK : MonoBehaviour
 	public static void PreloadAdForZoneID( string zoneId )
 	{
 		bool available = !noAds;
+		Debug.Log( "FuseSDK.PreloadAdForZoneID " + zoneId );
 		PluginAnswers.Later( () =>
 		{
 			if( available && !_loadedZones.Contains( zoneId ) )
@@ -44,7 +45,9 @@ public class FuseSDK : MonoBehaviour
 	/// </summary>
 	public static void ShowAdForZoneID( string zoneId, Dictionary<string, string> options )
 	{
-		if( !_loadedZones.Remove( zoneId ) )
+		bool available = _loadedZones.Remove( zoneId );
+		Debug.Log( "FuseSDK.ShowAdForZoneID " + zoneId + ( options == null ? "" : " " + string.Join( ", ", options ) ) + ( available ? "" : " (no ad)" ) );
+		if( !available )
 			return;
 		lastShownZone = zoneId;
 		PluginAnswers.Later( () =>

@@ -38,6 +38,7 @@ public static class GoogleIAB
 	public static void queryInventory( string[] skusToQuery )
 	{
 		lastQueriedSkus = skusToQuery;
+		UnityEngine.Debug.Log( "GoogleIAB.queryInventory " + string.Join( ", ", skusToQuery ) );
 		List<GoogleSkuInfo> available = new List<GoogleSkuInfo>();
 		List<GooglePurchase> owned = new List<GooglePurchase>();
 		foreach( string sku in skusToQuery )
@@ -75,6 +76,7 @@ public static class GoogleIAB
 			purchase = new GooglePurchase { productId = sku, orderId = "order." + sku + "." + ( purchases.Count + 1 ), purchaseToken = "token." + sku };
 			purchases.Add( purchase );
 		}
+		UnityEngine.Debug.Log( "GoogleIAB.purchaseProduct " + sku + " -> " + ( purchase != null ? "paid, " + purchase.orderId : error ) );
 		PluginAnswers.Later( () =>
 		{
 			if( purchase != null )
@@ -92,6 +94,7 @@ public static class GoogleIAB
 	public static void consumeProducts( string[] skus )
 	{
 		consumedProducts.AddRange( skus );
+		UnityEngine.Debug.Log( "GoogleIAB.consumeProducts " + string.Join( ", ", skus ) );
 		foreach( string sku in skus )
 			purchases.RemoveAll( p => p.productId == sku );
 	}

@@ -75,6 +75,7 @@ public static class PlayGameServices
 	{
 		lastLeaderboardShown = leaderboardId;
 		lastLeaderboardTimeScope = timeScope;
+		Debug.Log( "PlayGameServices.showLeaderboard " + leaderboardId + " " + timeScope );
 	}
 
 	/// <summary>
@@ -82,6 +83,7 @@ public static class PlayGameServices
 	/// </summary>
 	public static void unlockAchievement( string achievementId, bool showsCompletionNotification )
 	{
+		Debug.Log( "PlayGameServices.unlockAchievement " + achievementId + ( _signedIn ? "" : " (not signed in)" ) );
 		PluginAnswers.Later( () =>
 		{
 			if( !_signedIn )
@@ -104,6 +106,7 @@ public static class PlayGameServices
 	public static void loadProfileImageForUri( string uri )
 	{
 		_lastImage++;
+		Debug.Log( "PlayGameServices.loadProfileImageForUri " + uri );
 		string path = Path.Combine( Application.temporaryCachePath, "profile-image-" + _lastImage + ".png" );
 		PluginAnswers.Later( () =>
 		{

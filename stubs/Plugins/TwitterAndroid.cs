@@ -63,6 +63,7 @@ public static class TwitterAndroid
 	public static void postStatusUpdate( string status )
 	{
 		lastStatusUpdate = status;
+		UnityEngine.Debug.Log( "TwitterAndroid.postStatusUpdate " + status );
 		string error = _loggedIn ? postError : "not logged in";
 		_lastId++;
 		Dictionary<string, object> tweet = new Dictionary<string, object>

@@ -38,6 +38,7 @@ public static class Vungle
 	public static void playAdWithOptions( Dictionary<string, object> options )
 	{
 		lastPlayOptions = options;
+		UnityEngine.Debug.Log( "Vungle.playAdWithOptions" + ( options == null ? "" : " " + string.Join( ", ", options ) ) );
 		AdFinishedEventArgs args = new AdFinishedEventArgs { TimeWatched = videoWatched, TotalDuration = videoLength };
 		PluginAnswers.Later( () =>
 		{

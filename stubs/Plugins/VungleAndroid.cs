@@ -27,6 +27,7 @@ public static class VungleAndroid
 	{
 		lastPlayIncentivized = incentivized;
 		lastPlayUser = user;
+		UnityEngine.Debug.Log( "VungleAndroid.playAd " + ( incentivized ? "incentivized " : "" ) + user );
 		double watched = videoWatched;
 		double length = videoLength;
 		PluginAnswers.Later( () =>

@@ -43,6 +43,7 @@ namespace Prime31
 			lastPath = path;
 			lastVerb = httpMethod;
 			lastParameters = parameters;
+			UnityEngine.Debug.Log( "Facebook.graphRequest " + httpMethod + " " + path + ( parameters == null || parameters.Count == 0 ? "" : " " + string.Join( ", ", parameters ) ) );
 
 			string error = FacebookAndroid.isSessionValid() ? FacebookAndroid.postError : "no open session";
 			object result = error == null ? answer( path, httpMethod, parameters ) : null;
