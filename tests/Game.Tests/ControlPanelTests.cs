@@ -83,24 +83,11 @@ public class ControlPanelTests
 	}
 
 	[Fact]
-	public void H2_TweaksKeepTheirArgumentsAndGroupNames()
+	public void H2_CallRunsATweakWithItsArgumentsOnTheObjectAtAPath()
 	{
-		StandIn.Reset();
-		var tweaks = new GameObject("Tweaks").AddComponent<TweakTest>();
-
-		Assert.True(TweakEnabled(tweaks, "SetDirection", t => t.Label == "East"));
-		RunTweak(tweaks, "SetDirection", t => t.Label == "East");
-		Assert.Equal(TweakTest.Direction.East, tweaks.direction);
-		Assert.False(TweakEnabled(tweaks, "SetDirection", t => t.Label == "East"));
-
-		Tweak limo = typeof(InfoPopup).GetMethod("_Show", Any).GetCustomAttributes<Tweak>().First(t => t.hasArguments && (string)t.Arguments[0] == "Limo");
-		Assert.Equal(2, limo.Group);
-		var groups = typeof(HouseAds).GetMethod("_ShowAd", Any).GetCustomAttributes<Tweak>().Select(t => t.groupName).OrderBy(g => g);
-		Assert.Equal(new[] { "A", "B", "C", "D" }, groups);
-
-		// The Tweaker added in Awake removes itself.
-		StandIn.Frame();
-		Assert.True(tweaks.GetComponent<Tweaker>() == null);
+		Launch.Start();
+		string screen = Program.Command("call", "UI/collectionReward _Show Spannersx3");
+		Assert.Contains("text UI/collectionReward/rewardText: 3 spanners", screen);
 	}
 
 	[Fact]
