@@ -232,7 +232,7 @@ public static partial class Scene
 			if (text != null && text.visible && !string.IsNullOrEmpty(text.text))
 				sb.AppendLine("text " + Name(go) + ": " + text.text.Replace("\n", " "));
 			Button button = go.GetComponent<Button>();
-			if (button != null && button.enabled)
+			if (button != null && button.enabled && button.isVisible)
 				sb.AppendLine("button " + Name(go) + " (" + button.state + ")");
 		}
 		return sb.ToString().TrimEnd();
