@@ -301,6 +301,7 @@ public class PersistentData : MonoBehaviour, IControlPanelDrawer
       if (ControlPanelHelper.Button("Show", w, h))
       {
         string text = root.ToString();
+    Debug.Log(text);
         Alert.instance.Show("Persistent Data", text);
       }
     }
@@ -610,5 +611,6 @@ public class PersistentData : MonoBehaviour, IControlPanelDrawer
   private void _Dump()
   {
     string text = root.ToString();
+    Debug.Log(text);
   }
 }
