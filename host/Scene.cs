@@ -44,11 +44,31 @@ public static partial class Scene
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && f.GetValue(null) is Delegate d)
 					f.SetValue(null, d.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o) || o != null).Aggregate((Delegate)null, Delegate.Combine));
+				else if (type.Assembly == typeof(FuseSDK).Assembly && !f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+					ResetPluginField(f);
 		objects.Clear();
 		Store.ListShopProducts();
 		StandIn.RegisterLevel("Start", () => Load(layoutFiles));
 		StandIn.RegisterLevel(gameLevel, () => Load(gameLevelFiles, () => { UiPlaceholders(); RunPlaceholders(); }));
 		Load(layoutFiles);
+	}
+
+	/// <summary>The SDK stand-ins' values as the first launch found them.</summary>
+	static readonly Dictionary<FieldInfo, object> pluginStart = new Dictionary<FieldInfo, object>();
+
+	/// <summary>The SDK stand-ins start a launch as a new process does: their lists empty (sessions' permissions, caches,
+	/// what the game sent), their other values as the first launch found them (signed out, no answer set).</summary>
+	static void ResetPluginField(FieldInfo f)
+	{
+		object now = f.GetValue(null), start;
+		if (now is System.Collections.IList list)
+			list.Clear();
+		else if (now is System.Collections.IDictionary dictionary)
+			dictionary.Clear();
+		else if (!pluginStart.TryGetValue(f, out start))
+			pluginStart[f] = now;
+		else if (!f.IsInitOnly)
+			f.SetValue(null, start);
 	}
 
 	/// <summary>Makes the objects of the layout files, wires them, gives them their art and activates them (Awake and OnEnable run).</summary>

@@ -15,11 +15,7 @@ public class EconomyTests
 	/// <summary>A fresh start; owned: the store products the player's account has bought before.</summary>
 	static void Boot(params string[] owned)
 	{
-		GoogleIAB.purchasesSucceed = false;
-		GoogleIAB.consumedProducts.Clear();
-		GoogleIAB.purchases = owned.Select(sku => new GooglePurchase { productId = sku, orderId = "order." + sku, purchaseToken = "token." + sku }).ToList();
-		EtceteraAndroid.nextPromptText = null;
-		Launch.Start();
+		Launch.Start(null, () => GoogleIAB.purchases.AddRange(owned.Select(sku => new GooglePurchase { productId = sku, orderId = "order." + sku, purchaseToken = "token." + sku })));
 		StandIn.Frames(5);
 		Assert.Equal(ShopIAPCacheState.ProductsAvailable, ShopIAP.instance.cacheState);
 	}

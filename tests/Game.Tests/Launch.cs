@@ -22,12 +22,15 @@ static class Launch
 		return path;
 	}
 
-	/// <summary>Builds the scene on the save in folder (a fresh one if none) and runs it to the end of the start, which raises no exception.</summary>
-	public static string Start(string folder = null)
+	/// <summary>Builds the scene on the save in folder (a fresh one if none) and runs it to the end of the start, which
+	/// raises no exception; before runs once the start level's objects woke, before their Start.</summary>
+	public static string Start(string folder = null, Action before = null)
 	{
 		folder = folder ?? NewFolder();
 		StandIn.throwExceptions = false;
 		Scene.Build(folder);
+		if (before != null)
+			before();
 		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600), string.Join("\n", StandIn.exceptions));
 		Assert.Empty(StandIn.exceptions);
 		return folder;

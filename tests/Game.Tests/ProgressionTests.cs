@@ -17,9 +17,6 @@ public class ProgressionTests
 	/// <summary>Builds the scene on a fresh save and runs it to Idle.</summary>
 	internal static void Boot()
 	{
-		// The Facebook stand-in keeps its session and scores for the process: start signed out, with none.
-		FacebookAndroid.logout();
-		FacebookScores().Clear();
 		Launch.Start();
 		StandIn.Frames(5);
 	}
@@ -33,11 +30,6 @@ public class ProgressionTests
 	internal static void SetMissionSet(int number)
 	{
 		typeof(Missions).GetMethod("DevChangeMissionSetNumber", Any).Invoke(Missions.instance, new object[] { number });
-	}
-
-	static System.Collections.IDictionary FacebookScores()
-	{
-		return (System.Collections.IDictionary)typeof(Prime31.Facebook).GetField("_scores", Any).GetValue(null);
 	}
 
 	internal static void Run()
@@ -243,7 +235,7 @@ public class ProgressionTests
 	{
 		Boot();
 		// Two friends' scores kept by Facebook for the game.
-		var scores = FacebookScores();
+		var scores = Prime31.Facebook.scores;
 		foreach (var f in new[] { ("f1", "Ann", 500), ("f2", "Bob", 80) })
 			scores[f.Item1] = new System.Collections.Generic.Dictionary<string, object> { { "user", new System.Collections.Generic.Dictionary<string, object> { { "id", f.Item1 }, { "name", f.Item2 } } }, { "score", f.Item3 } };
 		FacebookLogin.instance.Login(r => { });

@@ -31,7 +31,8 @@ namespace Prime31
 		public static HTTPVerb lastVerb;
 		public static Dictionary<string, object> lastParameters;
 
-		private static readonly Dictionary<string, object> _scores = new Dictionary<string, object>();
+		/// <summary>The scores the game keeps on Facebook, by user id: the player's and their friends' (set by tests).</summary>
+		public static readonly Dictionary<string, object> scores = new Dictionary<string, object>();
 
 		public void graphRequest( string path, HTTPVerb httpMethod, Action<string, object> completionHandler )
 		{
@@ -129,7 +130,7 @@ namespace Prime31
 				}
 				else if( edge == "scores" )
 				{
-					result[ "data" ] = new List<object>( _scores.Values );
+					result[ "data" ] = new List<object>( scores.Values );
 				}
 				else
 				{
@@ -142,7 +143,7 @@ namespace Prime31
 				{
 					object score;
 					parameters.TryGetValue( "score", out score );
-					_scores[ FacebookAndroid.userId ] = new Dictionary<string, object> { { "user", user() }, { "score", score } };
+					scores[ FacebookAndroid.userId ] = new Dictionary<string, object> { { "user", user() }, { "score", score } };
 					result[ "success" ] = true;
 				}
 				else if( edge == "photos" )
@@ -160,7 +161,7 @@ namespace Prime31
 				if( edge == "permissions" && node == FacebookAndroid.userId )
 					FacebookAndroid.revoke( parts.Length > 2 ? parts[ 2 ] : null );
 				else if( edge == "scores" )
-					_scores.Remove( FacebookAndroid.userId );
+					scores.Remove( FacebookAndroid.userId );
 				result[ "success" ] = true;
 				break;
 
