@@ -40,6 +40,8 @@ public static class Program
 			GameObject go = Scene.Path(arg);
 			if (go == null)
 				return "no object " + arg;
+			if (!Scene.OnView(go))
+				return "not on view: " + arg;
 			return Tap(Scene.ScreenPoint(go));
 		case "tapat":
 			float[] xy = arg.Split(' ').Select(float.Parse).ToArray();

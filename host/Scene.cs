@@ -194,10 +194,17 @@ public static partial class Scene
 		return StandIn.AllGameObjects.FirstOrDefault(o => Name(o) == path);
 	}
 
-	/// <summary>An object's path of names from its root.</summary>
+	/// <summary>An object's path of names from its root; the second of two children of one name is "name#2", and so on.</summary>
 	public static string Name(GameObject go)
 	{
-		return go.transform.parent == null ? go.name : Name(go.transform.parent.gameObject) + "/" + go.name;
+		Transform parent = go.transform.parent;
+		if (parent == null)
+			return go.name;
+		int twins = 0;
+		for (int i = 0; i < parent.childCount && parent.GetChild(i) != go.transform; i++)
+			if (parent.GetChild(i).name == go.name)
+				twins++;
+		return Name(parent.gameObject) + "/" + go.name + (twins > 0 ? "#" + (twins + 1) : "");
 	}
 
 	/// <summary>Where on the screen an object is seen, through the camera its touch box uses.</summary>
@@ -215,6 +222,14 @@ public static partial class Scene
 		return p.x >= 0 && p.y >= 0 && p.x <= UnityEngine.Screen.width && p.y <= UnityEngine.Screen.height;
 	}
 
+	/// <summary>Whether an object is on view: active, on the screen, and a text or button on it not hidden.</summary>
+	public static bool OnView(GameObject go)
+	{
+		SpriteMeshGlyphExt text = go.GetComponent<SpriteMeshGlyphExt>();
+		Button button = go.GetComponent<Button>();
+		return go.activeInHierarchy && OnScreen(go) && (text == null || text.visible) && (button == null || (button.enabled && button.isVisible));
+	}
+
 	/// <summary>What the screen shows: the game state, the screen and tab, and the texts and buttons on view.</summary>
 	public static string Describe()
 	{
@@ -226,13 +241,13 @@ public static partial class Scene
 			UITab tab = ui.currentScreen.tabGroup != null ? ui.currentScreen.tabGroup.currentTab : null;
 			sb.AppendLine("screen: " + ui.currentScreen.name + (tab != null ? "  tab: " + tab.name : ""));
 		}
-		foreach (GameObject go in StandIn.AllGameObjects.Where(o => o.activeInHierarchy && OnScreen(o)))
+		foreach (GameObject go in StandIn.AllGameObjects.Where(OnView))
 		{
 			SpriteMeshGlyphExt text = go.GetComponent<SpriteMeshGlyphExt>();
-			if (text != null && text.visible && !string.IsNullOrEmpty(text.text))
+			if (text != null && !string.IsNullOrEmpty(text.text))
 				sb.AppendLine("text " + Name(go) + ": " + text.text.Replace("\n", " "));
 			Button button = go.GetComponent<Button>();
-			if (button != null && button.enabled)
+			if (button != null)
 				sb.AppendLine("button " + Name(go) + " (" + button.state + ")");
 		}
 		return sb.ToString().TrimEnd();
