@@ -110,11 +110,18 @@ public static partial class Scene
 		return objects.Values.SelectMany(o => o.GetComponents<T>());
 	}
 
-	static void SetValue(Component c, string name, string value)
+	/// <summary>Sets a plain field; a dotted name (android.appId) sets a field of a settings block.</summary>
+	static void SetValue(object c, string name, string value)
 	{
-		var f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		string[] path = name.Split('.', 2);
+		var f = c.GetType().GetField(path[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		if (f == null)
 			return;
+		if (path.Length > 1)
+		{
+			SetValue(f.GetValue(c), path[1], value);
+			return;
+		}
 		Type t = f.FieldType;
 		f.SetValue(c, t.IsEnum ? Enum.Parse(t, value) : t == typeof(string) ? value : Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture));
 	}
