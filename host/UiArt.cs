@@ -31,19 +31,73 @@ public static partial class Scene
 		{ "UI/homeScreen/tabs/homeTab/tapToPlayRoot", new Vector2(0, -400) },
 		{ "UI/homeScreen/tabs/homeTab/touchBox1", new Vector2(0, -400) },
 		{ "UI/homeScreen/tabs/homeTab/touchBox2", new Vector2(0, -400) },
+		// The garage: its list of cars or drivers on the left, the previewed item on the right, its buttons below.
+		{ "UI/meScreen/tabs/garageTab/list", new Vector2(-600, 0) },
+		{ "UI/meScreen/tabs/garageTab/cameraScroller", new Vector2(-354, 0) },
+		{ "UI/meScreen/tabs/garageTab/preview", new Vector2(420, 100) },
+		{ "UI/meScreen/tabs/garageTab/carTouchBox", new Vector2(420, 100) },
+		{ "UI/meScreen/tabs/garageTab/nameText", new Vector2(420, 450) },
+		{ "UI/meScreen/tabs/garageTab/videoButton", new Vector2(600, 580) },
+		{ "UI/meScreen/tabs/garageTab/stigTested", new Vector2(420, -180) },
+		{ "UI/meScreen/tabs/garageTab/rewardBack", new Vector2(420, -300) },
+		{ "UI/meScreen/tabs/garageTab/carModeButton", new Vector2(0, -600) },
+		{ "UI/meScreen/tabs/garageTab/driverModeButton", new Vector2(0, -600) },
+		{ "UI/meScreen/tabs/garageTab/mainButton", new Vector2(400, -600) },
+		{ "UI/meScreen/tabs/garageTab/selectedText", new Vector2(400, -600) },
+		{ "UI/meScreen/tabs/garageTab/variationSelector", new Vector2(0, -820) },
+		// Pitstop: the lists start below the nav bar; a Boosts row is 192 high from its top (544 open).
 		{ "UI/pitstopScreen/tabs/boostsTab/elementsParent", new Vector2(0, 550) },
+		{ "UI/pitstopScreen/tabs/boostsTab/headingToClone/titleText", new Vector2(0, -50) },
+		{ "UI/pitstopScreen/tabs/boostsTab/itemToClone/buttonClosed", new Vector2(0, -96) },
+		{ "UI/pitstopScreen/tabs/boostsTab/itemToClone/buttonOpen", new Vector2(0, -96) },
+		{ "UI/pitstopScreen/tabs/boostsTab/itemToClone/overlayUpper", new Vector2(0, -96) },
+		{ "UI/pitstopScreen/tabs/boostsTab/itemToClone/overlayLower", new Vector2(0, -192) },
+		{ "UI/pitstopScreen/tabs/boostsTab/itemToClone/overlayLower/descText", new Vector2(0, -40) },
+		{ "UI/pitstopScreen/tabs/boostsTab/itemToClone/overlayLower/buyButton", new Vector2(0, -150) },
 		{ "UI/pitstopScreen/tabs/bankTab/specialRoot", new Vector2(0, 550) },
+		{ "UI/pitstopScreen/tabs/bankTab/specialRoot/specialHeadingText", new Vector2(0, 110) },
+		{ "UI/pitstopScreen/tabs/bankTab/nutsRoot/nutsHeadingText", new Vector2(0, 110) },
+		{ "UI/pitstopScreen/tabs/bankTab/spannersRoot/spannersHeadingText", new Vector2(0, 110) },
+		{ "UI/pitstopScreen/tabs/bankTab/spannersRoot/spannersSaleText", new Vector2(0, 40) },
 		{ "UI/pitstopScreen/tabs/freeTab/listRoot", new Vector2(0, 550) },
+		{ "prefab/title", new Vector2(-250, 40) },
+		{ "prefab/desc", new Vector2(-250, -40) },
+		{ "prefab/rhs", new Vector2(450, 0) },
+		{ "cameraScroller", new Vector2(0, -150) },
+		// Mates: the Facebook login button above the scores (each hidden login button lifts them 145).
+		{ "UI/matesScreen/tabs/matesTab/mateList/facebookLoginButton", new Vector2(0, 450) },
+		{ "UI/matesScreen/tabs/matesTab/mateList/facebookRewardIcon", new Vector2(300, 450) },
+		{ "UI/matesScreen/tabs/matesTab/mateList/gameCenterLoginButton", new Vector2(0, 300) },
+		{ "UI/matesScreen/tabs/matesTab/mateList/scores", new Vector2(0, 105) },
 		{ "UI/hudScreen/tabs/hudTab/pauseButton", new Vector2(-600, 900) },
+		// The friend's score to beat slides 300 to the right, off the screen.
+		{ "UI/hudScreen/tabs/hudTab/mateScore", new Vector2(600, 650) },
 		{ "UI/pauseScreen/resumeButton", new Vector2(0, -700) },
 		{ "UI/scoreScreen/tapToStartButton", new Vector2(0, -650) },
 		{ "UI/scoreScreen/tabs/scoreTab/socialBrag", new Vector2(0, -350) },
+		{ "UI/scoreScreen/tabs/scoreTab/newBestText", new Vector2(0, 600) },
+		{ "UI/scoreScreen/tabs/scoreTab/scoreNutsMultiplier", new Vector2(0, 420) },
+		{ "UI/scoreScreen/tabs/scoreTab/mateList/cameraScroller", new Vector2(0, 0) },
+		{ "UI/scoreScreen/tabs/scoreTab/mateList/facebookLoginButton", new Vector2(0, 150) },
+		{ "UI/scoreScreen/tabs/scoreTab/mateList/facebookRewardIcon", new Vector2(300, 150) },
+		{ "UI/scoreScreen/tabs/scoreTab/mateList/gameCenterLoginButton", new Vector2(0, 0) },
+		{ "UI/scoreScreen/tabs/scoreTab/mateList/scores", new Vector2(0, -195) },
 		{ "UI/popup/okButton", new Vector2(-250, -200) },
 		{ "UI/popup/backButton", new Vector2(250, -200) },
 		{ "UI/popup/googlePlaySignInButton", new Vector2(0, -200) },
 		{ "UI/popup/googlePlayLeaderboardsButton", new Vector2(-250, -200) },
 		{ "UI/popup/googlePlayAchievementsButton", new Vector2(250, -200) },
 		{ "UI/popup/payByMobileButton", new Vector2(0, -400) },
+		{ "UI/facebookPopup/gfx/rewardButton", new Vector2(0, -300) },
+		{ "UI/facebookPopup/gfx/buttonOk", new Vector2(0, -300) },
+		{ "UI/facebookPopup/gfx/buttonReward", new Vector2(0, -300) },
+		{ "UI/facebookPopup/gfx/buttonReward/closeButton", new Vector2(500, 900) },
+		{ "infoPopupPrefab/gfx/titleText", new Vector2(0, 600) },
+		{ "infoPopupPrefab/gfx/closeButton", new Vector2(550, 700) },
+		{ "infoPopupPrefab/gfx/picturesRoot", new Vector2(0, 200) },
+		{ "infoPopupPrefab/gfx/blurbText", new Vector2(0, -300) },
+		{ "infoPopupPrefab/gfx/watchButton", new Vector2(-250, -600) },
+		{ "infoPopupPrefab/gfx/buyButton", new Vector2(250, -600) },
 		{ "UI/hintBar", new Vector2(0, 600) },
 	};
 
@@ -52,19 +106,30 @@ public static partial class Scene
 	{
 		{ "UI/homeScreen/tabs/homeTab/touchBox1", new Vector2(1400, 900) },
 		{ "UI/homeScreen/tabs/homeTab/touchBox2", new Vector2(1400, 900) },
+		{ "UI/meScreen/tabs/garageTab/cameraScroller", new Vector2(828, 900) },
+		{ "UI/meScreen/tabs/garageTab/carTouchBox", new Vector2(600, 500) },
+		{ "UI/pitstopScreen/tabs/boostsTab/cameraScroller", new Vector2(1400, 1500) },
+		{ "UI/pitstopScreen/tabs/bankTab/cameraScroller", new Vector2(1400, 1500) },
+		{ "UI/pitstopScreen/tabs/freeTab/cameraScroller", new Vector2(1400, 1500) },
+		{ "UI/matesScreen/tabs/matesTab/mateList/cameraScroller", new Vector2(1400, 1500) },
+		{ "UI/scoreScreen/tabs/scoreTab/mateList/cameraScroller", new Vector2(1400, 400) },
+		{ "UI/collectionReward/gfxRoot/touchBox", new Vector2(1536, 2048) },
 	};
 
-	/// <summary>Arrays of text and sprite rows: the type, its field and how many rows its code indexes.</summary>
-	static readonly Tuple<Type, string, int>[] arrays =
+	/// <summary>
+	/// Arrays of text and sprite rows: the type, its field, how many rows its code indexes, and the field of the
+	/// object they go under (null: the component's own; an array: row i under its row i).
+	/// </summary>
+	static readonly Tuple<Type, string, int, string>[] arrays =
 	{
-		Tuple.Create(typeof(StatsTab), "lhs", 8), Tuple.Create(typeof(StatsTab), "rhs", 8),
-		Tuple.Create(typeof(FacebookPopup), "labels", 2), Tuple.Create(typeof(SaveMeBox), "extraText", 3),
-		Tuple.Create(typeof(FridgePrizesPopup), "quantityLabels", 4), Tuple.Create(typeof(InfoPopup), "infoText", 2),
-		Tuple.Create(typeof(CollectionScrollingListItem), "ownedIcons", 3), Tuple.Create(typeof(CollectionScrollingListItem), "notOwnedIcons", 3),
-		Tuple.Create(typeof(BoostsTabItem), "upgradeLevels", 6),
-		Tuple.Create(typeof(GarageTab), "spannersText", 2), Tuple.Create(typeof(GarageTab), "nutsText", 2),
-		Tuple.Create(typeof(VariationSelector), "buttons", 4), Tuple.Create(typeof(VariationSelector), "selectedMarks", 4),
-		Tuple.Create(typeof(VariationSelector), "ownedMarks", 4), Tuple.Create(typeof(VariationSelector), "ownedButNotSelectedMarks", 4),
+		Tuple.Create(typeof(StatsTab), "lhs", 8, (string)null), Tuple.Create(typeof(StatsTab), "rhs", 8, (string)null),
+		Tuple.Create(typeof(FacebookPopup), "labels", 2, "gfx"), Tuple.Create(typeof(SaveMeBox), "extraText", 3, "extraRoot"),
+		Tuple.Create(typeof(FridgePrizesPopup), "quantityLabels", 4, (string)null), Tuple.Create(typeof(InfoPopup), "infoText", 2, "gfx"),
+		Tuple.Create(typeof(CollectionScrollingListItem), "ownedIcons", 3, (string)null), Tuple.Create(typeof(CollectionScrollingListItem), "notOwnedIcons", 3, (string)null),
+		Tuple.Create(typeof(BoostsTabItem), "upgradeLevels", 6, "upgradeLevelsRoot"),
+		Tuple.Create(typeof(GarageTab), "spannersText", 2, "spannersRoot"), Tuple.Create(typeof(GarageTab), "nutsText", 2, "nutsRoot"),
+		Tuple.Create(typeof(VariationSelector), "buttons", 4, (string)null), Tuple.Create(typeof(VariationSelector), "selectedMarks", 4, "buttons"),
+		Tuple.Create(typeof(VariationSelector), "ownedMarks", 4, "buttons"), Tuple.Create(typeof(VariationSelector), "ownedButNotSelectedMarks", 4, "buttons"),
 	};
 
 	static partial void UiPlaceholders()
@@ -73,6 +138,8 @@ public static partial class Scene
 		if (ui == null)
 			return;
 		UI root = ui.GetComponent<UI>();
+		// The UI and the prefabs laid out in it (taken out of the scene by the wiring).
+		GameObject[] parts = new[] { ui, root.infoPopupPrefab.gameObject }.Concat(ui.GetComponentsInChildren<FreeTab>(true).Select(t => t.prefab.gameObject)).ToArray();
 
 		// Fields the automatic wiring filled with a new child that must point elsewhere or stay empty.
 		foreach (NavButton nav in ui.GetComponentsInChildren<NavButton>(true))
@@ -84,6 +151,23 @@ public static partial class Scene
 			Point(group, "defaultTab", Rows<UITab>(group).FirstOrDefault());
 		foreach (TouchBox box in ui.GetComponentsInChildren<TouchBox>(true))
 			Point(box, "camera", null);
+		// A list's drag area moves its tab's camera (the garage snaps to a slot by the same camera's height).
+		foreach (CameraScroller scroller in ui.GetComponentsInChildren<CameraScroller>(true))
+		{
+			Transform tab = scroller.transform;
+			while (tab.GetComponent<UITab>() == null)
+				tab = tab.parent;
+			Camera camera = objects[Name(tab.gameObject) + "Camera"].GetComponent<Camera>();
+			Point(scroller, "targetCamera", camera);
+			if (tab.GetComponent<GarageTab>() != null)
+				Point(tab.GetComponent<GarageTab>(), "scrollingCamera", camera);
+		}
+		// The garage makes its two lists at its start.
+		foreach (GarageTab garage in ui.GetComponentsInChildren<GarageTab>(true))
+		{
+			Point(garage, "carScrollingList", null);
+			Point(garage, "driverScrollingList", null);
+		}
 
 		// Arrays of rows, in the order their readers index them.
 		foreach (NavButtonGroup group in ui.GetComponentsInChildren<NavButtonGroup>(true))
@@ -93,15 +177,17 @@ public static partial class Scene
 		foreach (DailyChallengeBoxGroup group in ui.GetComponentsInChildren<DailyChallengeBoxGroup>(true))
 			group.boxes = Enumerable.Range(0, 5).Select(i => Child<DailyChallengeBox>(group, "day" + i, b => b.index = i)).ToArray();
 		foreach (var rows in arrays)
-			foreach (Component c in ui.GetComponentsInChildren<Component>(true).Concat(root.infoPopupPrefab.GetComponentsInChildren<Component>(true)).Where(rows.Item1.IsInstanceOfType))
+			foreach (Component c in All<Component>(parts).Where(rows.Item1.IsInstanceOfType))
 			{
 				FieldInfo f = rows.Item1.GetField(rows.Item2);
 				Type item = f.FieldType.GetElementType();
 				Array a = Array.CreateInstance(item, rows.Item3);
+				object under = rows.Item4 == null ? c : rows.Item1.GetField(rows.Item4).GetValue(c);
 				for (int i = 0; i < a.Length; i++)
 				{
+					object parent = under is Array ? ((Array)under).GetValue(i) : under;
 					var go = new GameObject(rows.Item2 + i);
-					go.transform.parent = c.transform;
+					go.transform.parent = parent is GameObject ? ((GameObject)parent).transform : ((Component)parent).transform;
 					go.layer = c.gameObject.layer;
 					a.SetValue(go.AddComponent(item), i);
 				}
@@ -113,20 +199,11 @@ public static partial class Scene
 			garage.carModeButton.animation.clip = garage.driverModeButton.animation.clip = garage.modeButtonAnimation;
 		}
 
-		// A popup's buttons sit in the graphics root it hides and shows.
-		foreach (Component popup in ui.GetComponentsInChildren<Component>(true).Concat(new[] { root.infoPopupPrefab })
-			.Where(c => c is InfoPopup || c is FacebookPopup || c is HouseAds || c is SaveMeBox).ToList())
-		{
-			GameObject gfx = (GameObject)popup.GetType().GetField(popup is SaveMeBox ? "uiRoot" : "gfx").GetValue(popup);
-			foreach (Button button in popup.GetComponentsInChildren<Button>(true).Where(b => b.transform.parent == popup.transform).ToList())
-				button.transform.parent = gfx.transform;
-		}
-
 		// Blank sprites: every mesh gets a blank material, buttons get a size, so their touch boxes fit them.
-		foreach (MeshRenderer renderer in ui.GetComponentsInChildren<MeshRenderer>(true))
+		foreach (MeshRenderer renderer in All<MeshRenderer>(parts))
 			if (renderer.sharedMaterial == null)
 				renderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
-		foreach (Button button in ui.GetComponentsInChildren<Button>(true))
+		foreach (Button button in All<Button>(parts))
 		{
 			SpriteMesh mesh = button.GetComponent<SpriteMesh>();
 			if (mesh.elements[0].size == Vector2.zero)
@@ -141,7 +218,7 @@ public static partial class Scene
 
 		// Layout: counters and nav bar at the top (the lists scroll below them), nav slots where the hint arrows point,
 		// hand-placed objects, other buttons on a grid per panel.
-		foreach (Transform t in ui.GetComponentsInChildren<Transform>(true))
+		foreach (Transform t in All<Transform>(parts))
 		{
 			Vector2 p;
 			if (positions.TryGetValue(Name(t.gameObject), out p) || positions.TryGetValue(t.name, out p))
@@ -154,6 +231,13 @@ public static partial class Scene
 			for (int i = 0; i < group.boxes.Length; i++)
 				group.boxes[i].transform.localPosition = new Vector3(0, -250 * i, 0);
 		Layout(ui);
+		foreach (VariationSelector selector in ui.GetComponentsInChildren<VariationSelector>(true))
+			for (int i = 0; i < selector.buttons.Length; i++)
+				selector.buttons[i].transform.localPosition = new Vector3(-300 + 280 * i, 0, 0);
+		// A list's layer, laid out on its root, goes to all below it but the drag area, which stays on the screens' camera.
+		foreach (GameObject o in objects.Values.Where(o => o.layer != 0).ToList())
+			foreach (Transform t in o.GetComponentsInChildren<Transform>(true).Where(t => t.GetComponent<CameraScroller>() == null))
+				t.gameObject.layer = o.layer;
 
 		// Popups and rewards take touches on their own input layer and are seen by the popup camera.
 		foreach (MonoBehaviour popup in new MonoBehaviour[] { One<Popup>(ui), One<FacebookPopup>(ui),
@@ -179,6 +263,11 @@ public static partial class Scene
 			}
 		foreach (ScoreNutsMultiplier counters in ui.GetComponentsInChildren<ScoreNutsMultiplier>(true).Where(c => c.isOnHud))
 			counters.multiplierText.animation.clip = new AnimationClip { name = "MultiplierPulse" };
+	}
+
+	static T[] All<T>(GameObject[] parts) where T : Component
+	{
+		return parts.SelectMany(p => p.GetComponentsInChildren<T>(true)).ToArray();
 	}
 
 	static T One<T>(GameObject root) where T : Component
