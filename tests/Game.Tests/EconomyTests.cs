@@ -27,15 +27,16 @@ public class EconomyTests
 
 	static void Tap(string path)
 	{
-		Assert.DoesNotContain("no object", Program.Command("tap", path));
+		string shown = Program.Command("tap", path);
+		Assert.False(shown.StartsWith("no object") || shown.StartsWith("not on view"), shown);
 	}
 
-	/// <summary>A button's touch handler, as a touch on it calls it: for cloned rows (their paths repeat and they
-	/// scroll out of view) and buttons a tap at their place does not reach yet.</summary>
-	static void Press(Button button)
+	/// <summary>Taps a list's button, swiping the list towards it until it is on view.</summary>
+	static void Tap(Component button)
 	{
-		button.onTouchEnded(button, null);
-		StandIn.Frames(45);
+		for (int i = 0; i < 8 && !Scene.OnView(button.gameObject); i++)
+			Program.Command("swipe", Scene.ScreenPoint(button.gameObject).y < 0 ? "up" : "down");
+		Tap(Scene.Name(button.gameObject));
 	}
 
 	static void Go(UIScreen screen, UI.Id tab)
@@ -71,7 +72,7 @@ public class EconomyTests
 		GarageTab tab = Row<GarageTab>(t => true);
 		if (drivers)
 		{
-			Press(tab.driverModeButton);
+			Tap("UI/meScreen/tabs/garageTab/driverModeButton");
 			StandIn.Frames(60);
 		}
 		return tab;
@@ -81,7 +82,11 @@ public class EconomyTests
 	{
 		GarageScrollingList list = tab.driverScrollingList.elements.Any(e => e.items.Any(i => i.id == itemId)) ? tab.driverScrollingList : tab.carScrollingList;
 		GarageScrollingElement element = list.elements.First(e => e.items.Any(i => i.id == itemId));
-		Press(element.GetComponentInChildren<Button>());
+		Tap(element.GetComponentInChildren<Button>());
+		// Another variation of the kind is previewed by its button.
+		int variation = element.items.FindIndex(i => i.id == itemId);
+		if (variation > 0)
+			Tap("UI/meScreen/tabs/garageTab/variationSelector/buttons" + variation);
 		Assert.Equal(itemId, list.highlighted.previewedItem.id);
 	}
 
@@ -106,14 +111,14 @@ public class EconomyTests
 		PersistentData.currency.nuts = 6000;
 		GarageTab tab = Garage(false);
 
-		Highlight(tab, "Camaro");
+		Highlight(tab, "AygoBlueStripes");
 		Tap("UI/meScreen/tabs/garageTab/mainButton");
 
 		PersistentDataRoot save = Saved();
-		Assert.Equal(1000, save.currency.nuts);
-		Assert.Equal(5, save.currency.spanners);
-		Assert.Contains(PlayerCarId.Camaro, save.garage.ownedCars);
-		Assert.Equal(PlayerCarId.Camaro, save.garage.selectedCar);
+		Assert.Equal(6000 - 2500, save.currency.nuts);
+		Assert.Equal(2, save.progress.multiplier);
+		Assert.Contains(PlayerCarId.AygoBlueStripes, save.garage.ownedCars);
+		Assert.Equal(PlayerCarId.AygoBlueStripes, save.garage.selectedCar);
 		Clean();
 	}
 
@@ -164,9 +169,9 @@ public class EconomyTests
 	{
 		Go(UI.instance.pitstopScreen, UI.Id.Boosts);
 		BoostsTabItem row = Row<BoostsTabItem>(r => r.shopDataItem != null && r.shopDataItem.id == item);
-		Press(row.buttonClosed);
+		Tap(row.buttonClosed);
 		Assert.True(row.isOpen);
-		Press(row.buyButton);
+		Tap(row.buyButton);
 	}
 
 	[Fact]
@@ -189,10 +194,11 @@ public class EconomyTests
 		Boot();
 		PersistentData.currency.nuts = 600;
 
-		Buy("Hoover");
+		// The last row of the list, reached by swiping it.
+		Buy("MegaNut");
 
 		PersistentDataRoot save = Saved();
-		Assert.Equal(1, save.boosts.hoover);
+		Assert.Equal(1, save.boosts.megaNut);
 		Assert.Equal(100, save.currency.nuts);
 		Clean();
 	}
@@ -238,7 +244,7 @@ public class EconomyTests
 	static void Bank(string item)
 	{
 		Go(UI.instance.pitstopScreen, UI.Id.Bank);
-		Press(Row<BankButtonOverlay>(o => o.shopDataItem != null && o.shopDataItem.id == item).transform.parent.GetComponent<Button>());
+		Tap(Row<BankButtonOverlay>(o => o.shopDataItem != null && o.shopDataItem.id == item).transform.parent);
 	}
 
 	[Fact]
@@ -248,7 +254,7 @@ public class EconomyTests
 		GoogleIAB.purchasesSucceed = true;
 		Assert.True(Sale.instance.isSaleOn);
 
-		Bank("Spanners1");
+		Bank("Spanners3");
 		Tap("UI/popup/okButton");
 		Bank("Nuts2");
 		Tap("UI/popup/okButton");
@@ -256,7 +262,7 @@ public class EconomyTests
 		Tap("UI/popup/okButton");
 
 		PersistentDataRoot save = Saved();
-		Assert.Equal(15, save.currency.spanners);
+		Assert.Equal(120, save.currency.spanners);
 		Assert.Equal(12000, save.currency.nuts);
 		Assert.False(save.misc.adsEnabled);
 		Assert.True(Row<BankButtonOverlay>(o => o.shopDataItem != null && o.shopDataItem.id == "RemoveAds").transform.parent.GetComponent<Button>().isLocked);
@@ -325,7 +331,7 @@ public class EconomyTests
 	{
 		EtceteraAndroid.nextPromptText = code;
 		EtceteraAndroid.lastAlertMessage = null;
-		Press(Row<SettingsTab>(t => true).promoCodeButton);
+		Tap("UI/settingsScreen/tabs/settingsTab/promoCodeButton");
 		return EtceteraAndroid.lastAlertMessage;
 	}
 
@@ -359,17 +365,24 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E12_AFreeSocialOfferPaysOnceOpensItsPageAndLeavesTheList()
+	public void E12_AFreeSocialOfferPaysOnceOpensItsPageAndLeavesTheListAndTheDailyVideoPaysSpannersOnce()
 	{
 		Boot();
 		Go(UI.instance.pitstopScreen, UI.Id.Free);
 		FreeStuffBox box = Row<FreeStuffBox>(b => b.item != null && b.item.id == FreeStuffId.RaceTheStigTwitter);
 
-		Press(box.button);
+		Tap(box.button);
 
 		Assert.Equal(250, Saved().currency.nuts);
 		Assert.Contains(box.item.url, StandIn.openedUrls);
 		Assert.False(box.gameObject.activeSelf);
+
+		// A second video that day pays nuts instead.
+		FreeStuffBox video = Row<FreeStuffBox>(b => b.item != null && b.item.id == FreeStuffId.Video);
+		Tap(video.button);
+		Tap(video.button);
+		Assert.Equal(video.item.spanners, Saved().currency.spanners);
+		Assert.Equal(250 + video.item.nuts, PersistentData.currency.nuts);
 		Clean();
 	}
 

@@ -156,6 +156,7 @@ public class NavigationTests
 		Assert.Equal("Second", banner.spannersText.text);
 		StandIn.Frames(90);
 		Assert.Equal(-1600f, banner.root.localPosition.x);
+		Assert.DoesNotContain("Second", Program.Command("show", ""));
 		Assert.Empty(StandIn.exceptions);
 	}
 

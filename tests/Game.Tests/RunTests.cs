@@ -227,7 +227,18 @@ public class RunTests
 		Assert.Equal(1, PersistentData.lifetime.games);
 		Assert.Equal(Game.points, PersistentData.lifetime.maxScore);
 		Assert.Equal(Game.nuts, PersistentData.lifetime.totalNuts);
-		Assert.Contains(Game.points.ToString(), Program.Command("show", ""));
+		string shown = Program.Command("show", "");
+		Assert.Contains(Game.points.ToString(), shown);
+		Assert.Contains(Toolbox.Text.Get("new_best"), shown);
+
+		// A run below the best shows its own score, not "New best!".
+		Program.Command("tap", "UI/scoreScreen/tapToStartButton");
+		Program.Command("hit", "Death");
+		Assert.True(StandIn.RunUntil(() => GameStateManager.state == GameState.Idle && UI.instance.currentScreen == UI.instance.scoreScreen, 900));
+		shown = Program.Command("show", "");
+		Assert.True(Game.points < PersistentData.lifetime.maxScore);
+		Assert.Contains("scoreNutsMultiplier/scoreText: " + Game.points, shown);
+		Assert.DoesNotContain(Toolbox.Text.Get("new_best"), shown);
 		Clean();
 	}
 

@@ -38,12 +38,12 @@ public class SocialAdsTests
 		type.GetField(name, Any).SetValue(null, value);
 	}
 
-	/// <summary>Builds the scene with a fresh save; before runs after the objects woke and before their Start.</summary>
-	static void Boot(Action before = null)
+	/// <summary>Builds the scene with a fresh save (unless given); before runs after the objects woke and before their Start.</summary>
+	static void Boot(Action before = null, string folder = null)
 	{
 		ResetPlugins();
 		StandIn.throwExceptions = false;
-		Scene.Build(Launch.NewFolder());
+		Scene.Build(folder ?? Launch.NewFolder());
 		if (before != null)
 			before();
 		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600));
@@ -55,10 +55,16 @@ public class SocialAdsTests
 		return target.GetType().GetMethod(method, Any, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
 	}
 
-	/// <summary>A button's touch handler, as the engine calls it when the button is tapped.</summary>
-	static void Press(object target, string handler, Button button)
+	/// <summary>Taps the button at a path, which must be on view.</summary>
+	static void Tap(string path)
 	{
-		target.GetType().GetMethod(handler, Any).Invoke(target, new object[] { button, null });
+		string shown = Program.Command("tap", path);
+		Assert.False(shown.StartsWith("no object") || shown.StartsWith("not on view"), shown);
+	}
+
+	static void ToHome()
+	{
+		Assert.True(StandIn.RunUntil(() => UI.instance.currentScreen == UI.instance.homeScreen, 300));
 	}
 
 	/// <summary>Exceptions raised since the mark (the boot of screens not yet laid out raises its own).</summary>
@@ -78,13 +84,11 @@ public class SocialAdsTests
 		brag.ShowRewards(true);
 		int nuts = Currency.instance.nuts, spanners = Currency.instance.spanners;
 
-		Press(brag, "OnFacebookButton", brag.facebookButton);
-		StandIn.Frames(3);
+		Tap("UI/scoreScreen/tabs/scoreTab/socialBrag/facebookButton");
 		Assert.Equal("stream.publish", FacebookAndroid.lastDialog);
 		Assert.Equal("https://example.com/game", FacebookAndroid.lastDialogParameters["link"]);
 		Assert.True(brag.facebookButton.isLocked);
-		Press(brag, "OnTwitterButton", brag.twitterButton);
-		StandIn.Frames(5);
+		Tap("UI/scoreScreen/tabs/scoreTab/socialBrag/twitterButton");
 		Assert.Contains(CurrentGame.instance.points.ToString(), TwitterAndroid.lastStatusUpdate ?? "");
 
 		// One button shows the nut reward, the other the spanner reward.
@@ -96,17 +100,15 @@ public class SocialAdsTests
 	[Fact]
 	public void F2_FacebookLoginFromMatesPaysItsRewardOnce()
 	{
-		Boot();
+		string folder = Launch.NewFolder();
+		Boot(null, folder);
 		int mark = StandIn.exceptions.Count;
-		MateList mates = Scene.Path("UI/matesScreen/tabs/matesTab/mateList").GetComponent<MateList>();
 		int spanners = Currency.instance.spanners;
 		ChangeScreen(UI.instance.matesScreen);
 
-		Press(mates, "OnFacebookButton", mates.facebookLoginButton);
-		StandIn.Frames(5);
+		Tap("UI/matesScreen/tabs/matesTab/mateList/facebookLoginButton");
 		Assert.True(FacebookPopup.instance.reward);
-		Press(FacebookPopup.instance, "OnButton", FacebookPopup.instance.rewardButton);
-		StandIn.Frames(10);
+		Tap("UI/facebookPopup/gfx/rewardButton");
 
 		Assert.True(FBManager.system.IsSessionValid());
 		Assert.True(PersistentData.lifetime.hadFBLoginReward);
@@ -114,14 +116,18 @@ public class SocialAdsTests
 		Assert.True(FacebookMe.instance.valid);
 		Assert.Equal(FacebookAndroid.userName, FacebookMe.instance.meName);
 
-		// A second login (already logged in) pays nothing.
-		Press(mates, "OnFacebookButton", mates.facebookLoginButton);
-		StandIn.Frames(5);
-		Assert.False(FacebookPopup.instance.reward);
-		Press(FacebookPopup.instance, "OnButton", FacebookPopup.instance.rewardButton);
-		StandIn.Frames(10);
-		Assert.Equal(spanners + 1000, Currency.instance.spanners);
+		Assert.DoesNotContain("+1000", Program.Command("show", ""));
 		Assert.Empty(NewErrors(mark));
+
+		// Logged out at the next start, a login offers only OK and pays nothing.
+		Boot(null, folder);
+		ChangeScreen(UI.instance.matesScreen);
+		Tap("UI/matesScreen/tabs/matesTab/mateList/facebookLoginButton");
+		Assert.DoesNotContain("1000", Program.Command("show", ""));
+		Assert.False(FacebookPopup.instance.closeButton.gameObject.activeInHierarchy);
+		Tap("UI/facebookPopup/gfx/rewardButton");
+		Assert.True(FBManager.system.IsSessionValid());
+		Assert.Equal(spanners + 1000, Currency.instance.spanners);
 	}
 
 	[Fact]
@@ -129,30 +135,21 @@ public class SocialAdsTests
 	{
 		Boot();
 		int mark = StandIn.exceptions.Count;
-		HomeTab home = (HomeTab)UnityEngine.Object.FindObjectOfType(typeof(HomeTab));
-		Popup popup = Popup.instance;
+		ToHome();
 
 		// An achievement completed before signing in is reported once signed in.
 		PersistentData.achievements.GetAchievement(0).comp = 1;
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
-		Assert.True(popup.googlePlaySignInButton.gameObject.activeSelf);
-		Press(popup, "OnButton", popup.googlePlaySignInButton);
-		StandIn.Frames(10);
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
+		Tap("UI/popup/googlePlaySignInButton");
 		Assert.True(SocialGamingManager.system.IsAuthenticated());
 		Assert.Contains(((AchievementId)0).ToString(), PlayGameServices.unlockedAchievements);
 
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
-		Assert.True(popup.googlePlayLeaderboardsButton.gameObject.activeSelf);
-		Press(popup, "OnButton", popup.googlePlayLeaderboardsButton);
-		StandIn.Frames(10);
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
+		Tap("UI/popup/googlePlayLeaderboardsButton");
 		Assert.Equal(Leaderboards.id, PlayGameServices.lastLeaderboardShown);
 
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
-		Press(popup, "OnButton", popup.googlePlayAchievementsButton);
-		StandIn.Frames(10);
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
+		Tap("UI/popup/googlePlayAchievementsButton");
 		Assert.True(PlayGameServices.achievementsShown);
 		Assert.Empty(NewErrors(mark));
 	}
@@ -162,15 +159,12 @@ public class SocialAdsTests
 	{
 		Boot();
 		PlayGameServices.authenticationError = "network down";
-		HomeTab home = (HomeTab)UnityEngine.Object.FindObjectOfType(typeof(HomeTab));
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
-		Press(Popup.instance, "OnButton", Popup.instance.googlePlaySignInButton);
-		StandIn.Frames(10);
+		ToHome();
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
+		Tap("UI/popup/googlePlaySignInButton");
 		Assert.False(SocialGamingManager.system.IsAuthenticated());
 
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
 		Assert.Equal("network down", Popup.instance.mainText.text);
 		Assert.False(Popup.instance.googlePlaySignInButton.gameObject.activeSelf);
 	}
@@ -311,8 +305,7 @@ public class SocialAdsTests
 		Assert.True(HouseAds.instance.gfx.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 
-		Press(HouseAds.instance, "OnCloseButton", HouseAds.instance.closeButton);
-		StandIn.Frames(30);
+		Tap("UI/houseAds/gfx/closeButton");
 		Assert.False(HouseAds.instance.gfx.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Empty(NewErrors(mark));
@@ -357,16 +350,15 @@ public class SocialAdsTests
 		StandIn.RunUntil(() => UI.instance.currentScreen != null, 300);
 		UI.instance.Forward(UI.instance.meScreen);
 		StandIn.Frames(30);
-		Program.Command("tap", "UI/meScreen/tabs/garageTab/scrollingCarButtonsRoot/2 CarKind.Kombi (15)/Button");
-		Program.Command("tap", "UI/meScreen/tabs/garageTab/videoButton");
+		Tap("UI/meScreen/tabs/garageTab/list/scrollingCarButtonsRoot/2 CarKind.Kombi (15)/Button");
+		Tap("UI/meScreen/tabs/garageTab/videoButton");
 		Assert.True(popup.gfx.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
-		Press(popup, "OnButton", popup.watchButton);
+		Tap("UI/infoPopupPrefab(Clone)/gfx/watchButton");
 		Assert.Equal("https://example.com/watch/kombi", EtceteraAndroid.lastWebViewUrl);
 		Assert.Equal("https://example.com/watch/kombi", viewed);
 		Assert.Equal("VIDEO_LINK_WATCHED", FlurryAndroid.loggedEvents.Last());
-		Press(popup, "OnButton", popup.closeButton);
-		StandIn.Frames(3);
+		Tap("UI/infoPopupPrefab(Clone)/gfx/closeButton");
 		Assert.False(popup.gfx.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Empty(NewErrors(mark));
@@ -377,16 +369,17 @@ public class SocialAdsTests
 	{
 		Boot();
 		int mark = StandIn.exceptions.Count;
-		SettingsTab settings = SettingsTab.instance;
-		Press(settings, "OnButton", settings.privacyPolicyButton);
+		ChangeScreen(UI.instance.settingsScreen);
+		const string Tab = "UI/settingsScreen/tabs/settingsTab/";
+		Tap(Tab + "privacyPolicyButton");
 		Assert.Equal("https://example.com/privacy", EtceteraAndroid.lastWebViewUrl);
-		Press(settings, "OnButton", settings.supportButton);
+		Tap(Tab + "supportButton");
 		Assert.Equal("https://example.com/support", EtceteraAndroid.lastWebViewUrl);
-		Press(settings, "OnButton", settings.creditsButton);
+		Tap(Tab + "creditsButton");
 		Assert.Equal("https://example.com/credits", EtceteraAndroid.lastWebViewUrl);
 
 		bool music = Settings.instance.musicOn;
-		Press(settings.musicButton, "OnButton", settings.musicButton.on);
+		Tap(Tab + "musicButton/" + (music ? "on" : "off"));
 		Assert.Equal(!music, Settings.instance.musicOn);
 		Assert.Empty(NewErrors(mark));
 	}
