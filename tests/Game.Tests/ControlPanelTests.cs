@@ -87,7 +87,7 @@ public class ControlPanelTests
 	{
 		Launch.Start();
 		string screen = Program.Command("call", "UI/collectionReward _Show Spannersx3");
-		Assert.Contains("text UI/collectionReward/rewardText: 3 spanners", screen);
+		Assert.Contains("text UI/collectionReward/gfxRoot/rewardText: 3 spanners", screen);
 	}
 
 	[Fact]

@@ -15,38 +15,10 @@ public class SocialAdsTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-	/// <summary>The SDK stand-ins keep their sessions in statics: each test starts signed out with nothing cached.</summary>
-	static void ResetPlugins()
+	/// <summary>Builds the scene with a fresh save (unless given); before runs after the objects woke and before their Start.</summary>
+	static void Boot(Action before = null, string folder = null)
 	{
-		SetStatic(typeof(PlayGameServices), "_signedIn", false);
-		PlayGameServices.authenticationError = null;
-		PlayGameServices.achievementsShown = false;
-		PlayGameServices.lastLeaderboardShown = null;
-		SetStatic(typeof(FacebookAndroid), "_sessionOpen", false);
-		((List<string>)typeof(FacebookAndroid).GetField("_permissions", Any).GetValue(null)).Clear();
-		FacebookAndroid.loginError = FacebookAndroid.postError = null;
-		FacebookAndroid.lastDialog = null;
-		((List<string>)typeof(ChartboostAndroid).GetField("_cachedInterstitials", Any).GetValue(null)).Clear();
-		ChartboostAndroid.lastShownLocation = null;
-		FlurryAndroid.loggedEvents.Clear();
-		EtceteraAndroid.lastWebViewUrl = EtceteraAndroid.lastReviewTitle = null;
-		EtceteraAndroid.nextReviewOpensMarket = false;
-	}
-
-	static void SetStatic(Type type, string name, object value)
-	{
-		type.GetField(name, Any).SetValue(null, value);
-	}
-
-	/// <summary>Builds the scene with a fresh save; before runs after the objects woke and before their Start.</summary>
-	static void Boot(Action before = null)
-	{
-		ResetPlugins();
-		StandIn.throwExceptions = false;
-		Scene.Build(Launch.NewFolder());
-		if (before != null)
-			before();
-		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600));
+		Launch.Start(folder, before);
 		StandIn.Frames(5);
 	}
 
@@ -55,58 +27,53 @@ public class SocialAdsTests
 		return target.GetType().GetMethod(method, Any, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
 	}
 
-	/// <summary>A button's touch handler, as the engine calls it when the button is tapped.</summary>
-	static void Press(object target, string handler, Button button)
+	/// <summary>Taps the button at a path, which must be on view; returns what the screen shows then.</summary>
+	static string Tap(string path)
 	{
-		target.GetType().GetMethod(handler, Any).Invoke(target, new object[] { button, null });
+		string shown = Program.Command("tap", path);
+		Assert.False(shown.StartsWith("no object") || shown.StartsWith("not on view"), shown);
+		return shown;
 	}
 
-	/// <summary>Exceptions raised since the mark (the boot of screens not yet laid out raises its own).</summary>
-	static List<string> NewErrors(int mark)
+	static void ToHome()
 	{
-		return StandIn.exceptions.Skip(mark).Select(e => e.ToString()).ToList();
+		Assert.True(StandIn.RunUntil(() => UI.instance.currentScreen == UI.instance.homeScreen, 300));
 	}
 
 	[Fact]
 	public void F1_BraggingOnFacebookAndTwitterPaysTheShownRewardOnce()
 	{
 		Boot();
-		int mark = StandIn.exceptions.Count;
 		UI.instance.Forward(UI.instance.scoreScreen);
 		StandIn.Frames(30);
 		SocialBrag brag = SocialBrag.instance;
 		brag.ShowRewards(true);
 		int nuts = Currency.instance.nuts, spanners = Currency.instance.spanners;
 
-		Press(brag, "OnFacebookButton", brag.facebookButton);
-		StandIn.Frames(3);
+		Tap("UI/scoreScreen/tabs/scoreTab/socialBrag/facebookButton");
 		Assert.Equal("stream.publish", FacebookAndroid.lastDialog);
 		Assert.Equal("https://example.com/game", FacebookAndroid.lastDialogParameters["link"]);
 		Assert.True(brag.facebookButton.isLocked);
-		Press(brag, "OnTwitterButton", brag.twitterButton);
-		StandIn.Frames(5);
+		Tap("UI/scoreScreen/tabs/scoreTab/socialBrag/twitterButton");
 		Assert.Contains(CurrentGame.instance.points.ToString(), TwitterAndroid.lastStatusUpdate ?? "");
 
 		// One button shows the nut reward, the other the spanner reward.
 		Assert.Equal(nuts + 250, Currency.instance.nuts);
 		Assert.Equal(spanners + 1, Currency.instance.spanners);
-		Assert.Empty(NewErrors(mark));
+		Assert.Empty(StandIn.exceptions);
 	}
 
 	[Fact]
 	public void F2_FacebookLoginFromMatesPaysItsRewardOnce()
 	{
-		Boot();
-		int mark = StandIn.exceptions.Count;
-		MateList mates = Scene.Path("UI/matesScreen/tabs/matesTab/mateList").GetComponent<MateList>();
+		string folder = Launch.NewFolder();
+		Boot(null, folder);
 		int spanners = Currency.instance.spanners;
 		ChangeScreen(UI.instance.matesScreen);
 
-		Press(mates, "OnFacebookButton", mates.facebookLoginButton);
-		StandIn.Frames(5);
+		Tap("UI/matesScreen/tabs/matesTab/mateList/facebookLoginButton");
 		Assert.True(FacebookPopup.instance.reward);
-		Press(FacebookPopup.instance, "OnButton", FacebookPopup.instance.rewardButton);
-		StandIn.Frames(10);
+		Tap("UI/facebookPopup/gfx/rewardButton");
 
 		Assert.True(FBManager.system.IsSessionValid());
 		Assert.True(PersistentData.lifetime.hadFBLoginReward);
@@ -114,47 +81,41 @@ public class SocialAdsTests
 		Assert.True(FacebookMe.instance.valid);
 		Assert.Equal(FacebookAndroid.userName, FacebookMe.instance.meName);
 
-		// A second login (already logged in) pays nothing.
-		Press(mates, "OnFacebookButton", mates.facebookLoginButton);
-		StandIn.Frames(5);
-		Assert.False(FacebookPopup.instance.reward);
-		Press(FacebookPopup.instance, "OnButton", FacebookPopup.instance.rewardButton);
-		StandIn.Frames(10);
+		Assert.DoesNotContain("+1000", Program.Command("show", ""));
+		Assert.Empty(StandIn.exceptions);
+
+		// Logged out at the next start, a login offers only OK and pays nothing.
+		Boot(null, folder);
+		ChangeScreen(UI.instance.matesScreen);
+		Tap("UI/matesScreen/tabs/matesTab/mateList/facebookLoginButton");
+		Assert.DoesNotContain("1000", Program.Command("show", ""));
+		Assert.False(FacebookPopup.instance.closeButton.gameObject.activeInHierarchy);
+		Tap("UI/facebookPopup/gfx/rewardButton");
+		Assert.True(FBManager.system.IsSessionValid());
 		Assert.Equal(spanners + 1000, Currency.instance.spanners);
-		Assert.Empty(NewErrors(mark));
 	}
 
 	[Fact]
 	public void F3_GooglePlaySignInThenLeaderboardsAndAchievementsFromHome()
 	{
 		Boot();
-		int mark = StandIn.exceptions.Count;
-		HomeTab home = (HomeTab)UnityEngine.Object.FindObjectOfType(typeof(HomeTab));
-		Popup popup = Popup.instance;
+		ToHome();
 
 		// An achievement completed before signing in is reported once signed in.
 		PersistentData.achievements.GetAchievement(0).comp = 1;
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
-		Assert.True(popup.googlePlaySignInButton.gameObject.activeSelf);
-		Press(popup, "OnButton", popup.googlePlaySignInButton);
-		StandIn.Frames(10);
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
+		Tap("UI/popup/googlePlaySignInButton");
 		Assert.True(SocialGamingManager.system.IsAuthenticated());
 		Assert.Contains(((AchievementId)0).ToString(), PlayGameServices.unlockedAchievements);
 
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
-		Assert.True(popup.googlePlayLeaderboardsButton.gameObject.activeSelf);
-		Press(popup, "OnButton", popup.googlePlayLeaderboardsButton);
-		StandIn.Frames(10);
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
+		Tap("UI/popup/googlePlayLeaderboardsButton");
 		Assert.Equal(Leaderboards.id, PlayGameServices.lastLeaderboardShown);
 
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
-		Press(popup, "OnButton", popup.googlePlayAchievementsButton);
-		StandIn.Frames(10);
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
+		Tap("UI/popup/googlePlayAchievementsButton");
 		Assert.True(PlayGameServices.achievementsShown);
-		Assert.Empty(NewErrors(mark));
+		Assert.Empty(StandIn.exceptions);
 	}
 
 	[Fact]
@@ -162,15 +123,12 @@ public class SocialAdsTests
 	{
 		Boot();
 		PlayGameServices.authenticationError = "network down";
-		HomeTab home = (HomeTab)UnityEngine.Object.FindObjectOfType(typeof(HomeTab));
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
-		Press(Popup.instance, "OnButton", Popup.instance.googlePlaySignInButton);
-		StandIn.Frames(10);
+		ToHome();
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
+		Tap("UI/popup/googlePlaySignInButton");
 		Assert.False(SocialGamingManager.system.IsAuthenticated());
 
-		Press(home, "OnGooglePlayButton", home.googlePlayButton);
-		StandIn.Frames(3);
+		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
 		Assert.Equal("network down", Popup.instance.mainText.text);
 		Assert.False(Popup.instance.googlePlaySignInButton.gameObject.activeSelf);
 	}
@@ -179,7 +137,6 @@ public class SocialAdsTests
 	public void F4_RateThisAppAfterTheThirdMissionSetPaysSpannersOncePerVersion()
 	{
 		Boot();
-		int mark = StandIn.exceptions.Count;
 		int spanners = Currency.instance.spanners;
 
 		EtceteraAndroid.nextReviewOpensMarket = true;
@@ -197,14 +154,13 @@ public class SocialAdsTests
 		Missions.onGoToNextMissionSet(5);
 		StandIn.Frames(3);
 		Assert.Null(EtceteraAndroid.lastReviewTitle);
-		Assert.Empty(NewErrors(mark));
+		Assert.Empty(StandIn.exceptions);
 	}
 
 	[Fact]
 	public void F5_ASocialGamingPictureIsFetchedOnceSignedInAndCached()
 	{
 		Boot();
-		int mark = StandIn.exceptions.Count;
 		var cached = new List<ProfilePictureCache.CachedPicture>();
 		ProfilePictureCache.onCached += (ok, picture) => { if (ok) cached.Add(picture); };
 
@@ -217,7 +173,7 @@ public class SocialAdsTests
 		Assert.Single(cached);
 		Assert.NotNull(ProfilePictureCache.instance.FindCachedPicture(PlayGameServices.playerId).texture);
 		Assert.False(ProfilePictureCache.instance.RequestPicture(ProfilePictureSource.SocialGaming, PlayGameServices.playerId));
-		Assert.Empty(NewErrors(mark));
+		Assert.Empty(StandIn.exceptions);
 	}
 
 	[Fact]
@@ -260,7 +216,6 @@ public class SocialAdsTests
 	public void G1_TheHomeAdShowsOnceCachedThenWaitsTheMinimumGap()
 	{
 		Boot(() => PersistentData.lifetime.games = 3);
-		int mark = StandIn.exceptions.Count;
 		StandIn.Frames(200);  // the cache loop asks every 5 s
 		Assert.Equal("Main", ChartboostAndroid.lastShownLocation);
 
@@ -269,7 +224,7 @@ public class SocialAdsTests
 		ChangeScreen(UI.instance.homeScreen);
 		Assert.Null(ChartboostAndroid.lastShownLocation);
 		Assert.False(HouseAds.instance.gfx.activeSelf);
-		Assert.Empty(NewErrors(mark));
+		Assert.Empty(StandIn.exceptions);
 	}
 
 	[Fact]
@@ -304,18 +259,16 @@ public class SocialAdsTests
 	public void G2_AHouseAdShowsWhenNoNetworkAdIsCachedAndCloses()
 	{
 		Boot(() => { PersistentData.lifetime.games = 3; CBManager.instance.android_google.disabled = true; });
-		int mark = StandIn.exceptions.Count;
 		StandIn.Frames(200);
 		ChangeScreen(UI.instance.settingsScreen);
 		ChangeScreen(UI.instance.homeScreen);
 		Assert.True(HouseAds.instance.gfx.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 
-		Press(HouseAds.instance, "OnCloseButton", HouseAds.instance.closeButton);
-		StandIn.Frames(30);
+		Tap("UI/houseAds/gfx/closeButton");
 		Assert.False(HouseAds.instance.gfx.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Empty(NewErrors(mark));
+		Assert.Empty(StandIn.exceptions);
 	}
 
 	[Fact]
@@ -347,7 +300,6 @@ public class SocialAdsTests
 	public void G5_TheGarageInfoPopupOpensItsVideoAndCloses()
 	{
 		Boot();
-		int mark = StandIn.exceptions.Count;
 		string viewed = null;
 		InfoPopup.onViewedVideo += url => viewed = url;
 		InfoPopup popup = InfoPopup.instance;
@@ -357,37 +309,32 @@ public class SocialAdsTests
 		StandIn.RunUntil(() => UI.instance.currentScreen != null, 300);
 		UI.instance.Forward(UI.instance.meScreen);
 		StandIn.Frames(30);
-		Program.Command("tap", "UI/meScreen/tabs/garageTab/scrollingCarButtonsRoot/2 CarKind.Kombi (15)/Button");
-		Program.Command("tap", "UI/meScreen/tabs/garageTab/videoButton");
+		Tap("UI/meScreen/tabs/garageTab/list/scrollingCarButtonsRoot/2 CarKind.Kombi (15)/Button");
+		Tap("UI/meScreen/tabs/garageTab/videoButton");
 		Assert.True(popup.gfx.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
-		Press(popup, "OnButton", popup.watchButton);
-		Assert.Equal("https://example.com/watch/kombi", EtceteraAndroid.lastWebViewUrl);
+		Assert.Contains("web view: https://example.com/watch/kombi", Tap("UI/infoPopupPrefab(Clone)/gfx/watchButton"));
 		Assert.Equal("https://example.com/watch/kombi", viewed);
 		Assert.Equal("VIDEO_LINK_WATCHED", FlurryAndroid.loggedEvents.Last());
-		Press(popup, "OnButton", popup.closeButton);
-		StandIn.Frames(3);
+		Tap("UI/infoPopupPrefab(Clone)/gfx/closeButton");
 		Assert.False(popup.gfx.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Empty(NewErrors(mark));
+		Assert.Empty(StandIn.exceptions);
 	}
 
 	[Fact]
 	public void G6_SettingsLinksOpenTheWebViewAndToggleAudio()
 	{
 		Boot();
-		int mark = StandIn.exceptions.Count;
-		SettingsTab settings = SettingsTab.instance;
-		Press(settings, "OnButton", settings.privacyPolicyButton);
-		Assert.Equal("https://example.com/privacy", EtceteraAndroid.lastWebViewUrl);
-		Press(settings, "OnButton", settings.supportButton);
-		Assert.Equal("https://example.com/support", EtceteraAndroid.lastWebViewUrl);
-		Press(settings, "OnButton", settings.creditsButton);
-		Assert.Equal("https://example.com/credits", EtceteraAndroid.lastWebViewUrl);
+		ChangeScreen(UI.instance.settingsScreen);
+		const string Tab = "UI/settingsScreen/tabs/settingsTab/";
+		Assert.Contains("web view: https://example.com/privacy", Tap(Tab + "privacyPolicyButton"));
+		Assert.Contains("web view: https://example.com/support", Tap(Tab + "supportButton"));
+		Assert.Contains("web view: https://example.com/credits", Tap(Tab + "creditsButton"));
 
 		bool music = Settings.instance.musicOn;
-		Press(settings.musicButton, "OnButton", settings.musicButton.on);
+		Tap(Tab + "musicButton/" + (music ? "on" : "off"));
 		Assert.Equal(!music, Settings.instance.musicOn);
-		Assert.Empty(NewErrors(mark));
+		Assert.Empty(StandIn.exceptions);
 	}
 }
