@@ -32,11 +32,10 @@ public class ControlPanelTests
 	[Fact]
 	public void H1_PanelOpensAfterItsDelayAndItsPagesWorkThroughGuiClicks()
 	{
-		Scene.Build(Launch.NewFolder());
+		Launch.Start();
 		int shown = 0;
 		ControlPanel.onShow += () => shown++;
 		Assert.True(StandIn.RunUntil(() => ControlPanel.instance != null, 100));
-		StandIn.RunUntil(() => Main.isStartDone, 600);
 		StandIn.Frame();
 		Assert.Empty(StandIn.GuiLabels);
 
