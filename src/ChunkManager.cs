@@ -233,6 +233,7 @@ public class ChunkManager : MonoBehaviour, IControlPanelDrawer {
 		Tutorial.onRestartFromBeginning += OnTutorialRestartFromBeginning;
 		CurrentGame.onMetricChanged += OnMetricChanged;
 		Shuttle.onStateChanged += OnShuttleStateChanged;
+		PlayerCar.onEvent += OnPlayerCarEvent;
 	}
 
 	private IEnumerator Start() {
@@ -830,6 +831,12 @@ public class ChunkManager : MonoBehaviour, IControlPanelDrawer {
 	}
 
 	private void OnMetricChanged(CurrentGameMetric metric, int fromValue, int toValue, object context = null) {
+	}
+
+	private void OnPlayerCarEvent(PlayerCarEvent e) {
+		if(e == PlayerCarEvent.HitBounce) {
+			Bounce();
+		}
 	}
 
 	private void OnShuttleStateChanged() {

@@ -86,8 +86,11 @@ public class RunTests
 		Assert.Equal(1, Game.slamCount);
 		Assert.Equal(2, Game.duckCount);
 
+		// A bounce sends the car back to the lane it left.
 		Program.Command("hit", "Bounce");
 		Assert.Equal(1, Game.bounceOffParkedVehicleCount);
+		Assert.Equal(ChunkManager.CurrentLane.Centre, ChunkManager.instance.currentLane);
+		Assert.Equal(0f, ChunkManager.instance.chunkX);
 		Assert.Equal(GameState.Playing, GameStateManager.state);
 		Clean();
 	}
