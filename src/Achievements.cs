@@ -240,6 +240,10 @@ public class Achievements : MonoBehaviour
             if (null != onCompleted) {
                 onCompleted(achievement.index);
             }
+            // Signed in, it is reported at once; otherwise on the next sign-in.
+            if (SocialGamingManager.system.IsAuthenticated()) {
+                ReportAchievements();
+            }
         }
     }
 

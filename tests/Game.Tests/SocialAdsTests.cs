@@ -22,6 +22,7 @@ public class SocialAdsTests
 		PlayGameServices.authenticationError = null;
 		PlayGameServices.achievementsShown = false;
 		PlayGameServices.lastLeaderboardShown = null;
+		PlayGameServices.unlockedAchievements.Clear();
 		SetStatic(typeof(FacebookAndroid), "_sessionOpen", false);
 		((List<string>)typeof(FacebookAndroid).GetField("_permissions", Any).GetValue(null)).Clear();
 		FacebookAndroid.loginError = FacebookAndroid.postError = null;
@@ -141,6 +142,11 @@ public class SocialAdsTests
 		StandIn.Frames(10);
 		Assert.True(SocialGamingManager.system.IsAuthenticated());
 		Assert.Contains(((AchievementId)0).ToString(), PlayGameServices.unlockedAchievements);
+		// One completed while signed in (five +5 boosts) is reported at once.
+		for (int i = 0; i < 5; i++)
+			HudTab.onPlus5Activated();
+		StandIn.Frames(2);
+		Assert.Contains(AchievementId.rts_ach_boostup.ToString(), PlayGameServices.unlockedAchievements);
 
 		Press(home, "OnGooglePlayButton", home.googlePlayButton);
 		StandIn.Frames(3);
