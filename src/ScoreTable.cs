@@ -39,6 +39,7 @@ public class ScoreTable : MonoBehaviour
 	void Start()
 	{
 		SocialScores.onScoresUpdated += OnScoresUpdated;
+		FacebookMe.onBecameValid += UpdateTable;
 	}
 
 	/// <summary>

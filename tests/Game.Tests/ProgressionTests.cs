@@ -246,11 +246,12 @@ public class ProgressionTests
 		var scores = FacebookScores();
 		foreach (var f in new[] { ("f1", "Ann", 500), ("f2", "Bob", 80) })
 			scores[f.Item1] = new System.Collections.Generic.Dictionary<string, object> { { "user", new System.Collections.Generic.Dictionary<string, object> { { "id", f.Item1 }, { "name", f.Item2 } } }, { "score", f.Item3 } };
+		// Logging in with Mates open shows the friends at once.
+		UI.instance.Forward(UI.instance.matesScreen);
+		StandIn.Frames(30);
 		FacebookLogin.instance.Login(r => { });
 		StandIn.Frames(30);
 		Assert.True(FacebookMe.instance.valid);
-		UI.instance.Forward(UI.instance.matesScreen);
-		StandIn.Frames(30);
 		var names = Scene.Path("UI/matesScreen/tabs/matesTab/mateList").GetComponentsInChildren<MateScore>().Where(m => m.visible).Select(m => m.nameText.text).ToList();
 		Assert.Equal(new[] { "Ann", "Bob", FacebookAndroid.userName }, names);
 
