@@ -18,8 +18,8 @@ public class ScoreTable : MonoBehaviour
 		/// </summary>
 		public bool social;
 		/// <summary>
-		/// The Facebook id of the entry's player; empty for the player's own entry while not
-		/// signed in.
+		/// The Facebook id of the entry's player (the Play Games id of the player's own entry when
+		/// signed in to Play Games only); empty for the player's own entry while not signed in.
 		/// </summary>
 		public string socialId;
 	}
@@ -75,12 +75,14 @@ public class ScoreTable : MonoBehaviour
 	void BuildTable()
 	{
 		bool facebook = FacebookMe.instance != null && FacebookMe.instance.valid;
+		// Without Facebook, the player signed in to Play Games is known by their Play Games id.
+		bool playGames = !facebook && SocialGamingManager.system.IsAuthenticated();
 
 		var me = new TableEntry();
 		me.name = facebook ? FacebookMe.instance.meName : Text.Get("me");
 		me.score = PersistentData.lifetime.maxScore;
 		me.social = false;
-		me.socialId = facebook ? FacebookMe.instance.meId : string.Empty;
+		me.socialId = facebook ? FacebookMe.instance.meId : playGames ? PlayGameServices.getLocalPlayerInfo().playerId : string.Empty;
 
 		tableEntryList.Clear();
 		tableEntryList.Add(me);
@@ -102,6 +104,14 @@ public class ScoreTable : MonoBehaviour
 			}
 		}
 		tableEntryList.Sort((a, b) => b.score.CompareTo(a.score));
+		// The pictures come later, through ProfilePictureCache.onCached; each is asked for once.
+		foreach (TableEntry entry in tableEntryList)
+		{
+			if (entry.socialId.Length > 0)
+			{
+				ProfilePictureCache.instance.RequestPicture(facebook ? ProfilePictureSource.Facebook : ProfilePictureSource.SocialGaming, entry.socialId);
+			}
+		}
 
 		if (onTableUpdated != null)
 		{

@@ -207,22 +207,19 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F5_ASocialGamingPictureIsFetchedOnceSignedInAndCached()
+	public void F5_ThePlayGamesPlayersPictureIsFetchedForTheirScoreEntryAndShownOnMates()
 	{
 		Boot();
 		int mark = StandIn.exceptions.Count;
-		var cached = new List<ProfilePictureCache.CachedPicture>();
-		ProfilePictureCache.onCached += (ok, picture) => { if (ok) cached.Add(picture); };
-
-		Assert.True(ProfilePictureCache.instance.RequestPicture(ProfilePictureSource.SocialGaming, PlayGameServices.playerId));
-		StandIn.Frames(5);
-		Assert.True(ProfilePictureCache.instance.IsPicturePending(PlayGameServices.playerId));
-
 		PlayGameServices.authenticate();
-		StandIn.Frames(10);
-		Assert.Single(cached);
-		Assert.NotNull(ProfilePictureCache.instance.FindCachedPicture(PlayGameServices.playerId).texture);
-		Assert.False(ProfilePictureCache.instance.RequestPicture(ProfilePictureSource.SocialGaming, PlayGameServices.playerId));
+		StandIn.Frames(5);
+
+		// Mates rebuilds the score table; the player's own entry asks for its picture, which repaints Mates once cached.
+		ChangeScreen(UI.instance.matesScreen);
+		ProfilePictureCache.CachedPicture picture = ProfilePictureCache.instance.FindCachedPicture(PlayGameServices.playerId);
+		Assert.NotNull(picture);
+		MateScore me = Scene.Path("UI/matesScreen/tabs/matesTab/mateList").GetComponentsInChildren<MateScore>().Single(m => m.visible);
+		Assert.Same(picture.texture, me.pic.meshRenderer.material.mainTexture);
 		Assert.Empty(NewErrors(mark));
 	}
 
