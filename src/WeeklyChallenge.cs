@@ -14,7 +14,7 @@ public class WeeklyChallenge : MonoBehaviour
 	public static WeeklyChallenge instance { get { return _instance; } }
 
 	/// <summary>
-	/// The number of weekly challenges completed so far.
+	/// The zero-based index of the weekly challenge just completed (0 for the first).
 	/// </summary>
 	public static Action<int> onCompleted;
 
@@ -89,7 +89,7 @@ public class WeeklyChallenge : MonoBehaviour
 
 		if (onCompleted != null)
 		{
-			onCompleted(data.numCompleted);
+			onCompleted(data.numCompleted - 1);
 		}
 	}
 }

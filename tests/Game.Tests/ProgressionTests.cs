@@ -189,6 +189,7 @@ public class ProgressionTests
 		Collect(PickupType.StigHelmet, 1);
 		Assert.True(WeeklyChallenge.instance.IsComplete());
 		Assert.Equal(1, PersistentData.weeklyChallenge.numCompleted);
+		Assert.Equal("1", FlurryAndroid.lastEventParameters["WhichWeek"]);
 		Assert.True(CurrentGame.instance.weeklyChallenge);
 		End();
 		Assert.True(MysteryBoxReward.instance.gameObject.activeInHierarchy);
