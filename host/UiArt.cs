@@ -179,6 +179,9 @@ public static partial class Scene
 			}
 		foreach (ScoreNutsMultiplier counters in ui.GetComponentsInChildren<ScoreNutsMultiplier>(true).Where(c => c.isOnHud))
 			counters.multiplierText.animation.clip = new AnimationClip { name = "MultiplierPulse" };
+		// The multiplier buttons' labels pop by a blank clip when the multiplier changes.
+		foreach (MultiplierButton button in ui.GetComponentsInChildren<MultiplierButton>(true))
+			button.label.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = "MultiplierButton" }, "MultiplierButton");
 	}
 
 	static T One<T>(GameObject root) where T : Component
