@@ -183,6 +183,9 @@ public class Missions : MonoBehaviour, IControlPanelDrawer
 			MysteryBoxReward.instance.Show(0, 1, null);
 		}
 		
+		// Counted here, once per set: a finished set is checked again at each start until it is left.
+		++PersistentData.missions.numSetsCompleted;
+		
 		int newSet = PersistentData.missions.currentSet + 1;
 		// Reaching index 30 (one past set 30) jumps back to index 20, which is set 21. The
 		// iteration goes up, so Choose picks harder values and set numbers shift up by 10.
@@ -369,10 +372,6 @@ public class Missions : MonoBehaviour, IControlPanelDrawer
 		// Mission set complete?
 		if (IsMissionSetCompleted())
 		{
-			// Counted once per finished set. Only a set change clears the completion flags, so
-			// repeated checks while a set stays finished each count it again.
-			++PersistentData.missions.numSetsCompleted;
-			
 			// Tell any listeners
 			if (onMissionSetCompleted != null)
 			{

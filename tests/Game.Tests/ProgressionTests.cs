@@ -223,6 +223,13 @@ public class ProgressionTests
 	public void D8_TheStatsTabShowsTheLifetimeFigures()
 	{
 		Boot();
+		// A set finished in a run, then quitting on the mission summary and starting again: the set counts once.
+		Run();
+		for (int i = 0; i < 3; i++)
+			Missions.instance.SetMissionCompleted(i);
+		End();
+		Launch.Start(Application.persistentDataPath);
+		StandIn.Frames(5);
 		PersistentData.lifetime.maxScore = 12345;
 		PersistentData.lifetime.games = 7;
 		PersistentData.dailyChallenge.numCompleted = 2;
@@ -233,8 +240,9 @@ public class ProgressionTests
 		var stats = Scene.Path("UI/meScreen/tabs/statsTab").GetComponent<StatsTab>();
 		Assert.Equal(Toolbox.NumberHelper.Format(12345), stats.rhs[0].text);
 		Assert.Equal("7", stats.rhs[2].text);
+		Assert.Equal("1", stats.rhs[4].text);
 		Assert.Equal("2", stats.rhs[5].text);
-		Assert.Equal("x1", stats.numerator.text);
+		Assert.Equal("x2", stats.numerator.text);
 		Assert.Equal(Text.Get("me"), stats.playerName.text);
 		Assert.Empty(StandIn.exceptions);
 	}
