@@ -22,6 +22,12 @@ public class ScoreNutsMultiplier : MyMonoBehaviour
         Multiplier.onChanged += this.OnMultiplierChanged;
     }
 
+    void Start()
+    {
+        // Subscribed after every Awake, so CurrentGame has reset the run when this refreshes.
+        GameStateManager.onGameStateTransition += this.OnGameStateTransition;
+    }
+
     void Refresh()
     {
         SetScore( CurrentGame.instance.points );
@@ -42,6 +48,15 @@ public class ScoreNutsMultiplier : MyMonoBehaviour
                     this.SetNuts( toValue );
                     break;
             }
+        }
+    }
+
+    void OnGameStateTransition(GameStateTransition transition)
+    {
+        // A tutorial restart resets the run's figures without a metric change.
+        if ( isOnHud && transition == GameStateTransition.RestartingTutorial_To_Playing )
+        {
+            this.Refresh();
         }
     }
 

@@ -242,9 +242,15 @@ public class RunTests
 		Assert.True(Tutorial.instance.isActive);
 		Assert.True(TutorialUI.instance.gameObject.activeSelf);
 		Assert.Equal(ChunkType.StartTutorial, ChunkManager.instance.chunksRoot.GetChild(0).GetComponent<Chunk>().type);
+		Seconds(3);
+		Assert.True(Game.nuts > 0);
 		Program.Command("hit", "Death");
 		Assert.Equal(GameState.Playing, GameStateManager.state);
 		Assert.Equal(1, Tutorial.instance.restartCount);
+		// The HUD shows the restarted run's figures.
+		var counters = Scene.Path(Hud + "scoreNutsMultiplier").GetComponent<ScoreNutsMultiplier>();
+		Assert.Equal("0", counters.scoreText.text);
+		Assert.Equal("0", counters.nutsText.text);
 		Assert.True(StandIn.RunUntil(() => !Tutorial.instance.isActive, 600));
 		Assert.True(PersistentData.lifetime.completedTutorial);
 		Assert.Equal(ChunkType.Slow, ChunkManager.instance.chunksRoot.GetChild(ChunkManager.instance.chunksRoot.childCount - 1).GetComponent<Chunk>().type);
