@@ -103,7 +103,7 @@ public class ProfilePictureCache : MonoBehaviour
 	/// Resumes the processing task on return to the app only when the game has ended, matching when
 	/// transitions let it run.
 	/// </summary>
-	private void OnApplicationPaused(bool isPaused)
+	private void OnApplicationPause(bool isPaused)
 	{
 		if (!isPaused)
 		{
