@@ -48,10 +48,14 @@ public class ControlPanelTests
 		Assert.Contains("PersistentData", StandIn.GuiLabels);
 		Assert.Contains("UnityApplicationControlPanel", StandIn.GuiLabels);
 
+		// The Facebook page's text fields (the first holds 1234) are its own.
+		StandIn.ClickGUI("FacebookControlPanel");
+		StandIn.Frame();
 		StandIn.ClickGUI("PersistentData");
 		StandIn.Frame();
 		Assert.Same(PersistentData.instance, ControlPanel.instance.currentDrawer.component);
 		Assert.Contains("Save (Write Out)", StandIn.GuiLabels);
+		Assert.DoesNotContain("Set 1234", StandIn.GuiLabels);
 
 		StandIn.TypeGUI("42");
 		StandIn.ClickGUI("Set 42");

@@ -9,10 +9,10 @@ namespace Common.Support
 	public static class ControlPanelHelper
 	{
 		/// <summary>
-		/// The text of each TextField slot, kept between GUI passes so what was typed stays until
-		/// it is changed.
+		/// The text of each TextField slot of each page (pages number their slots alike), kept
+		/// between GUI passes so what was typed stays until it is changed.
 		/// </summary>
-		static Dictionary<int, string> texts = new Dictionary<int, string> ();
+		static Dictionary<string, string> texts = new Dictionary<string, string> ();
 
 		public static bool Button(string label, float w, float h)
 		{
@@ -31,11 +31,12 @@ namespace Common.Support
 		public static string TextField(int slot, float w, float h, string defaultText = "")
 		{
 			string text;
-			if (!texts.TryGetValue (slot, out text)) {
+			string key = ControlPanel.instance.currentDrawer.name + " " + slot;
+			if (!texts.TryGetValue (key, out text)) {
 				text = defaultText;
 			}
 			text = GUILayout.TextField (text, CP.LO (w, h));
-			texts [slot] = text;
+			texts [key] = text;
 			return text;
 		}
 	}
