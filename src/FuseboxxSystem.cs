@@ -9,7 +9,7 @@ using UnityEngine;
 public class FuseboxxSystem : MonoBehaviour
 {
 	/// <summary>
-	/// Success and the zone. Plain fields, not events: AdFetcher combines handlers into them.
+	/// Success and the zone.
 	/// </summary>
 	public static Action<bool, string> onRequestAd;
 	public static Action onCloseAd;
@@ -48,15 +48,6 @@ public class FuseboxxSystem : MonoBehaviour
 		FuseSDK.AdWillClose -= OnAdWillClose;
 	}
 
-	/// <summary>
-	/// Starts loading an ad for the zone without reporting it; a later RequestAd for the zone finds
-	/// it ready sooner.
-	/// </summary>
-	public void PreLoadAd(string zone)
-	{
-		FuseSDK.PreloadAdForZoneID(zone);
-	}
-
 	public void RequestAd()
 	{
 		RequestAd(zone);
@@ -86,7 +77,7 @@ public class FuseboxxSystem : MonoBehaviour
 
 	void OnAdAvailabilityResponse(bool available, int error)
 	{
-		// Answers to PreLoadAd alone are not reported.
+		// Only the answer to a RequestAd is reported.
 		if (!_requesting)
 		{
 			return;
