@@ -297,7 +297,7 @@ public class Achievements : MonoBehaviour
             CheckAchievement(AchievementId.rts_ach_powerplayer, 1);
         }
         else if (m == CurrentGameMetric.Points) {
-            // Distance and nuts advance by the change in the metric, not by 1.
+            // Points and nuts advance by the change in the metric, not by 1.
             CheckAchievement(AchievementId.rts_ach_onemillionclub, to - from);
         }
         else if (m == CurrentGameMetric.Nuts) {

@@ -197,7 +197,7 @@ public class ObstacleGroup : MyMonoBehaviour
 			const float finishedZThreshold = -10f;
 
 			// Nut groups are prepared lazily once their far edge comes within the (-10, 110)
-			// window, and prepared only once while still in the Initial state.
+			// window, and prepared only once while still in the NotYetPrepared state.
 			if ( (nutLocatorGroup.state == NutLocatorGroupState.NotYetPrepared) && (nutLocatorPositionZ > finishedZThreshold) && (nutLocatorPositionZ < prepareZThreshold) ) {
 				nutLocatorGroup.PrepareForUse ();
 			}
