@@ -37,7 +37,7 @@ namespace Toolbox
 			}
 		}
 
-		private static readonly Text _empty = new Text(null);
+		private static readonly Text _empty = new Text(string.Empty);
 
 		private Dictionary<string, string> _strings = new Dictionary<string, string>();
 
