@@ -181,6 +181,7 @@ public class ProgressionTests
 		Collect(PickupType.StigHelmet, 1);
 		Assert.True(WeeklyChallenge.instance.IsComplete());
 		Assert.Equal(1, PersistentData.weeklyChallenge.numCompleted);
+		Assert.Equal("1", FlurryAndroid.lastEventParameters["WhichWeek"]);
 		Assert.True(CurrentGame.instance.weeklyChallenge);
 		End();
 		Assert.True(MysteryBoxReward.instance.gameObject.activeInHierarchy);
@@ -214,6 +215,13 @@ public class ProgressionTests
 	public void D8_TheStatsTabShowsTheLifetimeFigures()
 	{
 		Boot();
+		// A set finished in a run, then quitting on the mission summary and starting again: the set counts once.
+		Run();
+		for (int i = 0; i < 3; i++)
+			Missions.instance.SetMissionCompleted(i);
+		End();
+		Launch.Start(Application.persistentDataPath);
+		StandIn.Frames(5);
 		PersistentData.lifetime.maxScore = 12345;
 		PersistentData.lifetime.games = 7;
 		PersistentData.dailyChallenge.numCompleted = 2;
@@ -224,8 +232,9 @@ public class ProgressionTests
 		var stats = Scene.Path("UI/meScreen/tabs/statsTab").GetComponent<StatsTab>();
 		Assert.Equal(Toolbox.NumberHelper.Format(12345), stats.rhs[0].text);
 		Assert.Equal("7", stats.rhs[2].text);
+		Assert.Equal("1", stats.rhs[4].text);
 		Assert.Equal("2", stats.rhs[5].text);
-		Assert.Equal("x1", stats.numerator.text);
+		Assert.Equal("x2", stats.numerator.text);
 		Assert.Equal(Text.Get("me"), stats.playerName.text);
 		Assert.Empty(StandIn.exceptions);
 	}
@@ -238,11 +247,12 @@ public class ProgressionTests
 		var scores = Prime31.Facebook.scores;
 		foreach (var f in new[] { ("f1", "Ann", 500), ("f2", "Bob", 80) })
 			scores[f.Item1] = new System.Collections.Generic.Dictionary<string, object> { { "user", new System.Collections.Generic.Dictionary<string, object> { { "id", f.Item1 }, { "name", f.Item2 } } }, { "score", f.Item3 } };
+		// Logging in with Mates open shows the friends at once.
+		UI.instance.Forward(UI.instance.matesScreen);
+		StandIn.Frames(30);
 		FacebookLogin.instance.Login(r => { });
 		StandIn.Frames(30);
 		Assert.True(FacebookMe.instance.valid);
-		UI.instance.Forward(UI.instance.matesScreen);
-		StandIn.Frames(30);
 		var names = Scene.Path("UI/matesScreen/tabs/matesTab/mateList").GetComponentsInChildren<MateScore>().Where(m => m.visible).Select(m => m.nameText.text).ToList();
 		Assert.Equal(new[] { "Ann", "Bob", FacebookAndroid.userName }, names);
 

@@ -86,8 +86,11 @@ public class RunTests
 		Assert.Equal(1, Game.slamCount);
 		Assert.Equal(2, Game.duckCount);
 
+		// A bounce sends the car back to the lane it left.
 		Program.Command("hit", "Bounce");
 		Assert.Equal(1, Game.bounceOffParkedVehicleCount);
+		Assert.Equal(ChunkManager.CurrentLane.Centre, ChunkManager.instance.currentLane);
+		Assert.Equal(0f, ChunkManager.instance.chunkX);
 		Assert.Equal(GameState.Playing, GameStateManager.state);
 		Clean();
 	}
@@ -262,12 +265,18 @@ public class RunTests
 		Assert.Contains("hudTab/shieldButton (Up)", shown);
 		Assert.True(Shield.instance.isReady);
 		Assert.Equal(1, BoostsManager.instance.GetCount(BoostType.IndestructableCar));
+		Seconds(3);
+		Assert.True(Game.nuts > 0);
 		Program.Command("hit", "Death");
 		Assert.Equal(GameState.Playing, GameStateManager.state);
 		Assert.Equal(1, Tutorial.instance.restartCount);
 		Assert.Contains("tutorialUI/text: Swipe left", Program.Command("show", ""));
 		Assert.Equal(0, BoostsManager.instance.GetCount(BoostType.IndestructableCar));
 		Assert.False(Shield.instance.isReady);
+		// The HUD shows the restarted run's figures.
+		var counters = Scene.Path(Hud + "scoreNutsMultiplier").GetComponent<ScoreNutsMultiplier>();
+		Assert.Equal("0", counters.scoreText.text);
+		Assert.Equal("0", counters.nutsText.text);
 		Assert.True(StandIn.RunUntil(() => !Tutorial.instance.isActive, 600));
 		Assert.True(PersistentData.lifetime.completedTutorial);
 		Assert.Equal(ChunkType.Slow, ChunkManager.instance.chunksRoot.GetChild(ChunkManager.instance.chunksRoot.childCount - 1).GetComponent<Chunk>().type);

@@ -107,6 +107,11 @@ public class SocialAdsTests
 		Tap("UI/popup/googlePlaySignInButton");
 		Assert.True(SocialGamingManager.system.IsAuthenticated());
 		Assert.Contains(((AchievementId)0).ToString(), PlayGameServices.unlockedAchievements);
+		// One completed while signed in (five +5 boosts) is reported at once.
+		for (int i = 0; i < 5; i++)
+			HudTab.onPlus5Activated();
+		StandIn.Frames(2);
+		Assert.Contains(AchievementId.rts_ach_boostup.ToString(), PlayGameServices.unlockedAchievements);
 
 		Tap("UI/homeScreen/tabs/homeTab/googlePlayButton");
 		Tap("UI/popup/googlePlayLeaderboardsButton");
@@ -158,21 +163,18 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F5_ASocialGamingPictureIsFetchedOnceSignedInAndCached()
+	public void F5_ThePlayGamesPlayersPictureIsFetchedForTheirScoreEntryAndShownOnMates()
 	{
 		Boot();
-		var cached = new List<ProfilePictureCache.CachedPicture>();
-		ProfilePictureCache.onCached += (ok, picture) => { if (ok) cached.Add(picture); };
-
-		Assert.True(ProfilePictureCache.instance.RequestPicture(ProfilePictureSource.SocialGaming, PlayGameServices.playerId));
-		StandIn.Frames(5);
-		Assert.True(ProfilePictureCache.instance.IsPicturePending(PlayGameServices.playerId));
-
 		PlayGameServices.authenticate();
-		StandIn.Frames(10);
-		Assert.Single(cached);
-		Assert.NotNull(ProfilePictureCache.instance.FindCachedPicture(PlayGameServices.playerId).texture);
-		Assert.False(ProfilePictureCache.instance.RequestPicture(ProfilePictureSource.SocialGaming, PlayGameServices.playerId));
+		StandIn.Frames(5);
+
+		// Mates rebuilds the score table; the player's own entry asks for its picture, which repaints Mates once cached.
+		ChangeScreen(UI.instance.matesScreen);
+		ProfilePictureCache.CachedPicture picture = ProfilePictureCache.instance.FindCachedPicture(PlayGameServices.playerId);
+		Assert.NotNull(picture);
+		MateScore me = Scene.Path("UI/matesScreen/tabs/matesTab/mateList").GetComponentsInChildren<MateScore>().Single(m => m.visible);
+		Assert.Same(picture.texture, me.pic.meshRenderer.material.mainTexture);
 		Assert.Empty(StandIn.exceptions);
 	}
 
