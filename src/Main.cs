@@ -4,9 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The start level's start: begins the data download when the level has a DataDownload (Config waits
-/// for it), waits for Config, loads the game's level (its screens read Config in Start), loads the
-/// save (those waiting on the load, like Missions, read Config), moves the game from Startup to
-/// Idle, then sets isStartDone and raises onStartDone.
+/// for it), waits for Config, loads the save (those waiting on the load, like Missions, read Config),
+/// loads the game's level (its screens read Config and the save in Start), moves the game from
+/// Startup to Idle, then sets isStartDone and raises onStartDone.
 /// </summary>
 public class Main : MonoBehaviour
 {
@@ -30,10 +30,10 @@ public class Main : MonoBehaviour
 
 		yield return StartCoroutine(Config.instance.WaitUntilInitialised());
 
+		PersistentData.instance.Load();
+
 		Toolbox.SceneLoad.BeginAsyncLoad(gameLevel);
 		yield return StartCoroutine(Toolbox.SceneLoad.WaitForLoadToFinish());
-
-		PersistentData.instance.Load();
 
 		// Two frames more, so objects that subscribe in Start after waiting for the load or for a
 		// frame (Missions, Analytics...) see Startup_To_Idle and onStartDone.

@@ -13,11 +13,12 @@ using Text = Toolbox.Text;
 public class EconomyTests
 {
 	/// <summary>A fresh start; owned: the store products the player's account has bought before.</summary>
-	static void Boot(params string[] owned)
+	static string Boot(params string[] owned)
 	{
-		Launch.Start(null, () => GoogleIAB.purchases.AddRange(owned.Select(sku => new GooglePurchase { productId = sku, orderId = "order." + sku, purchaseToken = "token." + sku })));
+		string folder = Launch.Start(null, () => GoogleIAB.purchases.AddRange(owned.Select(sku => new GooglePurchase { productId = sku, orderId = "order." + sku, purchaseToken = "token." + sku })));
 		StandIn.Frames(5);
 		Assert.Equal(ShopIAPCacheState.ProductsAvailable, ShopIAP.instance.cacheState);
+		return folder;
 	}
 
 	static void Tap(string path)
@@ -86,16 +87,23 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E1_E2_GarageEquipsAnOwnedDriver()
+	public void E1_E2_GarageEquipsAnOwnedDriverAndAfterARestartAnOwnedPromoOne()
 	{
-		Boot();
+		string folder = Boot();
 		global::Garage.instance.SetDriverOwned(PlayerCarDriverId.BoB);
+		global::Garage.instance.SetDriverOwned(PlayerCarDriverId.Knight);
 		GarageTab tab = Garage(true);
 
 		Highlight(tab, "BoB");
 		Tap("UI/meScreen/tabs/garageTab/mainButton");
-
 		Assert.Equal(PlayerCarDriverId.BoB, Saved().garage.selectedDriver);
+
+		// The list is built on the save that the restart loaded, so the owned promo helmet is in it.
+		Launch.Start(folder);
+		StandIn.Frames(5);
+		Highlight(Garage(true), "Knight");
+		Tap("UI/meScreen/tabs/garageTab/mainButton");
+		Assert.Equal(PlayerCarDriverId.Knight, Saved().garage.selectedDriver);
 		Clean();
 	}
 

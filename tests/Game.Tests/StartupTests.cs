@@ -151,6 +151,7 @@ public class StartupTests
 			Assert.Equal(1234, Config.garage.items.Single(i => i.id == "AygoRed").nuts);
 			Assert.Equal("Downloaded 7", Text.Get("you_have_x", 7));
 			Assert.Equal(wad.version, Data.instance.GetVersion());
+			Assert.Equal(wad.version, FlurryAndroid.lastEventParameters["Data"]);
 			Assert.True(File.Exists(Path.Combine(folder, "data")));
 
 			// A restart finds the same version on the server and reads its cached copy.
