@@ -48,6 +48,12 @@ public static class Program
 		case "tapat":
 			float[] xy = arg.Split(' ').Select(float.Parse).ToArray();
 			return Tap(new Vector2(xy[0], xy[1]));
+		case "doubletap":
+			// Two taps on one point, a frame for each touch, well within GameInput's double tap interval.
+			float[] at = arg.Split(' ').Select(float.Parse).ToArray();
+			StandIn.TouchDown(new Vector2(at[0], at[1]));
+			StandIn.TouchUp(new Vector2(at[0], at[1]));
+			return Tap(new Vector2(at[0], at[1]));
 		case "swipe":
 			Vector2 from = new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
 			Vector2 by = arg == "left" ? new Vector2(-300, 0) : arg == "right" ? new Vector2(300, 0) : arg == "up" ? new Vector2(0, 300) : new Vector2(0, -300);
@@ -167,7 +173,12 @@ public static class Program
 				}
 				return true;
 			}
-		note = "no ContextMenu entry or Tweak \"" + label + "\" on " + Scene.Name(go) + "; there are: " + string.Join(", ", labels.Distinct());
+		// What the tweaker watches beside the tweaks: each [Watch] field and property with its current value.
+		var watched = go.GetComponents<Component>().SelectMany(c => c.GetType().GetMembers(any)
+			.Where(m => m.GetCustomAttribute<Watch>() != null && (m is FieldInfo || m is PropertyInfo))
+			.Select(m => m.Name + " = " + (m is FieldInfo f ? f.GetValue(c) : ((PropertyInfo)m).GetValue(c))));
+		note = "no ContextMenu entry or Tweak \"" + label + "\" on " + Scene.Name(go) + "; there are: " + string.Join(", ", labels.Distinct())
+			+ "\nwatched: " + string.Join(", ", watched);
 		return false;
 	}
 
@@ -178,6 +189,8 @@ public static class Program
 		StandIn.Frames(45);
 		return Screen();
 	}
+
+	static int urlsShown;
 
 	/// <summary>What the screen shows: the game state, the screen and tab, the texts and buttons on it.</summary>
 	public static string Screen()
@@ -190,6 +203,9 @@ public static class Program
 		EtceteraAndroid.lastReviewTitle = null;
 		string web = EtceteraAndroid.lastWebViewUrl == null ? "" : "\nweb view: " + EtceteraAndroid.lastWebViewUrl;
 		EtceteraAndroid.lastWebViewUrl = null;
-		return Scene.Describe() + alert + review + web;
+		// The pages opened in the browser since (a new launch empties the engine's list).
+		string opened = string.Concat(StandIn.openedUrls.Skip(Math.Min(urlsShown, StandIn.openedUrls.Count)).Select(url => "\nopened: " + url));
+		urlsShown = StandIn.openedUrls.Count;
+		return Scene.Describe() + alert + review + web + opened;
 	}
 }

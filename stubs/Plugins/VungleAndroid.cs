@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Vungle Android plugin (VungleAndroid): a video is available once initialised, and each play starts, is watched and ends, reported through VungleAndroidManager on the next frame; no network.
+// Stand-in for the Prime31 Vungle Android plugin (VungleAndroid): a video is available once initialised, and each play pauses the application, starts, is watched and ends, reported through VungleAndroidManager on the next frame, then resumes it; no network.
 public static class VungleAndroid
 {
 	/// <summary>Length of the video a play shows, and the seconds of it the viewer watches (set by the host or a test).</summary>
@@ -32,12 +32,15 @@ public static class VungleAndroid
 		double length = videoLength;
 		PluginAnswers.Later( () =>
 		{
+			// The video plays full screen: the device pauses the game while it plays and resumes it after.
+			UnityEngine.StandIn.ApplicationPause( true );
 			if( VungleAndroidManager.onAdStartEvent != null )
 				VungleAndroidManager.onAdStartEvent();
 			if( VungleAndroidManager.onVideoViewEvent != null )
 				VungleAndroidManager.onVideoViewEvent( watched, length );
 			if( VungleAndroidManager.onAdEndEvent != null )
 				VungleAndroidManager.onAdEndEvent();
+			UnityEngine.StandIn.ApplicationPause( false );
 		} );
 	}
 

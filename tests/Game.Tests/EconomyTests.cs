@@ -383,6 +383,8 @@ public class EconomyTests
 		// A second video that day pays nuts instead.
 		FreeStuffBox video = Row<FreeStuffBox>(b => b.item != null && b.item.id == FreeStuffId.Video);
 		Tap(video.button);
+		// The game resumes after the full-screen video, and the row shows what the next video pays.
+		Assert.Equal("x" + video.item.nuts, video.reward.text);
 		Tap(video.button);
 		Assert.Equal(video.item.spanners, Saved().currency.spanners);
 		Assert.Equal(250 + video.item.nuts, PersistentData.currency.nuts);

@@ -167,8 +167,13 @@ public class RunTests
 		Boot();
 		BoostsManager.instance.SetCount(BoostType.IndestructableCar, 1);
 		Play();
-		Seconds(6);
+		// Before second 5 neither the HUD button nor a double tap switches it on.
+		Seconds(2);
 		Program.Command("tap", Hud + "shieldButton");
+		Program.Command("doubletap", "768 1024");
+		Assert.False(Shield.instance.isActive);
+		Seconds(3);
+		Assert.DoesNotContain(Hud + "shieldButton", Program.Command("doubletap", "768 1024"));
 		Assert.True(Shield.instance.isActive);
 		Assert.Equal(0, BoostsManager.instance.GetCount(BoostType.IndestructableCar));
 		Program.Command("hit", "Death");
