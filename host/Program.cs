@@ -46,14 +46,9 @@ public static class Program
 				return "not on view: " + arg;
 			return Tap(Scene.ScreenPoint(go));
 		case "tapat":
-			float[] xy = arg.Split(' ').Select(float.Parse).ToArray();
-			return Tap(new Vector2(xy[0], xy[1]));
 		case "doubletap":
-			// Two taps on one point, a frame for each touch, well within GameInput's double tap interval.
-			float[] at = arg.Split(' ').Select(float.Parse).ToArray();
-			StandIn.TouchDown(new Vector2(at[0], at[1]));
-			StandIn.TouchUp(new Vector2(at[0], at[1]));
-			return Tap(new Vector2(at[0], at[1]));
+			float[] xy = arg.Split(' ').Select(float.Parse).ToArray();
+			return Tap(new Vector2(xy[0], xy[1]), verb == "doubletap" ? 2 : 1);
 		case "swipe":
 			Vector2 from = new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
 			Vector2 by = arg == "left" ? new Vector2(-300, 0) : arg == "right" ? new Vector2(300, 0) : arg == "up" ? new Vector2(0, 300) : new Vector2(0, -300);
@@ -182,10 +177,14 @@ public static class Program
 		return false;
 	}
 
-	static string Tap(Vector2 point)
+	/// <summary>Taps a point once or more, a frame for each touch (two taps fall well within GameInput's double tap interval).</summary>
+	static string Tap(Vector2 point, int times = 1)
 	{
-		StandIn.TouchDown(point);
-		StandIn.TouchUp(point);
+		for (int i = 0; i < times; i++)
+		{
+			StandIn.TouchDown(point);
+			StandIn.TouchUp(point);
+		}
 		StandIn.Frames(45);
 		return Screen();
 	}
