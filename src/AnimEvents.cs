@@ -10,7 +10,7 @@ public class AnimEvents : MonoBehaviour {
 	
     void Trigger(int index) {
         var animEvent = animEvents[index];
-        var target = animEvent.target ?? this;
+        var target = animEvent.target != null ? animEvent.target : this;
         target.SendMessage(animEvent.message, gameObject, animEvent.options);
     }
 

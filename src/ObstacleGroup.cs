@@ -92,15 +92,16 @@ public class ObstacleGroup : MyMonoBehaviour
 					nutLocatorGroup.localPosition = localPosition;
 				}
 
+				var mirroredParents = new System.Collections.Generic.HashSet<Transform>();
 				for (int i = 0; i < _numPickupLocators; ++i) {
 					PickupLocator pickupLocator = _pickupLocators [i];
 
-					if (!pickupLocator.canMirror) {
+					if (!pickupLocator.canMirror || !mirroredParents.Add(pickupLocator.transform.parent)) {
 						continue;
 					}
 
-					// Pickups are mirrored through their parent transform, so every pickup sharing
-					// that parent flips along with it.
+					// Pickups are mirrored through their parent transform, once, so every pickup
+					// sharing that parent flips along with it.
 					Vector3 localPosition = pickupLocator.transform.parent.localPosition;
 					localPosition.x = -localPosition.x;
 					pickupLocator.transform.parent.localPosition = localPosition;

@@ -19,8 +19,8 @@ public class PowerupManager : MonoBehaviour, IControlPanelDrawer
 		public PowerupType type;
 		public bool active;
 		/// <summary>
-		/// Game tick at which the powerup ends; zero means it never expires on its own, which is
-		/// how MegaNut is given.
+		/// Game tick at which the powerup ends; zero means it never expires on its own. MegaNut is
+		/// given for zero seconds, so it ends at the next tick and each one collected activates anew.
 		/// </summary>
 		public int expireAtTicks;
 		public ConfigData_Powerups_Powerup configPowerup;
@@ -230,8 +230,8 @@ public class PowerupManager : MonoBehaviour, IControlPanelDrawer
 				for (int i = 0; i < _numPowerups; i++)
 				{
 					Powerup p = _powerups[i];
-					// Zero expiry is skipped, so a powerup given with zero seconds stays active
-					// until the next reset.
+					// Zero expiry is skipped, so a powerup given with zero seconds at tick zero stays
+					// active until the next reset.
 					if (p.active && p.expireAtTicks > 0)
 					{
 						PowerupType type = p.type;

@@ -42,7 +42,7 @@ public class Sky : MonoBehaviour {
 		}
 
 		// Follows the game camera's yaw, converted to radians, as a sideways offset.
-		var offsetX = rotFactor * Mathf.Deg2Rad * gameCameraRotation.eulerAngles.y;
+		var offsetX = rotFactor * Mathf.Deg2Rad * Mathf.DeltaAngle(0f, gameCameraRotation.eulerAngles.y);
 		_camera.transform.SetLocalPositionX(offsetX);
 	}
 
