@@ -856,6 +856,7 @@ public class ChunkManager : MonoBehaviour, IControlPanelDrawer {
 			_savedSpeed = _speed;
 		}
 		else if(Shuttle.instance.state == ShuttleState.Ascending) {
+			Task.Destroy(_changeSpeedTask);
 			_changeSpeedTask = Task.Create(ChangeSpeedCR(40f, 2f, 0f), null);
 			_changeSpeedTask.Run(
 				state => {

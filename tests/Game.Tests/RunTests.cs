@@ -162,6 +162,26 @@ public class RunTests
 	}
 
 	[Fact]
+	public void C6_RocketRobinGivenJustAfterASpeedChangeFliesAtCruiseSpeed()
+	{
+		Boot();
+		PowerupManager.instance.SetLevel(PowerupType.RocketRobin, 1);
+		PlacePickups(PickupType.Unknown);
+		Chunk entered = null;
+		ChunkManager.onPlayerCarDidEnterChunk += (chunk, previous) => entered = chunk;
+		Play();
+		Assert.True(StandIn.RunUntil(() => entered != null && entered.isTransition, 1500));
+		// Given from the control panel while the transition's speed change still waits.
+		Program.Command("menu", "");
+		Program.Command("gui", "PowerupManager");
+		Program.Command("gui", "Give RocketRobin");
+		Assert.True(StandIn.RunUntil(() => Shuttle.instance.state == ShuttleState.Cruising, 90));
+		Seconds(1.5f);
+		Assert.Equal(Shuttle.CruiseChunkSpeed, ChunkManager.instance.speed);
+		Clean();
+	}
+
+	[Fact]
 	public void C7_TheShieldAbsorbsOneDeathHit()
 	{
 		Boot();
