@@ -243,6 +243,16 @@ public class ChunkManager : MonoBehaviour, IControlPanelDrawer {
 		GameInput.onSwipeAvailable += OnSwipeAvailable;
 		yield return null;
 	}
+
+	private void OnDestroy() {
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+		Tutorial.onActiveStateChanged -= OnTutorialActiveStateChanged;
+		Tutorial.onRestartFromBeginning -= OnTutorialRestartFromBeginning;
+		CurrentGame.onMetricChanged -= OnMetricChanged;
+		Shuttle.onStateChanged -= OnShuttleStateChanged;
+		PlayerCar.onEvent -= OnPlayerCarEvent;
+		GameInput.onSwipeAvailable -= OnSwipeAvailable;
+	}
 	
 	/// <summary>
 	/// Lane centres are 4, 0 and -4, so the split points are -2 and 2.

@@ -53,6 +53,7 @@ public class CurveController : MonoBehaviour
 
     private void OnDestroy()
     {
+        GameStateManager.onGameStateTransition -= OnGameStateTransition;
         if (_materials != null)
         {
             // Reset material properties

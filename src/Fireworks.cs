@@ -36,6 +36,11 @@ public class Fireworks : MySingletonMonoBehaviour<Fireworks>
         Initialised();
     }
 
+    void OnDestroy()
+    {
+        GameStateManager.onGameStateTransition -= OnGameStateTransition;
+    }
+
     void Start()
     {
         for (int i = 0; i < _numParticleSystems; ++i)

@@ -113,6 +113,20 @@ public class Missions : MonoBehaviour, IControlPanelDrawer
 		// flags into the live set.
 		SetupMissions();
 	}
+	
+	void OnDestroy()
+	{
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+		PowerupManager.onPowerupLevelChanged -= OnPowerupLevelChanged;
+		CurrentGame.onMetricChanged -= OnMetricChanged;
+		CurrentGame.onEvent -= OnCurrentGameEvent;
+		UITab.onShowTab -= OnShowTab;
+		Garage.onCarSelected -= OnCarSelected;
+		Garage.onDriverSelected -= OnDriverSelected;
+		Garage.onSetDriverOwned -= OnSetDriverOwned;
+		MysteryBoxReward.onGiveReward -= OnGiveMysteryBoxReward;
+		Currency.onBalanceChanged -= OnBalanceChanged;
+	}
 
 
 	/// <summary>

@@ -58,6 +58,11 @@ public class NutFlash : MonoBehaviour
     yield break;
   }
 
+  private void OnDestroy()
+  {
+    GameStateManager.onGameStateTransition -= OnGameStateTransition;
+  }
+
   public void Trigger(Vector3 p)
   {
     // Round-robin reuse: once more flashes are triggered than the pool holds, the oldest flash is

@@ -96,6 +96,13 @@ public class PowerupManager : MonoBehaviour, IControlPanelDrawer
 		yield return null;
 	}
 
+	private void OnDestroy()
+	{
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+		Pickup.onCollected -= OnPickupCollected;
+		CurrentGame.onMetricChanged -= OnMetricChanged;
+	}
+
 	// Public Interface
 
 	public int GetLevel(PowerupType type)

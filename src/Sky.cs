@@ -25,6 +25,12 @@ public class Sky : MonoBehaviour {
 		Tutorial.onRestartFromBeginning += OnTutorialRestartFromBeginning;
 	}
 
+	void OnDestroy() {
+		UI.onChangeScreenBegan -= OnChangeScreenBegan;
+		UI.onChangeScreenEnded -= OnChangeScreenEnded;
+		Tutorial.onRestartFromBeginning -= OnTutorialRestartFromBeginning;
+	}
+
 	IEnumerator Start() {
 		_camera.enabled = true;
 		yield return null;

@@ -72,6 +72,15 @@ public class Sucker : MyMonoBehaviour
 		PowerupManager.onPowerupExpired += OnPowerupExpired;
 	}
 	
+	private void OnDestroy()
+	{
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+		NutManager.onCollected -= OnNutCollected;
+		PowerupManager.onPowerupActivated -= OnPowerupActivated;
+		PowerupManager.onPowerupWillExpire -= OnPowerupWillExpire;
+		PowerupManager.onPowerupExpired -= OnPowerupExpired;
+	}
+	
 	private void LateUpdate()
 	{
 		if (model.activeInHierarchy)

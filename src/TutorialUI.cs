@@ -37,6 +37,11 @@ public class TutorialUI : MyMonoBehaviour
 		gameObject.SetActive(false);
 	}
 	
+	private void OnDestroy()
+	{
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+	}
+	
 	private void OnGameStateTransition(GameStateTransition transition)
 	{
 		if (gameObject.activeInHierarchy == true)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -268,6 +269,24 @@ public class RunTests
 		Assert.Contains("scoreNutsMultiplier/scoreText: " + Game.points, shown);
 		Assert.DoesNotContain(Toolbox.Text.Get("new_best"), shown);
 		Clean();
+	}
+
+	[Fact]
+	public void C3_C12_ALevelReloadLeavesNoHandlerOfTheRunsDestroyedObjects()
+	{
+		Boot();
+		Program.Command("menu", "");
+		Program.Command("gui", "UnityApplicationControlPanel");
+		Program.Command("gui", "Load level 0");
+		StandIn.Frames(300);
+		var run = new[] { typeof(ChunkManager), typeof(CurveController), typeof(Fireworks), typeof(Missions), typeof(NutFlash), typeof(PowerupManager), typeof(Sky), typeof(Sucker), typeof(TutorialUI) };
+		var stale = typeof(Main).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))
+			.SelectMany(f => ((Delegate)f.GetValue(null))?.GetInvocationList() ?? new Delegate[0])
+			.Where(h => h.Target is UnityEngine.Object o && o == null && run.Contains(o.GetType()))
+			.Select(h => h.Target.GetType().Name + "." + h.Method.Name);
+		Assert.Empty(stale);
 	}
 
 	[Fact]
