@@ -279,7 +279,7 @@ public class RunTests
 		Program.Command("gui", "UnityApplicationControlPanel");
 		Program.Command("gui", "Load level 0");
 		StandIn.Frames(300);
-		var run = new[] { typeof(ChunkManager), typeof(CurveController), typeof(Fireworks), typeof(Missions), typeof(NutFlash), typeof(PowerupManager), typeof(Sky), typeof(Sucker), typeof(TutorialUI) };
+		var run = new[] { typeof(ChunkManager), typeof(CurveController), typeof(Fireworks), typeof(Missions), typeof(PowerupManager), typeof(Sky), typeof(TutorialUI) };
 		var stale = typeof(Main).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
 			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))
