@@ -35,10 +35,10 @@ public static partial class Scene
 		if (persistentDataPath != null)
 			StandIn.SetPersistentDataPath(persistentDataPath);
 		// Toolbox.Coroutines makes its shared coroutine host (Task's default) once, in a static constructor;
-		// a build is a new launch, so the host is made again once Reset has destroyed it.
+		// a build is a new launch, so the host (its private Surrogate script) is made again once Reset has destroyed it.
 		if (Toolbox.Coroutines.surrogate == null)
 			typeof(Toolbox.Coroutines).GetField("_surrogate", BindingFlags.NonPublic | BindingFlags.Static)
-				.SetValue(null, new GameObject("[Toolbox.Coroutines.Surrogate]").AddComponent<MonoBehaviour>());
+				.SetValue(null, new GameObject("[Toolbox.Coroutines.Surrogate]").AddComponent(typeof(Toolbox.Coroutines).GetNestedType("Surrogate", BindingFlags.NonPublic)));
 		// Static events outlive Reset; the handlers of the last build's (destroyed) objects are dropped.
 		foreach (Type type in game.GetTypes().Concat(typeof(FuseSDK).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters))
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

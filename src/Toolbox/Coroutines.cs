@@ -6,6 +6,7 @@ namespace Toolbox
 {
     public static class Coroutines
     {
+        class Surrogate : MonoBehaviour { }
         static MonoBehaviour _surrogate;
         /// <summary>
         /// Creates a hidden host object on first use so static code can start coroutines.
@@ -13,7 +14,7 @@ namespace Toolbox
         static Coroutines()
         {
             var go = new GameObject("[Toolbox.Coroutines.Surrogate]");
-            _surrogate = go.AddComponent<MonoBehaviour>();
+            _surrogate = go.AddComponent<Surrogate>();
         }
 
         public static MonoBehaviour surrogate { get { return _surrogate; } }

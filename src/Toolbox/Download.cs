@@ -6,6 +6,7 @@ namespace Toolbox
 {
     public static class Download
     {
+        class Proxy : MonoBehaviour { }
         /// <summary>
         /// Only one download runs at a time; a non-null value means one is active.
         /// </summary>
@@ -59,7 +60,7 @@ namespace Toolbox
             {
                 // perform downloading via a proxy monobehaviour
                 var go = new GameObject("[Toolbox.Download.Proxy]");
-                var script = go.AddComponent<MonoBehaviour>();
+                var script = go.AddComponent<Proxy>();
                 script.StartCoroutine(DownloadCoroutine(url, timeOut, context, action, go));
             }
         }

@@ -6,6 +6,7 @@ namespace Toolbox
 {
     public static class SceneLoad
     {
+        class Proxy : MonoBehaviour { }
         /// <summary>
         /// Only one load runs at a time; a non-null value means a load is active.
         /// </summary>
@@ -34,7 +35,7 @@ namespace Toolbox
             {
                 // perform loading via a proxy monobehaviour
                 var go = new GameObject("[Toolbox.SceneLoad.Proxy]");
-                var script = go.AddComponent<MonoBehaviour>();
+                var script = go.AddComponent<Proxy>();
                 script.StartCoroutine(LoadCoroutine(scene, go));
             }
         }

@@ -53,7 +53,8 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type, int depth)
 		{
 			if (go.m_destroyed || type == null) return null;
-			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+			// As Unity, refuses the base MonoBehaviour class as well: a script is a class derived from it.
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(MonoBehaviour))
 			{
 				Debug.LogError("AddComponent: '" + type + "' is not a component type that can be added.", go);
 				return null;

@@ -6,6 +6,8 @@ using Xunit;
 
 public class ToolboxTests
 {
+	class Host : MonoBehaviour { }
+
 	[Fact]
 	public void WadParsesBackAndRejectsAChangedText()
 	{
@@ -24,7 +26,7 @@ public class ToolboxTests
 	public void WaitHelpersActOnTheFrameLoopInScaledTime()
 	{
 		StandIn.Reset();
-		var host = new GameObject("host").AddComponent<MonoBehaviour>();
+		var host = new GameObject("host").AddComponent<Host>();
 		bool done = false;
 		host.StartCoroutine(Coroutines.WaitForSecondsThenDoAction(0.25f, () => done = true));
 		StandIn.Frames(2, 0.1f);
