@@ -168,10 +168,9 @@ public class DataDownload : MonoBehaviour
 				
 				if (success) {
 					
-					// A non-numeric reply makes long.Parse throw inside the callback, so wait would
-					// never clear.
-					long newVersion = long.Parse (www.text);
-					if(newVersion > cachedDataVersion){
+					// A non-numeric reply counts as no newer version, so the cached copy is kept.
+					long newVersion;
+					if(long.TryParse (www.text, out newVersion) && newVersion > cachedDataVersion){
 						downloadWad = true;
 					} else {
 						_wadDic = _cachedWadDic;

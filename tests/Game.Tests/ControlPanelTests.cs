@@ -80,6 +80,15 @@ public class ControlPanelTests
 		StandIn.Frame();
 		Assert.Equal(15, Application.targetFrameRate);
 
+		// The movie path, once emptied, can be typed again.
+		StandIn.ClickGUI("UnityHandheldControlPanel");
+		StandIn.Frame();
+		StandIn.TypeGUI("");
+		StandIn.Frame();
+		StandIn.TypeGUI("intro.mp4");
+		StandIn.Frame();
+		Assert.Contains("Play movie \"intro.mp4\"\nCancelOnInput Fill", StandIn.GuiLabels);
+
 		StandIn.ClickGUI("Close");
 		StandIn.Frames(2);
 		Assert.Empty(StandIn.GuiLabels);

@@ -128,6 +128,7 @@ public class StartupTests
 		string bucket = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "scene.txt")).First(l => l.StartsWith("DataDownload "))
 			.Split(' ').First(w => w.StartsWith("liveBucketUrl=")).Substring("liveBucketUrl=".Length);
 		var requests = new List<string>();
+		string version = wad.version;
 		var server = new HttpListener();
 		server.Prefixes.Add(bucket + "/");
 		server.Start();
@@ -136,7 +137,7 @@ public class StartupTests
 				HttpListenerContext c;
 				try { c = server.GetContext(); } catch (Exception) { return; }
 				lock (requests) requests.Add(c.Request.Url.AbsolutePath);
-				byte[] body = System.Text.Encoding.UTF8.GetBytes(c.Request.Url.AbsolutePath.EndsWith("/dv.txt") ? wad.version : wad.wad);
+				byte[] body = System.Text.Encoding.UTF8.GetBytes(c.Request.Url.AbsolutePath.EndsWith("/dv.txt") ? version : wad.wad);
 				c.Response.OutputStream.Write(body, 0, body.Length);
 				c.Response.Close();
 			}
@@ -158,6 +159,11 @@ public class StartupTests
 			requests.Clear();
 			Boot(folder);
 			Assert.Equal(new[] { "/data/android/data/live/dv.txt" }, requests);
+			Assert.Equal(texts["strings"], Data.instance.GetText("strings"));
+
+			// A version that is no number (a server's error page) keeps the cached copy.
+			version = "<html>Not Found</html>";
+			Boot(folder);
 			Assert.Equal(texts["strings"], Data.instance.GetText("strings"));
 
 			// Offline, a restart still starts, on the cached copy.

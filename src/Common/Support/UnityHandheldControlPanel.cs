@@ -85,9 +85,12 @@ namespace Common.Support {
 				movieControlMode = (FullScreenMovieControlMode)GUILayout.Toolbar( (int)movieControlMode, movieControlModeStrings, CP.LO( 0.99f, y ) );
 				movieScalingMode = (FullScreenMovieScalingMode)GUILayout.Toolbar( (int)movieScalingMode, movieScalingModeStrings, CP.LO( 0.99f, y ) );
 				
+				// The path field itself stays enabled, so an emptied path can be typed again.
+				GUI.enabled = true;
 				GUILayout.BeginHorizontal();
 					moviePath = GUILayout.TextField( moviePath, lo );
 				GUILayout.EndHorizontal();
+				GUI.enabled = !string.IsNullOrEmpty( moviePath );
 				
 				GUILayout.BeginHorizontal();
 					s = string.Format( "Play movie \"{0}\"\n{1} {2}", moviePath, movieControlMode, movieScalingMode );
