@@ -64,8 +64,8 @@ public class Data : MonoBehaviour {
 				break;
 			}
 
-			// For UNKNOWN platforms or a missing list, asset is null here.
-			TextAsset ta = asset.GetTextAsset (name);
+			// For UNKNOWN platforms or a missing list, asset is null here, and so is the text.
+			TextAsset ta = asset == null ? null : asset.GetTextAsset (name);
 
 			if (ta != null) {
 				t = ta.text;

@@ -11,10 +11,9 @@ public class DataListAsset : ScriptableObject
 
 		if (textAssets != null) {
 
-			// Matches on string hash codes, so two names sharing a hash return the first asset
-			// listed.
+			// Compares hash codes first, then the names, so a name that only shares a hash never matches.
 			int hash = name.GetHashCode();
-			t = textAssets.FirstOrDefault( (TextAsset asset) => asset != null && asset.name.GetHashCode() == hash );
+			t = textAssets.FirstOrDefault( (TextAsset asset) => asset != null && asset.name.GetHashCode() == hash && asset.name == name );
 		}
 
 		return t;

@@ -58,8 +58,8 @@ public class Logs : MySingletonMonoBehaviour<Logs>
     }
 
     /// <summary>
-    /// Builds one table row per record, coloured by severity. Message text is inserted as-is,
-    /// without HTML escaping. Exception and Assert records get the info style.
+    /// Builds one table row per record, coloured by severity. Message text is HTML-escaped.
+    /// Exception and Assert records get the info style.
     /// </summary>
     string CreateHTML()
     {
@@ -94,7 +94,7 @@ public class Logs : MySingletonMonoBehaviour<Logs>
                     }
                     // Example row prefix: the long time string, then milliseconds padded to three
                     // digits, as in ".007".
-                    string string1 = string.Format("{0}.{1:000}  {2}", record.dateTime.ToLongTimeString(), record.dateTime.Millisecond, record.logString);
+                    string string1 = string.Format("{0}.{1:000}  {2}", record.dateTime.ToLongTimeString(), record.dateTime.Millisecond, System.Net.WebUtility.HtmlEncode(record.logString));
                     sb.AppendFormat("<tr>");
                     sb.AppendFormat("<td align=\"left\">");
                     sb.AppendFormat("<p id=\"{0}\">{1}</p>", cssType, string1);

@@ -52,18 +52,15 @@ public static class ComponentExtensions
     public static T[] GetComponentsAbove<T>(this Component comp) where T : Component
     {
         var t = comp.transform.parent;
-        // Fixed to eight slots: unused slots stay null, and a ninth match would throw
-        // IndexOutOfRangeException.
-        T[] components = new T[8];
-        int index = 0;
+        var components = new System.Collections.Generic.List<T>();
         while (null != t)
         {
             var c = t.GetComponent<T>();
             if (null != c)
-                components[index++] = c;
+                components.Add(c);
             t = t.parent;
         }
-        return components;
+        return components.ToArray();
     }
 }
 

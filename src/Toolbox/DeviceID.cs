@@ -13,12 +13,13 @@ namespace Toolbox
     {
         static string _id;
         /// <summary>
-        /// The ID is read once, when the class is first used, and cached.
+        /// The ID is read once, when the class is first used, and cached; off Android it stays null.
         /// </summary>
         static DeviceID()
         {
             _id = null;
-            FindID();
+            if (Application.platform == RuntimePlatform.Android)
+                FindID();
         }
 
         public static string GetID()

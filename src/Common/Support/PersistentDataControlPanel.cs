@@ -147,6 +147,7 @@ namespace Common.Support
 				if (GUILayout.Button ("View", CP.LO (0.2f, h))) {
 					byte[] b = File.ReadAllBytes (i.path);
 					// Starts at zero size; LoadImage resizes it to the image's dimensions.
+					Destroy (texture);
 					texture = new Texture2D (0, 0);
 					texture.LoadImage (b);
 				}
@@ -175,7 +176,8 @@ namespace Common.Support
 
 		void Refresh()
 		{
-			// Any image shown is dropped, even if its file still exists.
+			// Any image shown is dropped (and destroyed), even if its file still exists.
+			Destroy (texture);
 			texture = null;
 
 			files.Clear ();

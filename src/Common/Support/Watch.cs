@@ -8,8 +8,7 @@ namespace Common.Support {
 		public Watch () {
 		}
 		public Watch ( string isEnabledMethod ) {
-			// The parameter is discarded; isEnabledMethod always ends up null.
-			this.isEnabledMethod = null;
+			this.isEnabledMethod = isEnabledMethod;
 		}
 		
 		public string	isEnabledMethod		{ get; private set; }
