@@ -187,9 +187,12 @@ public static partial class Scene
 			bool isPrefab = f.Name.EndsWith("Prefab") || f.Name == "prefab";
 			if (target != null && isPrefab)
 			{
-				// The object laid out under the field's name is the prefab: an asset, out of the scene.
+				// The object laid out under the field's name is the prefab: an asset, out of the scene and out of the
+				// level's paths, so that a load of the level again lays out a new one.
 				target.gameObject.SetActive(false);
 				target.transform.parent = null;
+				foreach (string path in objects.Where(o => o.Value != null && o.Value.transform.IsChildOf(target.transform)).Select(o => o.Key).ToList())
+					objects.Remove(path);
 				StandIn.RegisterResource(f.Name, target.gameObject);
 				target.gameObject.SetActive(true);
 			}
