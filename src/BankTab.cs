@@ -45,6 +45,7 @@ public class BankTab : UITab
 
   List<Element> _elements;
   bool _elementsDisabled = false;
+  Action<ShopIAPCacheState> _onIAPStateChanged;
 
   //--------------------------------------------------------------------------------
   // OVERRIDES / EVENTS
@@ -221,7 +222,7 @@ public class BankTab : UITab
     };
 
     // If open when IAP products have been refreshed, refresh.
-    ShopIAP.onStateChanged += delegate(ShopIAPCacheState state)
+    ShopIAP.onStateChanged += _onIAPStateChanged = delegate(ShopIAPCacheState state)
     {
       if (state == ShopIAPCacheState.ProductsAvailable)
       {
@@ -235,6 +236,11 @@ public class BankTab : UITab
     Destroy(nutsButton.gameObject); nutsButton = null;
     Destroy(spannersButton.gameObject); spannersButton = null;
     Destroy(payByMobileButton.gameObject); payByMobileButton = null;
+  }
+
+  void OnDestroy()
+  {
+    ShopIAP.onStateChanged -= _onIAPStateChanged;
   }
 
   void Update()

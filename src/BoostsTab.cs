@@ -24,6 +24,8 @@ public class BoostsTab : UITab
 
   List<BoostsTabElement> _elements;
   bool _elementsDisabled = false;
+  Action<BoostsTabItem, float> _onOpening, _onClosing;
+  Action<ShopIAPCacheState> _onIAPStateChanged;
 
   //--------------------------------------------------------------------------------
   // UNITY
@@ -107,11 +109,11 @@ public class BoostsTab : UITab
     BoostsTabItem.onPayByMobileButtonPressed += OnPayByMobileButtonPressed;
     BoostsTabItem.onStateChanged += OnStateChanged;
     // Opening or closing changes an item's height, so the whole column is laid out again.
-    BoostsTabItem.onOpening += delegate (BoostsTabItem a, float b)
+    BoostsTabItem.onOpening += _onOpening = delegate (BoostsTabItem a, float b)
     {
       RepositionElements();
     };
-    BoostsTabItem.onClosing += delegate (BoostsTabItem a, float b)
+    BoostsTabItem.onClosing += _onClosing = delegate (BoostsTabItem a, float b)
     {
       RepositionElements();
     };
@@ -126,13 +128,24 @@ public class BoostsTab : UITab
     };
 
     // If open when IAP products have been refreshed, refresh.
-    ShopIAP.onStateChanged += delegate(ShopIAPCacheState state)
+    ShopIAP.onStateChanged += _onIAPStateChanged = delegate(ShopIAPCacheState state)
     {
       if (state == ShopIAPCacheState.ProductsAvailable)
       {
         Refresh();
       }
     };
+  }
+
+  void OnDestroy()
+  {
+    BoostsTabItem.onTouched -= OnTouched;
+    BoostsTabItem.onBuyButtonPressed -= OnBuyButtonPressed;
+    BoostsTabItem.onPayByMobileButtonPressed -= OnPayByMobileButtonPressed;
+    BoostsTabItem.onStateChanged -= OnStateChanged;
+    BoostsTabItem.onOpening -= _onOpening;
+    BoostsTabItem.onClosing -= _onClosing;
+    ShopIAP.onStateChanged -= _onIAPStateChanged;
   }
 
   //--------------------------------------------------------------------------------

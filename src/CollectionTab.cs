@@ -56,6 +56,11 @@ public class CollectionTab : UITab
     _scrollingList.Refresh();
   }
 
+  void OnDestroy()
+  {
+    CollectionScrollingListItem.onCollectReward -= OnCollectReward;
+  }
+
   public override void Show()
   {
     base.Show();

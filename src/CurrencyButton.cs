@@ -17,6 +17,11 @@ public class CurrencyButton : Button
         Currency.onBalanceChanged += OnBalanceChanged;
     }
 
+    void OnDestroy()
+    {
+        Currency.onBalanceChanged -= OnBalanceChanged;
+    }
+
     public void Refresh()
     {
         UIHelper.SetText(nuts, Toolbox.NumberHelper.Format(Currency.instance.nuts));

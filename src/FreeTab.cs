@@ -11,6 +11,7 @@ public class FreeTab : UITab
 	private List<Element> _elements;
 	private bool _elementsDisabled;
 	private float _yStep = 250;
+	private Action _onVideoAdBecameAvailable;
 
 	public FreeTab() : base() {}
 
@@ -55,13 +56,18 @@ public class FreeTab : UITab
 			Refresh();
 		};
 
-		FreeStuff.onVideoAdBecameAvailable += delegate()
+		FreeStuff.onVideoAdBecameAvailable += _onVideoAdBecameAvailable = delegate()
 		{
 			// Skips the re-layout while the tab is not shown; Show lays out again anyway.
 			if (base.gameObject.activeInHierarchy) {
 				Refresh();
 			}
 		};
+	}
+
+	private void OnDestroy()
+	{
+		FreeStuff.onVideoAdBecameAvailable -= _onVideoAdBecameAvailable;
 	}
 
 	private void OnApplicationPause(bool isPaused)

@@ -167,6 +167,11 @@ public class GarageTab : UITab {
 		scrollingClockRoot = null;
 	}
 
+	void OnDestroy()
+	{
+		Garage.onSetDriverOwned -= OnGarageSetDriverOwned;
+	}
+
 	void Update()
 	{
 		UpdateScrollingElementsScale(GetScrollingList(Mode.Car).elements);

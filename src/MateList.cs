@@ -77,6 +77,12 @@ public class MateList : MyMonoBehaviour {
         }
     }
 
+    void OnDestroy() {
+        ScoreTable.onTableUpdated -= OnScoreTableUpdated;
+        ProfilePictureCache.onCached -= OnProfilePictureCached;
+        FacebookMe.onBecameValid -= OnFacebookMeBecameValid;
+    }
+
     void OnScoreTableUpdated() {
         if (gameObject.activeInHierarchy) {
             Paint();

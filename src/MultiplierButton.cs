@@ -19,6 +19,10 @@ public class MultiplierButton : Button {
         onTouchEnded += OnButton;
     }
 
+    void OnDestroy() {
+        Multiplier.onChanged -= OnMultiplierChanged;
+    }
+
     public void Refresh() {
         label.SetText("x{0}", Multiplier.instance.GetCurrent());
     }

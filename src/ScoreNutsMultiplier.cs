@@ -28,6 +28,13 @@ public class ScoreNutsMultiplier : MyMonoBehaviour
         GameStateManager.onGameStateTransition += this.OnGameStateTransition;
     }
 
+    void OnDestroy()
+    {
+        CurrentGame.onMetricChanged -= this.OnMetricChanged;
+        Multiplier.onChanged -= this.OnMultiplierChanged;
+        GameStateManager.onGameStateTransition -= this.OnGameStateTransition;
+    }
+
     void Refresh()
     {
         SetScore( CurrentGame.instance.points );

@@ -64,6 +64,14 @@ public class SocialBrag : MyMonoBehaviour
         FacebookManager.dialogCompletedWithUrlEvent += this.OnShareDialogSucceeded;
     }
 
+    private void OnDestroy()
+    {
+        FacebookManager.shareDialogFailedEvent -= this.OnShareDialogFailed;
+        FacebookManager.shareDialogSucceededEvent -= this.OnShareDialogSucceeded;
+        FacebookManager.dialogFailedEvent -= this.OnShareDialogFailed;
+        FacebookManager.dialogCompletedWithUrlEvent -= this.OnShareDialogSucceeded;
+    }
+
     /// <summary>
     /// The nut/spanner choice alternates on each call. When both icons are visible, Facebook takes
     /// the spanner and Twitter the nut.

@@ -76,8 +76,13 @@ public class StatsTab : UITab
 		
 		playerPic.meshRenderer.material = material;
 		
-		// The handler is never removed, so it must tolerate this tab being inactive.
+		// The handler, removed in OnDestroy, must tolerate this tab being inactive.
 		ProfilePictureCache.onCached += OnProfilePictureCached;
+	}
+
+	private void OnDestroy()
+	{
+		ProfilePictureCache.onCached -= OnProfilePictureCached;
 	}
 
 	public override void Show()

@@ -68,6 +68,12 @@ public class TextEntry : MonoBehaviour
         EtceteraAndroidManager.promptCancelledEvent += Cancelled;
     }
 
+    void OnDestroy()
+    {
+        EtceteraAndroidManager.promptFinishedWithTextEvent -= Done;
+        EtceteraAndroidManager.promptCancelledEvent -= Cancelled;
+    }
+
 
     /// <summary>
     /// With two overloads, a call with no arguments is ambiguous. The event binding picks the

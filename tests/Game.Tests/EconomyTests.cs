@@ -358,6 +358,25 @@ public class EconomyTests
 		Clean();
 	}
 
+	[Fact]
+	public void E5_E11_AfterAReloadABoostIsBoughtOnceAndAPromoCodePaysOnce()
+	{
+		Boot();
+		Go(UI.instance.pitstopScreen, UI.Id.Boosts);
+		Go(UI.instance.settingsScreen, UI.Id.Settings);
+		EnterCode("nope");
+		Launch.Reload();
+
+		// One boost for its price, and the code's reward: the old tabs and text entry no longer answer too.
+		PersistentData.currency.nuts = 1000;
+		Buy("IndestructableCar");
+		Assert.Equal(1, Saved().boosts.indestructibleCar);
+		Assert.Equal(500, PersistentData.currency.nuts);
+		Go(UI.instance.settingsScreen, UI.Id.Settings);
+		Assert.Contains(Text.Get("you_received"), EnterCode("welcome"));
+		Clean();
+	}
+
 	// ---- Free tab, badges, new content
 
 	static void ReshowHome()

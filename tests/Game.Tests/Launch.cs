@@ -35,4 +35,16 @@ static class Launch
 		Assert.Empty(StandIn.exceptions);
 		return folder;
 	}
+
+	/// <summary>Loads the start level again from the debug control panel, as a player can (the levels' objects are
+	/// destroyed and built anew), and runs the new start to its end.</summary>
+	public static void Reload()
+	{
+		Program.Command("menu", "");
+		Program.Command("gui", "UnityApplicationControlPanel");
+		Program.Command("gui", "Load level 0");
+		Program.Command("menu", "");
+		Assert.True(StandIn.RunUntil(() => Main.isStartDone, 600));
+		StandIn.Frames(10);
+	}
 }

@@ -189,9 +189,15 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D7_ACompleteCollectionPackGivesItsRewardOnce()
+	public void D7_ACompleteCollectionPackGivesItsRewardOnceAlsoAfterAReload()
 	{
 		Boot();
+		UI.instance.Forward(UI.instance.meScreen);
+		StandIn.Frames(30);
+		UI.instance.meScreen.tabGroup.SwapTo(UI.Id.Collection);
+		StandIn.Frames(30);
+		// The screens are built anew; those of the first start must not answer the collection or the multiplier.
+		Launch.Reload();
 		// Pack 1 (the road trip: +1 multiplier): Hilux is owned from the start.
 		PersistentData.garage.ownedCars.Add(PlayerCarId.AygoRed);
 		PersistentData.garage.ownedCars.Add(PlayerCarId.Kombi);
@@ -208,6 +214,7 @@ public class ProgressionTests
 		Assert.False(item.collectButton.gameObject.activeInHierarchy);
 		Assert.False(Collection.instance.CanCollectRewardForPack(item.pack));
 		Assert.Contains("\"rewardedIds\":[1]", PlayerPrefs.GetString("PP." + typeof(Collection.SaveData).FullName));
+		Assert.Equal("x2", Scene.Path("UI/homeScreen/multiplierButton/label").GetComponent<SpriteMeshGlyphExt>().text);
 		Assert.Empty(StandIn.exceptions);
 	}
 
