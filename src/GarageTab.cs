@@ -293,11 +293,11 @@ public class GarageTab : UITab {
 				
 				// some cars should be hidden when not owned
 				if (ge.previewedItem.hideIfNotOwned && !ge.previewedItemIsOwned)
-					continue;
+				{ Destroy(ge.gameObject); continue; }
 
 				// and some cars are shown on a limited-time only basis
 				if (ge.previewedItem.hasExpirationDate && ge.previewedItem.hasExpired && !ge.previewedItemIsOwned)
-					continue;
+				{ Destroy(ge.gameObject); continue; }
 
 
 				elements.Add(ge);
@@ -320,11 +320,11 @@ public class GarageTab : UITab {
 
 				// some helmets should be hidden when not owned
 				if (ge.previewedItem.hideIfNotOwned && !ge.previewedItemIsOwned)
-					continue;
+				{ Destroy(ge.gameObject); continue; }
 
 				// and some helmets are shown on a limited-time only basis
 				if (ge.previewedItem.hasExpirationDate && ge.previewedItem.hasExpired && !ge.previewedItemIsOwned)
-					continue;
+				{ Destroy(ge.gameObject); continue; }
 
 				elements.Add(ge);
 			}
@@ -864,6 +864,9 @@ public class GarageTab : UITab {
 
 	void OnVideoButton(Button button, MyTouch touch)
 	{
+		if (_mode == Mode.None)
+			return;
+
 		string id = _currentScrollingList.highlighted.previewedItem.id;
 		if (InfoPopup.instance.CanShow(id))
 			InfoPopup.instance.Show(id);
@@ -1114,6 +1117,8 @@ public class GarageTab : UITab {
 
 		// perform the mode change now for good measure
 		_mode = toMode;
+		// the scroll range is the new list's, one YStep per element as in Show
+		cameraScroller.max = (_currentScrollingList.elements.Count - 1) * YStep;
 
 		// send spent notification
 		if (toMode == Mode.Car && onSwitchedToCarMode != null) {
