@@ -81,6 +81,8 @@ public class CameraScroller : MonoBehaviour
 
     void OnTouchBegan(TouchBox touchBox, MyTouch touch)
     {
+        // A new drag takes the camera from a spring still returning it.
+        StopCoroutine("SpringReturnCR");
         _initialCameraPosition = _cameraTransform.localPosition.y;
         // Touch positions are stored as fractions of screen height, which makes drag speed
         // independent of resolution.

@@ -38,8 +38,7 @@ public class CollectionReward : MySingletonMonoBehaviour<CollectionReward>
     {
         gfxRoot.SetActive(true);
         localPosition = new Vector3(0, 0, 0);
-        // The spin coroutines run forever and are never stopped here, so each Show adds another
-        // one.
+        // The spin coroutines run until the popup closes, when the completion action stops them.
         StartCoroutine(SpinCR(background, 60f));
         // The input layer pushed here is popped only in the completion action, so every Show must
         // run to the end.
@@ -48,6 +47,7 @@ public class CollectionReward : MySingletonMonoBehaviour<CollectionReward>
             () => 
             {
                 MyInput.instance.PopInputLayer();
+                StopAllCoroutines();
                 gfxRoot.SetActive(false);
                 localPosition = _offscreenPos;
 

@@ -138,7 +138,7 @@ public class DailyChallengeBox : MyMonoBehaviour
 
 				// Only counts down once today's challenge has been completed; until then the cog
 				// progress text stays.
-				if(now.DayOfYear <= PersistentData.dailyChallenge.dayOfYearCompleted)
+				if(now.DayOfYear == PersistentData.dailyChallenge.dayOfYearCompleted)
 				{
 					DateTime midnight = now.AddDays(1).Date;
 					TimeSpan remaining = midnight - now;

@@ -28,6 +28,7 @@ public class MateList : MyMonoBehaviour {
     SpriteMeshGlyphExt _socialGamingLoginButtonLabel;
     Vector3 _socialGamingLoginButtonDefaultPos;
     Vector3 _facebookLoginButtonDefaultPos;
+    Color _nameColourDefault;
 
     protected override void Awake() {
         base.Awake();
@@ -35,6 +36,7 @@ public class MateList : MyMonoBehaviour {
         // Ten rows are made up front by cloning the template under the same parent; Paint hides
         // any rows beyond the table length.
         int numScores = 10;
+        _nameColourDefault = mateScore.nameText.color;
         _mateScores = new MateScore[numScores];
         for (int i = 0; i < numScores; i++) {
             if (i == 0) {
@@ -206,8 +208,8 @@ public class MateList : MyMonoBehaviour {
                 // Try and find who the entry relates to so we can find their associated profile picture.
                 ProfilePictureCache.CachedPicture cachedPicture = null;
 
-                // Social entries get the blue name colour; others with a social id get red, and
-                // others keep whatever colour the row last had.
+                // Social entries get the blue name colour, others with a social id red, and the
+                // rest the rows' own colour.
                 if (tableEntry.social) {
                     ms.nameText.SetColor(nameColourBlue);
                     cachedPicture = ProfilePictureCache.instance.FindCachedPicture(tableEntry.socialId);
@@ -216,6 +218,8 @@ public class MateList : MyMonoBehaviour {
                     if (tableEntry.socialId.Length > 0) {
                         ms.nameText.SetColor(nameColourRed);
                         cachedPicture = ProfilePictureCache.instance.FindCachedPicture(tableEntry.socialId);
+                    } else {
+                        ms.nameText.SetColor(_nameColourDefault);
                     }
                 }
                 if (cachedPicture != null) {

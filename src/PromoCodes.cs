@@ -21,12 +21,12 @@ public class PromoCodes : MyMonoBehaviour
 	}
 
 	/// <summary>
-	/// Uses a substring match on the space-separated list, so a code contained in a longer used
-	/// code also counts as used.
+	/// Matches whole codes of the space-separated list, so a code contained in a longer used code
+	/// does not count as used.
 	/// </summary>
 	public bool HasCodeBeenUsed(string code)
 	{
-		return !String.IsNullOrEmpty(PersistentData.lifetime.promoCodesUsed) && PersistentData.lifetime.promoCodesUsed.Contains(code.ToLower());
+		return !String.IsNullOrEmpty(PersistentData.lifetime.promoCodesUsed) && Array.IndexOf(PersistentData.lifetime.promoCodesUsed.Split(' '), code.ToLower()) >= 0;
 	}
 	
 	public void EnterCode()

@@ -231,9 +231,10 @@ public abstract class ScrollingList<T> : MonoBehaviour where T : ScrollingListIt
 			to = v;
 		}
 		
-		// The loop exits at t = 1 without a final set, so the end position is only approached.
+		// Each pass steps t first, so the last one sets the end position (SmoothStep clamps t to 1).
 		while( t < 1 )
 		{
+			t += 1.0f / 30;
 			float pos = Mathf.SmoothStep( from, to, t );
 			if( isOrientationVertical )
 			{
@@ -243,7 +244,6 @@ public abstract class ScrollingList<T> : MonoBehaviour where T : ScrollingListIt
 			{
 				_itemsRoot.transform.SetLocalPositionX(pos);
 			}
-			t += 1.0f / 30;
 			yield return null;
 		}
 	}
@@ -353,8 +353,9 @@ public abstract class ScrollingList<T> : MonoBehaviour where T : ScrollingListIt
 		// store initial list contents position
 		_initialItemsRootPosition = _itemsRoot.transform.localPosition;
 
-		// stop any goto animation
+		// stop any goto or spring animation
 		StopCoroutine("GoToCR");
+		StopCoroutine("SpringReturnCR");
 	}
 
 	/// <summary>
