@@ -213,7 +213,7 @@ public class Ads : MySingletonMonoBehaviour<Ads>, IControlPanelDrawer, IControlP
         _isChartboostAdCaching = false;
         // These callbacks may fire on home after the arrival check already ran, so showing here
         // covers an ad that finished loading late.
-        if (!canShowAds) return;
+        if (!success || !canShowAds) return;
         if (_adOnHome == AdType.Chartboost && UI.instance.currentScreen == UI.instance.homeScreen && _canShowOnHome) {
             _canShowOnHome = false;
             ShowChartboostAd();
@@ -232,7 +232,7 @@ public class Ads : MySingletonMonoBehaviour<Ads>, IControlPanelDrawer, IControlP
             _fuseboxxAdState = FuseboxxAdState.NotAvailable;
         }
 
-        if (!canShowAds) return;
+        if (!success || !canShowAds) return;
         if (_adOnHome == AdType.Fuseboxx && UI.instance.currentScreen == UI.instance.homeScreen && _canShowOnHome) {
             _canShowOnHome = false;
             ShowFuseboxxAd();
@@ -371,6 +371,8 @@ public class Ads : MySingletonMonoBehaviour<Ads>, IControlPanelDrawer, IControlP
 
     void ShowFuseboxxAd() {
         OnShowAd();
+        // A shown ad is used up, so the cache loop requests another.
+        _fuseboxxAdState = FuseboxxAdState.NotAvailable;
         FuseboxxSystem.instance.ShowAd();
     }
 
@@ -381,8 +383,10 @@ public class Ads : MySingletonMonoBehaviour<Ads>, IControlPanelDrawer, IControlP
     }
 
     void ShowChartboostAd() {
-        OnShowAd();
-        CBManager.system.ShowInterstitial(Location, OnChartboostAdFinished);
+        // Counted as shown only when the show call succeeded (it fails while nothing is cached).
+        if (CBManager.system.ShowInterstitial(Location, OnChartboostAdFinished)) {
+            OnShowAd();
+        }
     }
 
     [Tweak] void FetchFlurryVideoAd() {

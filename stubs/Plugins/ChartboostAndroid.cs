@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Chartboost Android plugin (ChartboostAndroid): every cache request is cached and every show is shown and finished, answered through ChartboostAndroidManager on the next frame; no network.
+// Stand-in for the Prime31 Chartboost Android plugin (ChartboostAndroid): every cache request is cached (unless a test sets noAds) and every show is shown and finished, answered through ChartboostAndroidManager on the next frame; no network.
 using System.Collections.Generic;
 
 public static class ChartboostAndroid
@@ -7,6 +7,9 @@ public static class ChartboostAndroid
 	/// How the next shows finish, as the plugin reports it: "close" (default), "click" or "dismiss".
 	/// </summary>
 	public static string finishReason = "close";
+
+	/// <summary>For tests only: true makes the next interstitial cache requests fail.</summary>
+	public static bool noAds;
 
 	// Record of calls, for tests.
 	public static string appId;
@@ -24,8 +27,15 @@ public static class ChartboostAndroid
 	public static void cacheInterstitial( string location )
 	{
 		UnityEngine.Debug.Log( "ChartboostAndroid.cacheInterstitial " + location );
+		bool available = !noAds;
 		PluginAnswers.Later( () =>
 		{
+			if( !available )
+			{
+				if( ChartboostAndroidManager.didFailToCacheInterstitialEvent != null )
+					ChartboostAndroidManager.didFailToCacheInterstitialEvent( location );
+				return;
+			}
 			if( !_cachedInterstitials.Contains( location ) )
 				_cachedInterstitials.Add( location );
 			if( ChartboostAndroidManager.didCacheInterstitialEvent != null )

@@ -248,6 +248,49 @@ public class SocialAdsTests
 	}
 
 	[Fact]
+	public void G1_AHomeAdThatCannotShowYetIsNotCountedAsShown()
+	{
+		// A launch starts the Chartboost system's first answers of "not cached" afresh, as a new process does.
+		Boot(() => { PersistentData.lifetime.games = 3; typeof(CommonCB).GetField("firsttime", Any).SetValue(null, 10); });
+		StandIn.Frames(200);
+		Assert.False(MusicController.instance.GetComponent<AudioSource>().mute);
+		Assert.Equal(0, typeof(Ads).GetField("_numAdsShown", Any).GetValue(Ads.instance));
+	}
+
+	[Fact]
+	public void G1_AFailedCacheOnHomeShowsNothingAndTheNextCachedAdShows()
+	{
+		Boot(() => { PersistentData.lifetime.games = 3; ChartboostAndroid.noAds = true; });
+		StandIn.Frames(200);
+		Assert.False(MusicController.instance.GetComponent<AudioSource>().mute);
+		ChartboostAndroid.noAds = false;
+		StandIn.Frames(200);
+		Assert.Equal("Main", ChartboostAndroid.lastShownLocation);
+	}
+
+	[Fact]
+	public void G1_AFuseboxxHomeAdShowsOnceLoadedAndEachShowLoadsTheNext()
+	{
+		Boot(() => FuseSDK.noAds = true);
+		typeof(Ads).GetField("_adOnHome", Any).SetValue(Ads.instance, Ads.AdType.Fuseboxx);
+		PersistentData.lifetime.games = 3;
+		StandIn.Frames(200);  // a failed request shows nothing
+		Assert.False(MusicController.instance.GetComponent<AudioSource>().mute);
+		FuseSDK.noAds = false;
+		StandIn.Frames(200);
+		Assert.Equal("placeholder-fuse-zone", FuseSDK.lastShownZone);
+
+		// Once the gap is over, the next visit home shows a newly loaded ad.
+		typeof(Ads).GetField("_adMinSecs", Any).SetValue(Ads.instance, 0);
+		FuseSDK.lastShownZone = null;
+		StandIn.Frames(200);
+		ChangeScreen(UI.instance.settingsScreen);
+		ChangeScreen(UI.instance.homeScreen);
+		Assert.Equal("placeholder-fuse-zone", FuseSDK.lastShownZone);
+		Assert.Empty(StandIn.exceptions);
+	}
+
+	[Fact]
 	public void G1_BeforeTheEmbargoNoNetworkAdShows()
 	{
 		Boot(() => PersistentData.lifetime.games = 2);
