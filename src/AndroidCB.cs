@@ -89,13 +89,16 @@ public class AndroidCB : CommonCB
 		
 		Action done = null;
 		
-		// For more apps only "click" ends the show and unhooks the handler; "close" and "dismiss"
-		// report nothing.
+		// As for interstitials, "close" and "click" end the show and unhook the handler; "dismiss"
+		// reports nothing.
 		Action<string, string> onFinished = ( loc, s ) => {
 
 			if(s == "dismiss") { 
 
 			}else if(s == "close") {
+
+				done();
+				SHOW_MORE_APPS_END(CB.FinishType.Close);
 
 			}else if(s == "click") { 
 

@@ -98,7 +98,7 @@ namespace Common
 			// forth row
 			GUILayout.BeginHorizontal ();
 
-			// moreAppsCached is set only by a cache callback and never cleared after showing.
+			// moreAppsCached is set by a cache callback and cleared by showing, which uses the cache up.
 			GUI.enabled = !moreAppsCached;
 			if (GUILayout.Button ("Cache More Apps", layoutOptions)) {
 				Action<bool> onCached = (bool success) => {
@@ -117,6 +117,7 @@ namespace Common
 				};
 				
 				CBManager.system.ShowMoreApps (onDismissed);
+				moreAppsCached = false;
 				moreAppsInfo = "Showing";
 			}
 			

@@ -214,6 +214,14 @@ public class SocialAdsTests
 		StandIn.Frames(60);
 	}
 
+	/// <summary>Opens the debug control panel (once it is made) on a page.</summary>
+	static void OpenPanelPage(string page)
+	{
+		Assert.True(StandIn.RunUntil(() => Common.Support.ControlPanel.instance != null, 100));
+		Program.Command("menu", "");
+		Program.Command("gui", page);
+	}
+
 	[Fact]
 	public void G1_TheHomeAdShowsOnceCachedThenWaitsTheMinimumGap()
 	{
@@ -288,6 +296,20 @@ public class SocialAdsTests
 		ChangeScreen(UI.instance.homeScreen);
 		Assert.Equal("placeholder-fuse-zone", FuseSDK.lastShownZone);
 		Assert.Empty(StandIn.exceptions);
+	}
+
+	[Fact]
+	public void G1_MoreAppsFromTheChartboostPanelReportsItsCloseAndCachesAgain()
+	{
+		Boot();
+		OpenPanelPage("CBControlPanel");
+		Program.Command("gui", "Cache More Apps");
+		Program.Command("gui", "Show More Apps");
+		StandIn.Frames(2);
+		Assert.Contains("More apps: Finished (Close)", StandIn.GuiLabels);
+		Assert.Null(ChartboostAndroidManager.didFinishMoreAppsEvent);
+		Program.Command("gui", "Cache More Apps");
+		Assert.Contains("More apps: Cached", StandIn.GuiLabels);
 	}
 
 	[Fact]
