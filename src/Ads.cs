@@ -98,6 +98,15 @@ public class Ads : MySingletonMonoBehaviour<Ads>, IControlPanelDrawer, IControlP
         base.Awake();
     }
 
+    void OnDestroy() {
+        Main.onStartDone -= OnMainStartDone;
+        GameStateManager.onGameStateTransition -= OnGameStateTransition;
+        UI.onChangeScreenBegan -= OnChangeScreenBegan;
+        FuseboxxSystem.onRequestAd -= OnFuseboxxRequestAd;
+        FuseboxxSystem.onCloseAd -= OnFuseboxxCloseAd;
+        VGLSystem.onAdPlayed -= OnVungleAdPlayed;
+    }
+
     IEnumerator Start() {
         // Persistent data must be loaded before areAdsEnabled can be read.
         yield return StartCoroutine(PersistentData.instance.WaitForLoad());

@@ -98,6 +98,11 @@ public class ProfilePictureCache : MonoBehaviour
 		
 		yield return null;
 	}
+
+	private void OnDestroy()
+	{
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+	}
 	
 	/// <summary>
 	/// Resumes the processing task on return to the app only when the game has ended, matching when

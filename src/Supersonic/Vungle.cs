@@ -22,6 +22,9 @@ namespace Supersonic
         void OnDestroy()
         {
             _instance = null;
+            VGLSystem.onAdOpened -= OnVungleAdOpened;
+            VGLSystem.onAdPlayed -= OnVungleAdPlayed;
+            VGLSystem.onAdClosed -= OnVungleAdClosed;
         }
 
         IEnumerator Start ()

@@ -313,6 +313,19 @@ public class SocialAdsTests
 	}
 
 	[Fact]
+	public void G1_AfterTheLevelIsLoadedAgainNoAdOrPictureHandlerOfTheOldOneIsLeft()
+	{
+		Boot();
+		OpenPanelPage("UnityApplicationControlPanel");
+		Program.Command("gui", "Load level 0");
+		StandIn.Frames(300);
+		Delegate[] events = { VGLSystem.onAdOpened, VGLSystem.onAdPlayed, VGLSystem.onAdClosed, Main.onStartDone, UI.onChangeScreenBegan,
+			GameStateManager.onGameStateTransition, FuseboxxSystem.onRequestAd, FuseboxxSystem.onCloseAd };
+		Assert.DoesNotContain(events.Where(e => e != null).SelectMany(e => e.GetInvocationList()),
+			h => (h.Target is Ads || h.Target is Supersonic.Vungle || h.Target is ProfilePictureCache) && (UnityEngine.Object)h.Target == null);
+	}
+
+	[Fact]
 	public void G1_BeforeTheEmbargoNoNetworkAdShows()
 	{
 		Boot(() => PersistentData.lifetime.games = 2);
