@@ -81,7 +81,7 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 	/// <summary>
 	/// FetchAd's range check assumes ids run contiguously from FirstId, one per list entry.
 	/// </summary>
-	private static int nextId = 1000;
+	private int nextId = 1000;
 	
 	public static Action<int> onAdAvailable;
 	
@@ -253,6 +253,11 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 		base.Awake();
 		this.ads = new List<AdFetcher.Ad>();
 	}
+
+	private void OnDestroy()
+	{
+		GameStateManager.onGameStateTransition = (Action<GameStateTransition>)Delegate.Remove(GameStateManager.onGameStateTransition, new Action<GameStateTransition>(this.OnGameStateTransition));
+	}
 	
 	/// <summary>
 	/// The fetch loop calls all three managers, so it starts only after each one exists. It then
@@ -383,7 +388,7 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 	private AdFetcher.Ad CreateAd()
 	{
 		AdFetcher.Ad ad = new AdFetcher.Ad();
-		ad.id = AdFetcher.nextId++;
+		ad.id = this.nextId++;
 		ad.waitTime = 5f;
 		ad.state = AdFetcher.Ad.State.Idle;
 		this.ads.Add(ad);
