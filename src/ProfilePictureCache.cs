@@ -234,8 +234,9 @@ public class ProfilePictureCache : MonoBehaviour
 				}
 				else if (r.requestStatus == RequestStatus.Failed)
 				{
-					// A failed request reports only to the global event, not to the requester's
-					// own callback, and stays in the list so it is never retried.
+					// A failed request stays in the list so it is never retried.
+					if (r.onCached != null)
+						r.onCached(false, null);
 					if (onCached != null)
 						onCached(false, null);
 					
@@ -268,6 +269,7 @@ public class ProfilePictureCache : MonoBehaviour
 				{
 					request.requestStatus = RequestStatus.Failed;
 				}
+				www.Dispose();
 			};
 			StartCoroutine(Toolbox.Coroutines.WaitForCoroutineThenDoAction(this, FacebookGraphRequestCR(www), callback));
 		}

@@ -175,6 +175,12 @@ public class SocialAdsTests
 		Assert.NotNull(picture);
 		MateScore me = Scene.Path("UI/matesScreen/tabs/matesTab/mateList").GetComponentsInChildren<MateScore>().Single(m => m.visible);
 		Assert.Same(picture.texture, me.pic.meshRenderer.material.mainTexture);
+
+		// Another player's picture can't be had; its requester is told so.
+		bool? loaded = null;
+		ProfilePictureCache.instance.RequestPicture(ProfilePictureSource.SocialGaming, "another-player", (ok, p) => loaded = ok);
+		StandIn.Frames(5);
+		Assert.Equal(false, loaded);
 		Assert.Empty(StandIn.exceptions);
 	}
 
