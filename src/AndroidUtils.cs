@@ -25,6 +25,7 @@ public static class AndroidUtils {
         AndroidJavaObject USLocale = localeObj.GetStatic<AndroidJavaObject>("US");
 
         string systemLanguage = defLocale.Call<string>("getDisplayLanguage", USLocale);
+        USLocale.Dispose(); defLocale.Dispose(); localeObj.Dispose();
         
         SystemLanguage result = SystemLanguage.English;
         try

@@ -149,6 +149,7 @@ public class VideoAdHelper : MonoBehaviour
         VGLSystem.onAdPlayed += onAdPlayed;
 
         bool show = VGLManager.system.ShowAd(VGL.AdType.Normal);
+        if (!show) onDone();
         return show;
     }
 

@@ -102,6 +102,7 @@ namespace Common
             };
             VGLSystem.onAdPlayed += onAdPlayed;
             bool succeeded = VGLManager.system.ShowAd(adType);
+            if (!succeeded) onDone();
             // If the played event arrives synchronously during ShowAd, this overwrites the
             // percentage just written.
             info = succeeded ? "Showing" : "Failed";

@@ -11,7 +11,7 @@ namespace FuseMisc
 		/// </summary>
 		public static long ToUnixTimestamp(this DateTime dateTime)
 		{
-			return (long)(dateTime - FuseExtensions.unixEpoch).TotalSeconds;
+			return (long)((dateTime.Kind == DateTimeKind.Local ? dateTime.ToUniversalTime() : dateTime) - FuseExtensions.unixEpoch).TotalSeconds;
 		}
 		
 		/// <summary>
