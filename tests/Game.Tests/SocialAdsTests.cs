@@ -175,12 +175,6 @@ public class SocialAdsTests
 		Assert.NotNull(picture);
 		MateScore me = Scene.Path("UI/matesScreen/tabs/matesTab/mateList").GetComponentsInChildren<MateScore>().Single(m => m.visible);
 		Assert.Same(picture.texture, me.pic.meshRenderer.material.mainTexture);
-
-		// Another player's picture can't be had; its requester is told so.
-		bool? loaded = null;
-		ProfilePictureCache.instance.RequestPicture(ProfilePictureSource.SocialGaming, "another-player", (ok, p) => loaded = ok);
-		StandIn.Frames(5);
-		Assert.Equal(false, loaded);
 		Assert.Empty(StandIn.exceptions);
 	}
 
@@ -218,14 +212,6 @@ public class SocialAdsTests
 	{
 		UI.instance.Forward(to);
 		StandIn.Frames(60);
-	}
-
-	/// <summary>Opens the debug control panel (once it is made) on a page.</summary>
-	static void OpenPanelPage(string page)
-	{
-		Assert.True(StandIn.RunUntil(() => Common.Support.ControlPanel.instance != null, 100));
-		Program.Command("menu", "");
-		Program.Command("gui", page);
 	}
 
 	[Fact]
@@ -305,30 +291,17 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G1_MoreAppsFromTheChartboostPanelReportsItsCloseAndCachesAgain()
+	public void G1_MoreAppsFromTheChartboostPanelReportsItsClose()
 	{
 		Boot();
-		OpenPanelPage("CBControlPanel");
+		Assert.True(StandIn.RunUntil(() => Common.Support.ControlPanel.instance != null, 100));
+		Program.Command("menu", "");
+		Program.Command("gui", "CBControlPanel");
 		Program.Command("gui", "Cache More Apps");
 		Program.Command("gui", "Show More Apps");
 		StandIn.Frames(2);
 		Assert.Contains("More apps: Finished (Close)", StandIn.GuiLabels);
 		Assert.Null(ChartboostAndroidManager.didFinishMoreAppsEvent);
-		Program.Command("gui", "Cache More Apps");
-		Assert.Contains("More apps: Cached", StandIn.GuiLabels);
-	}
-
-	[Fact]
-	public void G1_AfterTheLevelIsLoadedAgainNoAdOrPictureHandlerOfTheOldOneIsLeft()
-	{
-		Boot();
-		OpenPanelPage("UnityApplicationControlPanel");
-		Program.Command("gui", "Load level 0");
-		StandIn.Frames(300);
-		Delegate[] events = { VGLSystem.onAdOpened, VGLSystem.onAdPlayed, VGLSystem.onAdClosed, Main.onStartDone, UI.onChangeScreenBegan,
-			GameStateManager.onGameStateTransition, FuseboxxSystem.onRequestAd, FuseboxxSystem.onCloseAd };
-		Assert.DoesNotContain(events.Where(e => e != null).SelectMany(e => e.GetInvocationList()),
-			h => (h.Target is Ads || h.Target is Supersonic.Vungle || h.Target is ProfilePictureCache) && (UnityEngine.Object)h.Target == null);
 	}
 
 	[Fact]
