@@ -98,6 +98,11 @@ public class ProfilePictureCache : MonoBehaviour
 		
 		yield return null;
 	}
+
+	private void OnDestroy()
+	{
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+	}
 	
 	/// <summary>
 	/// Resumes the processing task on return to the app only when the game has ended, matching when
@@ -229,8 +234,9 @@ public class ProfilePictureCache : MonoBehaviour
 				}
 				else if (r.requestStatus == RequestStatus.Failed)
 				{
-					// A failed request reports only to the global event, not to the requester's
-					// own callback, and stays in the list so it is never retried.
+					// A failed request stays in the list so it is never retried.
+					if (r.onCached != null)
+						r.onCached(false, null);
 					if (onCached != null)
 						onCached(false, null);
 					
@@ -263,6 +269,7 @@ public class ProfilePictureCache : MonoBehaviour
 				{
 					request.requestStatus = RequestStatus.Failed;
 				}
+				www.Dispose();
 			};
 			StartCoroutine(Toolbox.Coroutines.WaitForCoroutineThenDoAction(this, FacebookGraphRequestCR(www), callback));
 		}
