@@ -197,9 +197,12 @@ public class DataDownload : MonoBehaviour
 						var w = www.text;
 						_wadDic = ParseWad(w);
 						// The cache is written only after a successful download and parse.
-						File.WriteAllText(_cacheFilePath, w, _encoding);
+						if (_wadDic != null)
+							File.WriteAllText(_cacheFilePath, w, _encoding);
 						
-					}else{
+					}
+					// A failed download, or a reply that is no wad, keeps the cached copy.
+					if (_wadDic == null) {
 						
 						if(_cachedWadDic != null){
 							_wadDic = _cachedWadDic;
@@ -231,9 +234,11 @@ public class DataDownload : MonoBehaviour
 
 	private Dictionary<string,string> ParseWad(string wad)
 	{
-		Dictionary<string,string> dic = Toolbox.TextWad.ParseWad (wad, null, null);
-		// Assumes the wad contains "version" and "count" keys; a missing key throws.
-		Debug.Log ("AW version=" + dic["version"] + " count= " + dic["count"]);
+		Dictionary<string,string> dic = null;
+		// A text that is no wad (a server's error page, a cut download) or fails a checksum gives null.
+		try { dic = Toolbox.TextWad.ParseWad (wad, null, null); } catch (Exception) { }
+		if (dic != null)
+			Debug.Log ("AW version=" + dic["version"] + " count= " + dic["count"]);
 		return dic;
 	}
 

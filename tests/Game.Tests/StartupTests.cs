@@ -128,7 +128,7 @@ public class StartupTests
 		string bucket = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "scene.txt")).First(l => l.StartsWith("DataDownload "))
 			.Split(' ').First(w => w.StartsWith("liveBucketUrl=")).Substring("liveBucketUrl=".Length);
 		var requests = new List<string>();
-		string version = wad.version;
+		string version = wad.version, wadText = wad.wad;
 		var server = new HttpListener();
 		server.Prefixes.Add(bucket + "/");
 		server.Start();
@@ -137,7 +137,7 @@ public class StartupTests
 				HttpListenerContext c;
 				try { c = server.GetContext(); } catch (Exception) { return; }
 				lock (requests) requests.Add(c.Request.Url.AbsolutePath);
-				byte[] body = System.Text.Encoding.UTF8.GetBytes(c.Request.Url.AbsolutePath.EndsWith("/dv.txt") ? version : wad.wad);
+				byte[] body = System.Text.Encoding.UTF8.GetBytes(c.Request.Url.AbsolutePath.EndsWith("/dv.txt") ? version : wadText);
 				c.Response.OutputStream.Write(body, 0, body.Length);
 				c.Response.Close();
 			}
@@ -163,6 +163,11 @@ public class StartupTests
 
 			// A version that is no number (a server's error page) keeps the cached copy.
 			version = "<html>Not Found</html>";
+			Boot(folder);
+			Assert.Equal(texts["strings"], Data.instance.GetText("strings"));
+			// So does a newer version whose wad is no wad.
+			version = "9" + wad.version;
+			wadText = "<html>Not Found</html>";
 			Boot(folder);
 			Assert.Equal(texts["strings"], Data.instance.GetText("strings"));
 
