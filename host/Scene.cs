@@ -35,10 +35,15 @@ public static partial class Scene
 		if (persistentDataPath != null)
 			StandIn.SetPersistentDataPath(persistentDataPath);
 		// Toolbox.Coroutines makes its shared coroutine host (Task's default) once, in a static constructor;
-		// a build is a new launch, so the host (its private Surrogate script) is made again once Reset has destroyed it.
+		// a build is a new launch, so the host (its private Surrogate script, kept on level loads) is made again once Reset
+		// has destroyed it.
 		if (Toolbox.Coroutines.surrogate == null)
+		{
+			var surrogate = new GameObject("[Toolbox.Coroutines.Surrogate]");
+			UnityEngine.Object.DontDestroyOnLoad(surrogate);
 			typeof(Toolbox.Coroutines).GetField("_surrogate", BindingFlags.NonPublic | BindingFlags.Static)
-				.SetValue(null, new GameObject("[Toolbox.Coroutines.Surrogate]").AddComponent(typeof(Toolbox.Coroutines).GetNestedType("Surrogate", BindingFlags.NonPublic)));
+				.SetValue(null, surrogate.AddComponent(typeof(Toolbox.Coroutines).GetNestedType("Surrogate", BindingFlags.NonPublic)));
+		}
 		// Static events outlive Reset; the handlers of the last build's (destroyed) objects are dropped.
 		foreach (Type type in game.GetTypes().Concat(typeof(FuseSDK).Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters))
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -120,6 +120,22 @@ public class Achievements : MonoBehaviour
         yield return null;
     }
 
+    void OnDestroy()
+    {
+        CurrentGame.onMetricChanged -= OnMetricChanged;
+        CurrentGame.onEvent -= OnCurrentGameEvent;
+        GameStateManager.onGameStateTransition -= OnGameStateTransition;
+        PowerupManager.onPowerupLevelChanged -= OnPowerupLevelChanged;
+        SocialScores.onScoresUpdated -= OnScoresUpdated;
+        FacebookMe.onBecameValid -= OnFacebookMeBecameValid;
+        Garage.onSetDriverOwned -= OnSetDriverOwned;
+        Missions.onGoToNextMissionSet -= OnGoToNextMissionSet;
+        Tutorial.onActiveStateChanged -= OnTutorialActiveStateChanged;
+        ChunkManager.onPlayerCarDidExitChunk -= OnPlayerCarDidExitChunk;
+        SaveMeBox.onSaveMeActivated -= OnSaveMeActivated;
+        DailyChallenge.onCompleted -= OnDailyChallengeCompleted;
+    }
+
     //----------------------------------------------------------
     public int numAchievements
     {

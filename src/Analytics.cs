@@ -158,6 +158,33 @@ public class Analytics : MyMonoBehaviour {
         BootedUp();
     }
 
+    void OnDestroy() {
+        GameStateManager.onGameStateTransition -= OnGameStateTransition;
+        ChunkManager.onPlayerCarDidEnterChunk -= OnPlayerCarDidEnterChunk;
+        PlayerCar.onEvent -= OnPlayerCarEvent;
+        CurrentGame.onMetricChanged -= OnMetricChanged;
+        PowerupManager.onPowerupLevelChanged -= OnPowerupLevelChanged;
+        Achievements.onCompleted -= OnAchievementCompleted;
+        UI.onChangeScreenBegan -= OnChangeScreenBegan;
+        UITab.onShowTab -= OnShowTab;
+        ShopIAP.onPurchaseProductStarted -= OnPurchaseProductStarted;
+        ShopIAP.onPurchaseProductEnded -= OnPurchaseProductEnded;
+        BoostsTab.onBuySingleUseItem -= OnBuySingleUseItem;
+        BoostsTab.onBuyPowerupItem -= OnBuyPowerupItem;
+        GarageTab.onSwitchedToCarMode -= OnSwitchedToCarMode;
+        GarageTab.onSwitchedToDriverMode -= OnSwitchedToDriverMode;
+        GarageTab.onViewedVideo -= OnViewedVideo;
+        InfoPopup.onViewedVideo -= OnViewedVideo;
+        SettingsTab.onSocialGamingButton -= OnSocialGamingButton;
+        SettingsTab.onPromoCodeButton -= OnPromoCodeButton;
+        Missions.onMissionCompleted -= OnMissionCompleted;
+        PromoCodes.onCodeAccepted -= OnPromoCodeAccepted;
+        Currency.onBalanceChanged -= OnBalanceChanged;
+        MysteryBoxReward.onGiveReward -= OnGiveMysteryBoxReward;
+        DailyChallenge.onCompleted -= OnDailyChallengeCompleted;
+        WeeklyChallenge.onCompleted -= OnWeeklyChallengeCompleted;
+    }
+
     //  PUBLIC
 
     public void GetFreeStuffOpened() {

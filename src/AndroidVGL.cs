@@ -71,6 +71,13 @@ public class AndroidVGL : VGLSystem
         VungleAndroid.setSoundEnabled(settings.soundEnabled);
     }
 
+    void OnDestroy()
+    {
+        VungleAndroidManager.onAdStartEvent -= OnOpened;
+        VungleAndroidManager.onVideoViewEvent -= OnPlayed;
+        VungleAndroidManager.onAdEndEvent -= OnClosed;
+    }
+
     #endregion
 
     #region Event handlers

@@ -103,6 +103,27 @@ public class CurrentGame : MonoBehaviour
         Prop.onHitZero += OnPropHitZero;
     }
 
+    void OnDestroy()
+    {
+        GameStateManager.onGameStateTransition -= OnGameStateTransition;
+        NutManager.onCollected -= OnNutCollected;
+        Pickup.onCollected -= OnPickupCollected;
+        Shield.onStateChanged -= OnShieldStateChanged;
+        PlayerCar.onEvent -= OnPlayerCarEvent;
+        PlayerCar.onDuckedUnder -= OnDuckedUnder;
+        PlayerCar.onDroveOnTopOf -= OnDroveOnTopOf;
+        PlayerCar.onCrashedInto -= OnCrashedInto;
+        PlayerCar.onBouncedOff -= OnBouncedOff;
+        PlayerCar.onCrashedIntoStig -= OnCrashedIntoStig;
+        ChunkManager.onChangedLane -= OnChangedLane;
+        ChunkManager.onPlayerCarDidExitChunk -= OnPlayerCarDidExitChunk;
+        HudTab.onPlus5Activated -= OnPlus5Activated;
+        DailyChallenge.onCompleted -= OnDailyChallengeCompleted;
+        WeeklyChallenge.onCompleted -= OnWeeklyChallengeCompleted;
+        PowerupManager.onPowerupActivated -= OnPowerupActivated;
+        Prop.onHitZero -= OnPropHitZero;
+    }
+
     /// <summary>
     /// Runs for the life of the task group; pausing the group is the only thing that stops ticks,
     /// seconds and duration from advancing.

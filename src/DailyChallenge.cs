@@ -46,6 +46,11 @@ public class DailyChallenge : MonoBehaviour
 		UpdateDay();
 	}
 
+	void OnDestroy()
+	{
+		Pickup.onCollected -= OnPickupCollected;
+	}
+
 	void Update()
 	{
 		if (_ready)

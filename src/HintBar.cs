@@ -57,6 +57,12 @@ public class HintBar : MyMonoBehaviour
 		// Hidden once its hide-on-screen-change and tab handlers are attached.
 		gameObject.SetActive(false);
 	}
+
+	void OnDestroy()
+	{
+		UI.onChangeScreenBegan -= OnChangeScreenBegan;
+		UITab.onShowTab -= OnShowTab;
+	}
 	
 	public void SetText(string s)
 	{

@@ -88,6 +88,15 @@ public class HudTab : UITab {
     ChunkManager.onPlayerCarDidEnterChunk += onPlayerCarDidEnterChunk;
   }
 
+  void OnDestroy() {
+    GameStateManager.onGameStateTransition -= OnGameStateTransition;
+    CurrentGame.onMetricChanged -= OnMetricChanged;
+    Shield.onStateChanged -= OnShieldStateChanged;
+    ScoreTable.onTableUpdated -= OnScoreTableUpdated;
+    ProfilePictureCache.onCached -= OnProfilePictureCached;
+    ChunkManager.onPlayerCarDidEnterChunk -= onPlayerCarDidEnterChunk;
+  }
+
   public override void Show () {
     base.Show();
     message.visible = false;

@@ -41,6 +41,11 @@ public class Logs : MySingletonMonoBehaviour<Logs>
         LogDelegate.onLog += LogHandler;
     }
 
+    void OnDestroy()
+    {
+        LogDelegate.onLog -= LogHandler;
+    }
+
     void LogHandler(string logString, string stackTrace, LogType logType)
     {
         LogRecord record;

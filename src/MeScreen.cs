@@ -15,6 +15,14 @@ public class MeScreen : UIScreen
         UITab.onShowTab += this.OnShowTab;
     }
 
+    void OnDestroy()
+    {
+        Garage.onSetCarOwned -= this.OnSetCarOwned;
+        Garage.onSetDriverOwned -= this.OnSetDriverOwned;
+        CollectionTab.onRewardCollected -= this.OnRewardCollected;
+        UITab.onShowTab -= this.OnShowTab;
+    }
+
     protected override void Start()
     {
         base.Start();

@@ -17,6 +17,10 @@ public class MissionBoxGroup : MyMonoBehaviour {
         MissionBox.onSkipButton += OnSkip;
     }
 
+    void OnDestroy() {
+        MissionBox.onSkipButton -= OnSkip;
+    }
+
     void OnSkip(MissionBox box) {
         if (boxes.Contains(box)) {
             if (onSkipMission != null) {

@@ -25,6 +25,14 @@ public class MusicController : MonoBehaviour
         Settings.onSet += OnSettingSet;
 	}
 
+	void OnDestroy()
+	{
+		Main.onStartDone -= onMainStartDone;
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+		UI.onChangeScreenBegan -= OnChangeScreenBegan;
+		Settings.onSet -= OnSettingSet;
+	}
+
     void onMainStartDone()
     {
         Play();

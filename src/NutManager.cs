@@ -37,6 +37,11 @@ public class NutManager : MonoBehaviour
     GameStateManager.onGameStateTransition += OnGameStateTransition;
   }
 
+  void OnDestroy()
+  {
+    GameStateManager.onGameStateTransition -= OnGameStateTransition;
+  }
+
   private IEnumerator Start()
   {
     // Waits one frame after emitting so particleCount reflects the pool that was actually created.

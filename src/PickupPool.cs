@@ -40,6 +40,11 @@ public class PickupPool : MyMonoBehaviour
         GameStateManager.onGameStateTransition += OnGameStateTransition;
     }
 
+    void OnDestroy()
+    {
+        GameStateManager.onGameStateTransition -= OnGameStateTransition;
+    }
+
 
     private void Start()
     {

@@ -132,6 +132,15 @@ public class PlayerCar : MyMonoBehaviour
         Shuttle.onStateChanged += OnShuttleStateChanged;
     }
 
+    void OnDestroy()
+    {
+        GameInput.onSwipeAvailable -= OnSwipeAvailable;
+        ChunkManager.onMoveLeft -= OnMoveLeft;
+        ChunkManager.onMoveRight -= OnMoveRight;
+        GameStateManager.onGameStateTransition -= OnGameStateTransition;
+        Shuttle.onStateChanged -= OnShuttleStateChanged;
+    }
+
 
     private void Start()
     {

@@ -12,6 +12,12 @@ public class RateThisApp : MySingletonMonoBehaviour<RateThisApp>, IControlPanelD
 		
 		Missions.onGoToNextMissionSet += OnGoToNextMissionSet;
 	}
+
+	void OnDestroy()
+	{
+		Missions.onGoToNextMissionSet -= OnGoToNextMissionSet;
+		EtceteraAndroidManager.askForReviewWillOpenMarketEvent -= OnAlertButtonClickedEventAndroid;
+	}
 	
 	private void Start()
 	{

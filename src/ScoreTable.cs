@@ -42,6 +42,12 @@ public class ScoreTable : MonoBehaviour
 		FacebookMe.onBecameValid += UpdateTable;
 	}
 
+	void OnDestroy()
+	{
+		SocialScores.onScoresUpdated -= OnScoresUpdated;
+		FacebookMe.onBecameValid -= UpdateTable;
+	}
+
 	/// <summary>
 	/// Rebuilds the table at once with the player's best, and asks for the friends' scores again;
 	/// the table is rebuilt once more when they come.

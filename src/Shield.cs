@@ -47,6 +47,15 @@ public class Shield : MonoBehaviour {
 		Tutorial.onRestartFromBeginning += OnTutorialRestartFromBeginning;
 	}
 
+	void OnDestroy() {
+		GameInput.onDoubleTap -= OnInvoked;
+		HudTab.onShieldActivated -= OnInvoked;
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+		PlayerCar.onEvent -= OnPlayerCarEvent;
+		BoostsManager.onIncreaseCount -= OnBoostsManagerIncreaseCount;
+		Tutorial.onRestartFromBeginning -= OnTutorialRestartFromBeginning;
+	}
+
 	/// <summary>
 	/// UpdateCR runs as a Task so game state transitions can pause and resume it with the rest of
 	/// play.

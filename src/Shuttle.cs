@@ -153,6 +153,13 @@ public class Shuttle : MonoBehaviour {
 		PowerupManager.onPowerupExpired += OnPowerupExpired;
 	}
 
+	void OnDestroy() {
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+		PowerupManager.onPowerupActivated -= OnPowerupActivated;
+		PowerupManager.onPowerupWillExpire -= OnPowerupWillExpire;
+		PowerupManager.onPowerupExpired -= OnPowerupExpired;
+	}
+
 	IEnumerator Start() {
 		speedLines.gameObject.SetActive(false);
 		speedLines.enableEmission = false;

@@ -53,6 +53,14 @@ public class Tutorial : MonoBehaviour
 		PlayerCar.onEvent += OnPlayerCarEvent;
 	}
 
+	void OnDestroy()
+	{
+		GameStateManager.onGameStateTransition -= OnGameStateTransition;
+		ChunkManager.onPlayerCarDidExitChunk -= OnPlayerCarDidExitChunk;
+		GameInput.onSwipeAvailable -= OnSwipeAvailable;
+		PlayerCar.onEvent -= OnPlayerCarEvent;
+	}
+
 	public void Activate()
 	{
 		restartCount = 0;

@@ -40,6 +40,11 @@ public class WeeklyChallenge : MonoBehaviour
 		_ready = true;
 	}
 
+	void OnDestroy()
+	{
+		Pickup.onCollected -= OnPickupCollected;
+	}
+
 	public bool IsComplete()
 	{
 		UpdateWeek();

@@ -9,11 +9,13 @@ namespace Toolbox
         class Surrogate : MonoBehaviour { }
         static MonoBehaviour _surrogate;
         /// <summary>
-        /// Creates a hidden host object on first use so static code can start coroutines.
+        /// Creates a hidden host object on first use so static code can start coroutines; it is kept
+        /// across level loads, as is the static code's use of it.
         /// </summary>
         static Coroutines()
         {
             var go = new GameObject("[Toolbox.Coroutines.Surrogate]");
+            UnityEngine.Object.DontDestroyOnLoad(go);
             _surrogate = go.AddComponent<Surrogate>();
         }
 

@@ -272,14 +272,20 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C3_C12_ALevelReloadLeavesNoHandlerOfTheRunsDestroyedObjects()
+	public void C1_C3_C12_AfterALevelReloadARunPlaysAndNoHandlerOfTheRunsDestroyedObjectsIsLeft()
 	{
 		Boot();
-		Program.Command("menu", "");
-		Program.Command("gui", "UnityApplicationControlPanel");
-		Program.Command("gui", "Load level 0");
-		StandIn.Frames(300);
-		var run = new[] { typeof(ChunkManager), typeof(CurveController), typeof(Fireworks), typeof(Missions), typeof(PowerupManager), typeof(Sky), typeof(TutorialUI) };
+		Launch.Reload();
+		PersistentData.lifetime.completedTutorial = true; // the reload read the save again
+		Play();
+		Assert.Same(UI.instance.hudScreen, UI.instance.currentScreen);
+		Seconds(2);
+		Assert.True(Game.ticks > 16);
+		Program.Command("hit", "Death");
+		Assert.Equal(GameState.SaveMe, GameStateManager.state);
+		Clean();
+		var run = new[] { typeof(ChunkManager), typeof(CurveController), typeof(Fireworks), typeof(Missions), typeof(PowerupManager), typeof(Sky), typeof(TutorialUI),
+			typeof(CurrentGame), typeof(PlayerCar), typeof(Shield), typeof(Shuttle), typeof(Tutorial), typeof(NutManager), typeof(PickupPool), typeof(HudTab) };
 		var stale = typeof(Main).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
 			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))
