@@ -50,10 +50,10 @@ public class CommonVGL : VGLSystem
 		Vungle.onAdStartedEvent += OnOpened;
 		Vungle.onAdFinishedEvent += OnFinished;
 
-		string appIdiOS = Application.platform == RuntimePlatform.Android ? settings.appId : string.Empty;
-		string appIdAndroid = Application.platform == RuntimePlatform.IPhonePlayer ? settings.appId : string.Empty;
+		string appIdAndroid = Application.platform == RuntimePlatform.Android ? settings.appId : string.Empty;
+		string appIdiOS = Application.platform == RuntimePlatform.IPhonePlayer ? settings.appId : string.Empty;
 
-		Vungle.init (appIdiOS, appIdAndroid, string.Empty);
+		Vungle.init (appIdAndroid, appIdiOS, string.Empty);
 
 		// Other
 
