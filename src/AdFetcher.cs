@@ -81,7 +81,7 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 	/// <summary>
 	/// FetchAd's range check assumes ids run contiguously from FirstId, one per list entry.
 	/// </summary>
-	private int nextId = 1000;
+	private int nextId = FirstId;
 	
 	public static Action<int> onAdAvailable;
 	
@@ -362,7 +362,7 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 	/// </summary>
 	public void FetchAd(int id)
 	{
-		if (id < 1000 || id >= 1000 + this.ads.Count)
+		if (id < FirstId || id >= FirstId + this.ads.Count)
 		{
 			return;
 		}
@@ -389,7 +389,7 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 	{
 		AdFetcher.Ad ad = new AdFetcher.Ad();
 		ad.id = this.nextId++;
-		ad.waitTime = 5f;
+		ad.waitTime = DefaultWaitTime;
 		ad.state = AdFetcher.Ad.State.Idle;
 		this.ads.Add(ad);
 		return ad;
