@@ -209,7 +209,7 @@ public class SocialBrag : MyMonoBehaviour
         {
             bool logInStarted = TWManager.system.LogIn((success, data) =>
             {
-                this._result = (bool?)success;
+                this._result = success;
             });
             if (!logInStarted)
             {

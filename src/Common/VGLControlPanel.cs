@@ -28,7 +28,7 @@ namespace Common
             string s;
             // Hides the panel while no system exists or while a DummyCB component is on the same
             // object.
-            bool show = (bool)VGLManager.system && VGLManager.system.gameObject.GetComponent<DummyCB>() == null;
+            bool show = VGLManager.system && VGLManager.system.gameObject.GetComponent<DummyCB>() == null;
             if (!show)
             {
                 return;
