@@ -275,8 +275,7 @@ public class Achievements : MonoBehaviour
             float thr = (float)achievement.threshold;
             float val = (float)p.int0;
             var ratio = val / thr;
-            float val_100 = Mathf.Clamp01(ratio) * 100;
-            return val_100;
+            return Mathf.Clamp01(ratio) * 100;
         }
     }
 

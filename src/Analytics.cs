@@ -572,12 +572,11 @@ public class Analytics : MyMonoBehaviour {
         AddParam("Data", _data);
         AddParam("IsTest", _isTest);
 
-        Dictionary<string, string> dict = _eventParams;
         string name = _eventNames[(int)e];
 
         Debug.Log("analytics event " + name);
 
-        FAAManager.system.LogEvent(name, dict, false);
+        FAAManager.system.LogEvent(name, _eventParams, false);
     }
 
     /// <summary>

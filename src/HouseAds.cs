@@ -116,9 +116,7 @@ public class HouseAds : MySingletonMonoBehaviour<HouseAds>, Common.Support.ICont
 				// Records the showing time so the interval check can hold this ad back.
 				_dic[ad] = DateTime.Now.Ticks;
 
-				string name = ad.name;
-
-				ShowAd(name);
+				ShowAd(ad.name);
 
 				break;
 			}

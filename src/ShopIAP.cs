@@ -104,15 +104,13 @@ public class ShopIAP : MonoBehaviour
 			onPurchaseProductStarted(product);
 		}
 
-		bool started = _system.Purchase(product, (IAP.PurchaseResult result, string error, IAP.Transaction transaction) =>
+		return _system.Purchase(product, (IAP.PurchaseResult result, string error, IAP.Transaction transaction) =>
 		{
 			if (onPurchaseProductEnded != null) {
 				onPurchaseProductEnded(product, result);
 			}
 			onDone(result == IAP.PurchaseResult.Succeeded);
 		});
-
-		return started;
 	}
 
 	/// <summary>

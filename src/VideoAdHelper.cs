@@ -155,13 +155,12 @@ public class VideoAdHelper : MonoBehaviour
 
     private bool ShowChartboostVideoAd(VideoId id, Action<bool> action)
     {      
-        bool show = CBManager.system.ShowRewardedVideo(
+        return CBManager.system.ShowRewardedVideo(
             ChartboostVideoLocation(id),
             (reward) =>
             {
                 // Any positive reward from Chartboost counts as success.
                 action.Invoke(reward > 0);
             });
-        return show;
     }
 }
