@@ -20,14 +20,14 @@ namespace FuseMisc
 		/// </summary>
 		public override string ToString()
 		{
-			JSONObject obj2 = new JSONObject(JSONObject.Type.OBJECT);
+			JSONObject wrapper = new JSONObject(JSONObject.Type.OBJECT);
 			JSONObject obj = new JSONObject(JSONObject.Type.OBJECT);
 			obj.AddField("FuseId", this.FuseId);
 			obj.AddField("AccountId", this.AccountId);
 			obj.AddField("Alias", this.Alias);
 			obj.AddField("Pending", this.Pending);
-			obj2.AddField("Friend", obj);
-			return obj2.ToString();
+			wrapper.AddField("Friend", obj);
+			return wrapper.ToString();
 		}
 	}
 }

@@ -18,13 +18,13 @@ namespace FuseMisc
 		/// </summary>
 		public override string ToString()
 		{
-			JSONObject obj2 = new JSONObject(JSONObject.Type.OBJECT);
+			JSONObject wrapper = new JSONObject(JSONObject.Type.OBJECT);
 			JSONObject obj = new JSONObject(JSONObject.Type.OBJECT);
 			obj.AddField("ProductId", this.ProductId);
 			obj.AddField("Price", this.Price);
 			obj.AddField("PriceLocale", this.PriceLocale);
-			obj2.AddField("Product", obj);
-			return obj2.ToString();
+			wrapper.AddField("Product", obj);
+			return wrapper.ToString();
 		}
 	}
 }
