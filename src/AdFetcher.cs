@@ -299,12 +299,12 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 				return 0;
 			}
 		}
-		AdFetcher.Ad ad2 = this.CreateAd();
-		ad2.source = AdFetcher.Ad.Source.Flurry;
-		ad2.flurry = new AdFetcher.Ad.Flurry();
-		ad2.flurry.space = space;
-		ad2.flurry.type = type;
-		return ad2.id;
+		AdFetcher.Ad newAd = this.CreateAd();
+		newAd.source = AdFetcher.Ad.Source.Flurry;
+		newAd.flurry = new AdFetcher.Ad.Flurry();
+		newAd.flurry.space = space;
+		newAd.flurry.type = type;
+		return newAd.id;
 	}
 	
 	public int RegisterChartboostAd(string location)
@@ -317,11 +317,11 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 				return 0;
 			}
 		}
-		AdFetcher.Ad ad2 = this.CreateAd();
-		ad2.source = AdFetcher.Ad.Source.Chartboost;
-		ad2.chartboost = new AdFetcher.Ad.Chartboost();
-		ad2.chartboost.location = location;
-		return ad2.id;
+		AdFetcher.Ad newAd = this.CreateAd();
+		newAd.source = AdFetcher.Ad.Source.Chartboost;
+		newAd.chartboost = new AdFetcher.Ad.Chartboost();
+		newAd.chartboost.location = location;
+		return newAd.id;
 	}
 	
 	/// <summary>
@@ -337,15 +337,15 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 				return 0;
 			}
 		}
-		AdFetcher.Ad ad2 = this.CreateAd();
-		ad2.source = AdFetcher.Ad.Source.Fuse;
-		ad2.fuse = new AdFetcher.Ad.Fuse();
-		ad2.fuse.zone = zone;
+		AdFetcher.Ad newAd = this.CreateAd();
+		newAd.source = AdFetcher.Ad.Source.Fuse;
+		newAd.fuse = new AdFetcher.Ad.Fuse();
+		newAd.fuse.zone = zone;
 		if (preLoad)
 		{
 			FuseboxxSystem.instance.PreLoadAd(zone);
 		}
-		return ad2.id;
+		return newAd.id;
 	}
 	
 	/// <summary>
@@ -467,12 +467,12 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 					// falls to Wait and retries after waitTime.
 					if (ad.source == AdFetcher.Ad.Source.Flurry && !this.IsFetching(AdFetcher.Ad.Source.Flurry) && !FAAManager.system.isFetchingAd)
 					{
-						int id1 = ad.id;
+						int adId = ad.id;
 						// The slot is looked up again by id, and results for a different space are
 						// ignored.
 						fetching = FAAManager.system.FetchAd(ad.flurry.space, ad.flurry.type, delegate(bool success, string space)
 						{
-							ad = this.FindAd(id1);
+							ad = this.FindAd(adId);
 							if (space.CompareTo(ad.flurry.space) == 0)
 							{
 								if (success)
@@ -488,10 +488,10 @@ public class AdFetcher : MySingletonMonoBehaviour<AdFetcher>, IControlPanelDrawe
 					}
 					if (ad.source == AdFetcher.Ad.Source.Chartboost && !this.IsFetching(AdFetcher.Ad.Source.Chartboost) && !CBManager.system.isCachingInterstitial)
 					{
-						int id2 = ad.id;
+						int adId = ad.id;
 						CBManager.system.CacheInterstitial(ad.chartboost.location, delegate(bool success, string location)
 						{
-							ad = this.FindAd(id2);
+							ad = this.FindAd(adId);
 							if (location.CompareTo(ad.chartboost.location) == 0)
 							{
 								if (success)

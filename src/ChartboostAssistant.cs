@@ -41,8 +41,8 @@ public class ChartboostAssistant : MonoBehaviour, IControlPanelDrawer
 			GUILayout.Label("Caching video: " + CBManager.system.isCachingRewardedVideo, CP.LO(1f, 0.04f));
 			for (int j = 0; j < this.videoLocations.Length; j++)
 			{
-				string location2 = this.videoLocations[j];
-				GUILayout.Label("Video \"" + location2 + "\" cached: " + CBManager.system.IsRewardedVideoCached(location2), CP.LO(1f, 0.04f));
+				string location = this.videoLocations[j];
+				GUILayout.Label("Video \"" + location + "\" cached: " + CBManager.system.IsRewardedVideoCached(location), CP.LO(1f, 0.04f));
 			}
 		}
 	}
