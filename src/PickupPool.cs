@@ -60,27 +60,27 @@ public class PickupPool : MyMonoBehaviour
             for (int i = 0; i < numInstances; i++)
             {
                 // Instantiate
-                Pickup go = Instantiate(capturePickup) as Pickup;
-                go.name = capturePickup.name;
-                go.transform.parent = capturePickup.transform.parent;
-                go.transform.localPosition = capturePickup.transform.localPosition;
+                Pickup clone = Instantiate(capturePickup) as Pickup;
+                clone.name = capturePickup.name;
+                clone.transform.parent = capturePickup.transform.parent;
+                clone.transform.localPosition = capturePickup.transform.localPosition;
 
                 // Offset so that the clone doesn't collide with the original
-                Vector3 offsetLocalPosition = go.transform.localPosition;
+                Vector3 offsetLocalPosition = clone.transform.localPosition;
                 // Each clone shifts down 2 units per index (i = 0 gives -2) so it doesn't overlap
                 // the original.
                 offsetLocalPosition.y -= (i + 1) * (2);
-                go.transform.localPosition = offsetLocalPosition;
+                clone.transform.localPosition = offsetLocalPosition;
             }
         }
 
         // Collected again after cloning so the list holds originals and clones alike.
         _pickups = GetComponentsInChildren<Pickup>().ToList();
-        foreach (Pickup _pickup in _pickups)
+        foreach (Pickup pickup in _pickups)
         {
             // The Pooled component is added here, so FindPickupAndAttach and DetachPickupAndReturn
             // are only valid once Start has run.
-            _pickup.pooledComponent = _pickup.AddComponent<Pooled>();
+            pickup.pooledComponent = pickup.AddComponent<Pooled>();
         }
     }
 
@@ -96,10 +96,10 @@ public class PickupPool : MyMonoBehaviour
 
             if (pickup.type == pickupType)
             {
-                Pooled go = pickup.pooledComponent as Pooled;
-                if (go.isInPool)
+                Pooled pooled = pickup.pooledComponent;
+                if (pooled.isInPool)
                 {
-                    go.isInPool = false;
+                    pooled.isInPool = false;
 
                     pickup.parent = parent;
                     pickup.localPosition = Vector3.zero;
@@ -125,13 +125,13 @@ public class PickupPool : MyMonoBehaviour
         // component.
         _attachedPickups.Remove(pickup);
 
-        Pooled go = pickup.pooledComponent as Pooled;
+        Pooled pooled = pickup.pooledComponent;
 
-        pickup.parent = go.parentWhenInPool;
-        pickup.localPosition = go.localPositionWhenInPool;
-        pickup.localRotation = go.localRotationWhenInPool;
+        pickup.parent = pooled.parentWhenInPool;
+        pickup.localPosition = pooled.localPositionWhenInPool;
+        pickup.localRotation = pooled.localRotationWhenInPool;
 
-        go.isInPool = true;
+        pooled.isInPool = true;
     }
 
 
