@@ -118,8 +118,8 @@ public class SaveMeBox : MySingletonMonoBehaviour<SaveMeBox>
     {
         bool showMateMessage = false;
 
-        int pack = CurrentGame.instance.points;
-        ScoreTable.TableEntry scoreEntry = ScoreTable.instance.FindNextHigherScore( pack );
+        int points = CurrentGame.instance.points;
+        ScoreTable.TableEntry scoreEntry = ScoreTable.instance.FindNextHigherScore( points );
         if ( scoreEntry != null )
         {
             if ( scoreEntry.social )
@@ -128,10 +128,10 @@ public class SaveMeBox : MySingletonMonoBehaviour<SaveMeBox>
                 string name = scoreEntry.name;
                 // Shown only within 25% of the mate, e.g. a target of 1000 needs more than 750
                 // points.
-                if ( pack > targetScore * 0.75f )
+                if ( points > targetScore * 0.75f )
                 {
                     SetMatePic( scoreEntry.socialId );
-                    int diff = targetScore - pack;
+                    int diff = targetScore - points;
                     UIHelper.SetText( extraText[ 0 ], Text.Get("only_X_to_beat", Helper.FormatNumber(diff)  ) );
                     UIHelper.SetText( extraText[ 1 ], name );
                     UIHelper.SetText( extraText[ 2 ], Helper.FormatNumber(targetScore) );
@@ -151,9 +151,9 @@ public class SaveMeBox : MySingletonMonoBehaviour<SaveMeBox>
             // message below covers that case.
             if ( !CurrentGame.instance.highScore )
             {
-                if ( pack > highScore * 0.75f )
+                if ( points > highScore * 0.75f )
                 {
-                    int diff = highScore - pack;
+                    int diff = highScore - points;
                     UIHelper.SetText( extraText[ 0 ], Text.Get("only_X_high_score",  Helper.FormatNumber(diff)) );
 
                     this.matePic.meshRenderer.enabled = false;
