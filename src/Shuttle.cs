@@ -307,8 +307,8 @@ public class Shuttle : MonoBehaviour {
 	void AddNutRow() {
 		// Distance still to fly at cruise speed. Example: 5s left gives 200 units; minus the 150
 		// spawn distance leaves 50 / 4.5 = 11 nuts.
-		var nutsLeft = _secondsRemaining * CruiseChunkSpeed;
-		var maxNumNuts = (int)Mathf.Max(0f, (nutsLeft - NutRowSpawnZ) / NutGap);
+		var distanceLeft = _secondsRemaining * CruiseChunkSpeed;
+		var maxNumNuts = (int)Mathf.Max(0f, (distanceLeft - NutRowSpawnZ) / NutGap);
 		var x = 0f;
 		var count = 0;
 		// With four or fewer nuts' room left, no row is added, so the sky empties before landing.
