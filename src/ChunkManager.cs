@@ -867,7 +867,7 @@ public class ChunkManager : MonoBehaviour, IControlPanelDrawer {
 		}
 		else if(Shuttle.instance.state == ShuttleState.Ascending) {
 			Task.Destroy(_changeSpeedTask);
-			_changeSpeedTask = Task.Create(ChangeSpeedCR(40f, 2f, 0f), null);
+			_changeSpeedTask = Task.Create(ChangeSpeedCR(Shuttle.CruiseChunkSpeed, Shuttle.AscentDuration, 0f), null);
 			_changeSpeedTask.Run(
 				state => {
 					Task.Destroy(_changeSpeedTask);
@@ -876,7 +876,7 @@ public class ChunkManager : MonoBehaviour, IControlPanelDrawer {
 			);
 		}
 		else if(Shuttle.instance.state == ShuttleState.Descending) {
-			_changeSpeedTask = Task.Create(ChangeSpeedCR(_savedSpeed, 1f, 0f), null);
+			_changeSpeedTask = Task.Create(ChangeSpeedCR(_savedSpeed, Shuttle.DescentDuration, 0f), null);
 			_changeSpeedTask.Run(
 				state => {
 					Task.Destroy(_changeSpeedTask);
