@@ -263,14 +263,14 @@ public class PickupLocator : MyMonoBehaviour
         }
 
         // Special case for tut 2
-        if (ChunkManager.instance.speed == 20f)
+        if (ChunkManager.instance.speed == ChunkManager.SpeedSlow)
         {
             return PickupType.Unknown;
         }
 
         // Rocket Robin is left out in these cases; otherwise it is listed twice, doubling its
         // share of the random pick.
-        if (notShuttle || Shuttle.instance.isActive || ChunkManager.instance.speed == 20f || ChunkManager.instance.CheckForT2() || ChunkManager.instance.CheckForStig())
+        if (notShuttle || Shuttle.instance.isActive || ChunkManager.instance.speed == ChunkManager.SpeedSlow || ChunkManager.instance.CheckForT2() || ChunkManager.instance.CheckForStig())
         {
             return RandomPowerupPickup(PickupType.PowerupHoover, PickupType.PowerupMegaNut, PickupType.PowerupMultiplierTimes2);
         }
