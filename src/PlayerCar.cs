@@ -703,28 +703,28 @@ public class PlayerCar : MyMonoBehaviour
     {
         while (true)
         {
-            float timer = carGfx.StepDuck(carCurves.duck, _duckNow, _endDuck);
+            float height = carGfx.StepDuck(carCurves.duck, _duckNow, _endDuck);
 
-            // The upper collider is on only when fully up (timer at 1), so the car can pass under
+            // The upper collider is on only when fully up (height at 1), so the car can pass under
             // duck obstacles.
-            if (timer == 1f && !carColliders.upperCollider.gameObject.activeInHierarchy)
+            if (height == 1f && !carColliders.upperCollider.gameObject.activeInHierarchy)
             {
                 carColliders.upperCollider.gameObject.SetActive(true);
 
 
             }
-            else if (timer < 1f && carColliders.upperCollider.gameObject.activeInHierarchy)
+            else if (height < 1f && carColliders.upperCollider.gameObject.activeInHierarchy)
             {
                 carColliders.upperCollider.gameObject.SetActive(false);
 
             }
 
             // Sparks play in the middle of the duck motion and stop near its end.
-            if (timer > 0.1f && timer < 0.9f && !carDuckSparks.ps.isPlaying)
+            if (height > 0.1f && height < 0.9f && !carDuckSparks.ps.isPlaying)
             {
                 carDuckSparks.ps.Play();
             }
-            else if (timer > 0.9f && carDuckSparks.ps.isPlaying)
+            else if (height > 0.9f && carDuckSparks.ps.isPlaying)
             {
                 carDuckSparks.ps.Stop();
             }
