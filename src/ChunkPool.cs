@@ -34,10 +34,10 @@ public class ChunkPool : MonoBehaviour {
 
 		_allChunks = GetComponentsInChildren<Chunk>().ToList();
 
-		List<ChunkType> a = System.Enum.GetValues(typeof(ChunkType)).Cast<ChunkType>().ToList();
+		List<ChunkType> chunkTypes = System.Enum.GetValues(typeof(ChunkType)).Cast<ChunkType>().ToList();
 		// Every ChunkType except Unknown gets a list, so _map lookups never fail for a known type.
-		_map = new Dictionary<ChunkType, ChunkList>(a.Count - 1);
-		foreach(var type in a) {
+		_map = new Dictionary<ChunkType, ChunkList>(chunkTypes.Count - 1);
+		foreach(var type in chunkTypes) {
 			if(type != ChunkType.Unknown) {
 				var cl = new ChunkList(10);
 				cl.chunkType = type;
@@ -65,11 +65,10 @@ public class ChunkPool : MonoBehaviour {
 	/// </summary>
 	public Chunk FindChunk(ChunkType chunkType, bool allowT2) {
 		ChunkList list = _map[chunkType];
-		List<Chunk> lst = list;
-		int nc = lst.Count;
+		int nc = list.Count;
 		int n = Random.Range(0, nc);
 		for(int i = 0; i < nc; ++i) {
-			Chunk chunk = lst[n++];
+			Chunk chunk = list[n++];
 			if(chunk.isInPool && (allowT2 || !chunk.hasT2)) {
 				chunk.pooled.isInPool = false;
 				chunk.OnGetFromChunkPool();
