@@ -50,8 +50,7 @@ public class AudioClips : MonoBehaviour
 
 	public AudioClip GetClip(string clipName)
 	{
-		AudioClip clip = null;
-		return clip;
+		return null;
 	}
 
 	[System.Serializable]

@@ -247,8 +247,7 @@ public class Chunk : MyMonoBehaviour
 
         // Length is the far edge measured from the chunk origin, not maxZ - minZ. Example: props
         // at z 0 and 64 give maxZ 96 and a length of 96; a single prop at z 10 gives 42.
-        float length = maxZ;
-        return length;
+        return maxZ;
     }
 
     public static bool ChunkTypeIsTransition(ChunkType type)

@@ -287,8 +287,7 @@ public class Missions : MonoBehaviour, IControlPanelDrawer
 		// Only desc1 is shown. SetupMissions always sets desc2 to the same key.
 		string key = mission.desc1;
 		
-		string localized = Text.instance.GetString(key);
-		return localized;
+		return Text.instance.GetString(key);
 	}
 
 
@@ -340,9 +339,7 @@ public class Missions : MonoBehaviour, IControlPanelDrawer
 		float percent = GetPercentageComplete(index);
 		// Flooring means 99.9% shows as 99. A mission never reads 100 until the ratio reaches
 		// exactly 1.
-		int asInt = Mathf.FloorToInt(percent);
-		
-		return asInt;
+		return Mathf.FloorToInt(percent);
 	}
 
 

@@ -168,8 +168,6 @@ public class NutFlash : MonoBehaviour
     // transforms inverse parents scale and so local space and world space are 
     // not the same. They use world space scaling when the particle system 
     // simulation space is not 'LocalSpace'
-    Vector3 p = new Vector3(0, -200 - index, -100); 
-
-    return p;
+    return new Vector3(0, -200 - index, -100);
   }
 }

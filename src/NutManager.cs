@@ -114,9 +114,7 @@ public class NutManager : MonoBehaviour
         Collected(index);
         FinishedWith(index);
 
-        Vector3 fp = p;
-
-        NutFlash.instance.Trigger(fp);
+        NutFlash.instance.Trigger(p);
 
         return -1;
       }
