@@ -119,19 +119,17 @@ public class CurveController : MonoBehaviour
     {
         while (true)
         {
-            // These locals hide the fields of the same name; XOffset still writes the field
-            // itself.
-            float _xOffset = XOffset();
+            float xOffset = XOffset();
 
-            float _yOffset = YOffset();
+            float yOffset = YOffset();
 
             // Share the wealth..
             int n = _materials.Count;
             for (int i = 0; i < n; i++)
             {
                 Material m = _materials[i];
-                m.SetFloat("_OffsetX", _xOffset);
-                m.SetFloat("_OffsetY", _yOffset);
+                m.SetFloat("_OffsetX", xOffset);
+                m.SetFloat("_OffsetY", yOffset);
             }
             // The timer only advances while the task runs, so the sway freezes when paused.
             _timer += Time.deltaTime;
