@@ -591,14 +591,12 @@ public class PersistentData : MonoBehaviour, IControlPanelDrawer
 
   private PersistentDataRoot RootFromText(string text)
   {
-    PersistentDataRoot root1 = JsonConvert.DeserializeObject<PersistentDataRoot>(text);
-    return root1;
+    return JsonConvert.DeserializeObject<PersistentDataRoot>(text);
   }
 
   private string RootToText(PersistentDataRoot obj)
   {
-    string result = JsonConvert.SerializeObject(obj);
-    return result;
+    return JsonConvert.SerializeObject(obj);
   }
 
   [ContextMenu("Save")]
