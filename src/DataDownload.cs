@@ -228,8 +228,7 @@ public class DataDownload : MonoBehaviour
 		string bucketUrl = isLive ? liveBucketUrl : testBucketUrl;
 		// Ticks add a changing query value so each request bypasses HTTP caches; e.g.
 		// ".../data/android/<name>/live/dv.txt?dummy=<ticks>".
-		var url = string.Format ("{0}/data/{1}/{2}/{3}/{4}.txt?dummy={5}", bucketUrl, platform, name, isLive ? "live" : "test", isWad ? name : "dv" , DateTime.Now.Ticks);
-		return url;
+		return string.Format ("{0}/data/{1}/{2}/{3}/{4}.txt?dummy={5}", bucketUrl, platform, name, isLive ? "live" : "test", isWad ? name : "dv" , DateTime.Now.Ticks);
 	}
 
 	private Dictionary<string,string> ParseWad(string wad)

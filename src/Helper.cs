@@ -60,8 +60,7 @@ public static class Helper
 	public static T ObjectFromXmlText<T>(string text) where T : class
 	{
 		var serialiser = new XmlSerializer(typeof(T));
-		var result = serialiser.Deserialize(new StringReader(text)) as T;
-		return result;
+		return serialiser.Deserialize(new StringReader(text)) as T;
 	}
 	
 	public static string ObjectToXmlText<T>(T obj) where T : class
@@ -75,15 +74,13 @@ public static class Helper
 	public static T ObjectFromJsonText<T>(string text) where T : class
 	{
 		var dictionary = text.dictionaryFromJson();
-		var obj = dictionary.toClass<T>();
-		return obj;
+		return dictionary.toClass<T>();
 	}
 
 	public static string ObjectToJsonText<T>(T obj) where T : class
 	{
 		var dictionary = obj.toDictionary();
-		var json = dictionary.toJson();
-		return json;
+		return dictionary.toJson();
 	}
 
 	//if 0 then returns "0"
@@ -92,8 +89,7 @@ public static class Helper
 	{
 		if (0 == number)
 			return "0";
-		var retVal =  number.ToString("#,#", CultureInfo.InvariantCulture);
-		return retVal;
+		return number.ToString("#,#", CultureInfo.InvariantCulture);
 	}
 	
 	/// <summary>
