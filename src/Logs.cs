@@ -99,10 +99,10 @@ public class Logs : MySingletonMonoBehaviour<Logs>
                     }
                     // Example row prefix: the long time string, then milliseconds padded to three
                     // digits, as in ".007".
-                    string string1 = string.Format("{0}.{1:000}  {2}", record.dateTime.ToLongTimeString(), record.dateTime.Millisecond, System.Net.WebUtility.HtmlEncode(record.logString));
+                    string text = string.Format("{0}.{1:000}  {2}", record.dateTime.ToLongTimeString(), record.dateTime.Millisecond, System.Net.WebUtility.HtmlEncode(record.logString));
                     sb.AppendFormat("<tr>");
                     sb.AppendFormat("<td align=\"left\">");
-                    sb.AppendFormat("<p id=\"{0}\">{1}</p>", cssType, string1);
+                    sb.AppendFormat("<p id=\"{0}\">{1}</p>", cssType, text);
                     sb.AppendFormat("</td>");
                     sb.AppendFormat("</tr>");
                     sb.AppendLine();
