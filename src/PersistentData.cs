@@ -348,14 +348,14 @@ public class PersistentData : MonoBehaviour, IControlPanelDrawer
 
       string count = ControlPanelHelper.TextField(0, w, h, string.Empty);
 
-      int tempKarma = 0;
+      int number = 0;
       // The Set button stays clickable only for a non-negative integer; GUI.enabled is put back to
       // true after each row so later rows are not greyed out.
-      GUI.enabled = int.TryParse(count, out tempKarma) && tempKarma >= 0;
+      GUI.enabled = int.TryParse(count, out number) && number >= 0;
 
-      if (ControlPanelHelper.Button("Set " + tempKarma, w, h))
+      if (ControlPanelHelper.Button("Set " + number, w, h))
       {
-        lifetime.maxScore = tempKarma;
+        lifetime.maxScore = number;
       }
     }
     GUILayout.EndHorizontal();
@@ -369,12 +369,12 @@ public class PersistentData : MonoBehaviour, IControlPanelDrawer
 
       string count = ControlPanelHelper.TextField(1, w, h, string.Empty);
 
-      int tempKarma = 0;
-      GUI.enabled = int.TryParse(count, out tempKarma) && tempKarma >= 0;
+      int number = 0;
+      GUI.enabled = int.TryParse(count, out number) && number >= 0;
 
-      if (ControlPanelHelper.Button("Set " + tempKarma, w, h))
+      if (ControlPanelHelper.Button("Set " + number, w, h))
       {
-        lifetime.games = tempKarma;
+        lifetime.games = number;
       }
     }
     GUILayout.EndHorizontal();
@@ -387,12 +387,12 @@ public class PersistentData : MonoBehaviour, IControlPanelDrawer
 
       string count = ControlPanelHelper.TextField(2, w, h, string.Empty);
 
-      int tempKarma = 0;
-      GUI.enabled = int.TryParse(count, out tempKarma) && tempKarma >= 0;
+      int number = 0;
+      GUI.enabled = int.TryParse(count, out number) && number >= 0;
 
-      if (ControlPanelHelper.Button("Set " + tempKarma, w, h))
+      if (ControlPanelHelper.Button("Set " + number, w, h))
       {
-        progress.multiplier = tempKarma;
+        progress.multiplier = number;
       }
     }
     GUILayout.EndHorizontal();
