@@ -7,8 +7,8 @@ public static class TextExtensions
 	public static void SetColorAlpha (this UnityEngine.UI.Text text, float val)
 	{
 		// color is a struct copy and must be written back to take effect.
-		var cgb = text.color;
-		cgb.a = val;
-		text.color = cgb;
+		var color = text.color;
+		color.a = val;
+		text.color = color;
 	}
 }
