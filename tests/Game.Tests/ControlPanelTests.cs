@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The developer tools (jobs H1-H6): the control panel and its pages, tweaks, the dev menu, log
+/// The developer tools: the control panel and its pages, tweaks, the dev menu, log
 /// capture and the two list test scenes.
 /// </summary>
 public class ControlPanelTests
@@ -30,7 +30,7 @@ public class ControlPanelTests
 	}
 
 	[Fact]
-	public void H1_PanelOpensAfterItsDelayAndItsPagesWorkThroughGuiClicks()
+	public void PanelOpensAfterItsDelayAndItsPagesWorkThroughGuiClicks()
 	{
 		Launch.Start();
 		int shown = 0;
@@ -95,7 +95,7 @@ public class ControlPanelTests
 	}
 
 	[Fact]
-	public void H2_CallRunsATweakWithItsArgumentsOnTheObjectAtAPath()
+	public void CallRunsATweakWithItsArgumentsOnTheObjectAtAPath()
 	{
 		Launch.Start();
 		string screen = Program.Command("call", "UI/collectionReward _Show Spannersx3");
@@ -103,7 +103,7 @@ public class ControlPanelTests
 	}
 
 	[Fact]
-	public void H4_DevMenuPageLaysOutItsItemsInTwoColumns()
+	public void DevMenuPageLaysOutItsItemsInTwoColumns()
 	{
 		StandIn.Reset();
 		var menu = new GameObject("DevMenu");
@@ -154,7 +154,7 @@ public class ControlPanelTests
 	}
 
 	[Fact]
-	public void H3_H5_LogsCollectMessagesAndTheirContextMenuWritesLogsHtml()
+	public void LogsCollectMessagesAndTheirContextMenuWritesLogsHtml()
 	{
 		StandIn.Reset();
 		string folder = Launch.NewFolder();
@@ -194,7 +194,7 @@ public class ControlPanelTests
 	}
 
 	[Fact]
-	public void H6_VerticalListTestSceneFillsItsListAndItsTweaksEditIt()
+	public void VerticalListTestSceneFillsItsListAndItsTweaksEditIt()
 	{
 		StandIn.Reset();
 		new GameObject("Input").AddComponent<MyInput>();

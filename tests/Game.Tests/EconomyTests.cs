@@ -6,7 +6,7 @@ using Xunit;
 using Text = Toolbox.Text;
 
 /// <summary>
-/// The economy (jobs E1-E17): the garage, the Pitstop's Boosts, Bank and Free tabs, the store's purchases and
+/// The economy: the garage, the Pitstop's Boosts, Bank and Free tabs, the store's purchases and
 /// restore, promo codes, mystery boxes, the sale, the affordable-boosts badge and the new-content button. The
 /// store stand-in lists the shop's products (Store.ListShopProducts) and is paid only where a test says so.
 /// </summary>
@@ -87,7 +87,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E1_E2_GarageEquipsAnOwnedDriverAndAfterARestartAnOwnedPromoOne()
+	public void GarageEquipsAnOwnedDriverAndAfterARestartAnOwnedPromoOne()
 	{
 		string folder = Boot();
 		global::Garage.instance.SetDriverOwned(PlayerCarDriverId.BoB);
@@ -108,7 +108,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E3_BuyingACarForNutsPaysItsPriceOwnsEquipsAndGivesItsBonus()
+	public void BuyingACarForNutsPaysItsPriceOwnsEquipsAndGivesItsBonus()
 	{
 		Boot();
 		PersistentData.currency.nuts = 6000;
@@ -126,7 +126,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E7_ShortOfNutsTheCarIsBoughtThroughTheSmallestCoveringPack()
+	public void ShortOfNutsTheCarIsBoughtThroughTheSmallestCoveringPack()
 	{
 		Boot();
 		GoogleIAB.purchasesSucceed = true;
@@ -148,7 +148,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E4_AnIAPOnlyCarIsBoughtThroughTheStore()
+	public void AnIAPOnlyCarIsBoughtThroughTheStore()
 	{
 		Boot();
 		GoogleIAB.purchasesSucceed = true;
@@ -178,7 +178,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E5_ASingleUseBoostIsBoughtForNuts()
+	public void ASingleUseBoostIsBoughtForNuts()
 	{
 		Boot();
 		PersistentData.currency.nuts = 600;
@@ -192,7 +192,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E6_APowerupIsUpgradedOneLevelForItsCost()
+	public void APowerupIsUpgradedOneLevelForItsCost()
 	{
 		Boot();
 		PersistentData.currency.nuts = 600;
@@ -207,7 +207,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E9_TheNutDoublerIsBoughtThroughTheStore()
+	public void TheNutDoublerIsBoughtThroughTheStore()
 	{
 		Boot();
 		GoogleIAB.purchasesSucceed = true;
@@ -220,7 +220,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E14_AMysteryBoxBoughtIsOpenedForItsPrize()
+	public void AMysteryBoxBoughtIsOpenedForItsPrize()
 	{
 		Boot();
 		PersistentData.currency.nuts = 1000;
@@ -251,7 +251,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E8_E15_BankPacksAddTheirSaleAdjustedQuantityAndRemoveAdsTurnsAdsOff()
+	public void BankPacksAddTheirSaleAdjustedQuantityAndRemoveAdsTurnsAdsOff()
 	{
 		Boot();
 		GoogleIAB.purchasesSucceed = true;
@@ -316,7 +316,7 @@ public class EconomyTests
 	// ---- Restore, promo codes
 
 	[Fact]
-	public void E10_PurchasesOwnedAtTheStoreAreRestoredAtStart()
+	public void PurchasesOwnedAtTheStoreAreRestoredAtStart()
 	{
 		Boot("rts.iap.car.stigrolls", "rts.iap.special.stigsdoubler", "rts.iap.special.removeads", "iap.nuts.1");
 
@@ -339,7 +339,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E11_PromoCodesFromSettingsGiveTheirRewardsOnceAndAnswerBadCodes()
+	public void PromoCodesFromSettingsGiveTheirRewardsOnceAndAnswerBadCodes()
 	{
 		Boot();
 		Go(UI.instance.settingsScreen, UI.Id.Settings);
@@ -359,7 +359,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E5_E11_AfterAReloadABoostIsBoughtOnceAndAPromoCodePaysOnce()
+	public void AfterAReloadABoostIsBoughtOnceAndAPromoCodePaysOnce()
 	{
 		Boot();
 		Go(UI.instance.pitstopScreen, UI.Id.Boosts);
@@ -387,7 +387,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E12_AFreeSocialOfferPaysOnceOpensItsPageAndLeavesTheListAndTheDailyVideoPaysSpannersOnce()
+	public void AFreeSocialOfferPaysOnceOpensItsPageAndLeavesTheListAndTheDailyVideoPaysSpannersOnce()
 	{
 		Boot();
 		Go(UI.instance.pitstopScreen, UI.Id.Free);
@@ -411,7 +411,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E16_PitstopBadgeCountsTheAffordableBoosts()
+	public void PitstopBadgeCountsTheAffordableBoosts()
 	{
 		Boot();
 		PersistentData.lifetime.completedTutorial = true;
@@ -427,7 +427,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void E17_NewGarageItemsShowTheHomeButtonThatOpensTheGarage()
+	public void NewGarageItemsShowTheHomeButtonThatOpensTheGarage()
 	{
 		Boot();
 		PersistentData.lifetime.completedTutorial = true;

@@ -7,7 +7,7 @@ using Xunit;
 using Text = Toolbox.Text;
 
 /// <summary>
-/// Start-up to Home, navigation and the UI plumbing (jobs A1, A6, B1, B2, B4, B5, B7, B8): taps go through
+/// Start-up to Home, navigation and the UI plumbing: taps go through
 /// MyInput and the touch boxes to the buttons, as the player's do.
 /// </summary>
 public class NavigationTests
@@ -49,7 +49,7 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void A1_BootShowsHomeAloneWithItsNavHiddenUntilTheTutorialIsDone()
+	public void BootShowsHomeAloneWithItsNavHiddenUntilTheTutorialIsDone()
 	{
 		string folder = Boot();
 		Assert.Same(UI.instance.homeScreen, UI.instance.currentScreen);
@@ -67,7 +67,7 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void B1_B2_NavButtonsChangeTheScreenOrTheTabAndBackReturns()
+	public void NavButtonsChangeTheScreenOrTheTabAndBackReturns()
 	{
 		BootAfterTutorial();
 		Tap("UI/homeScreen/nav/me");
@@ -93,7 +93,7 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void B4_TheHintBarComesAfterSevenIdleSecondsOnHomeAndGoesOnAScreenChange()
+	public void TheHintBarComesAfterSevenIdleSecondsOnHomeAndGoesOnAScreenChange()
 	{
 		BootAfterTutorial();
 		StandIn.Frames(150);
@@ -109,7 +109,7 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void B5_APopupShowsItsButtonsFreezesTimeAndReturnsTheButtonTapped()
+	public void APopupShowsItsButtonsFreezesTimeAndReturnsTheButtonTapped()
 	{
 		BootAfterTutorial();
 		Tap("UI/homeScreen/multiplierButton");
@@ -134,7 +134,7 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void B7_QueuedBannersSlideInAndOutOneAfterAnother()
+	public void QueuedBannersSlideInAndOutOneAfterAnother()
 	{
 		BootAfterTutorial();
 		Notification banner = Notification.instance;
@@ -161,7 +161,7 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void B8_AButtonTapPlaysItsSelectSoundUnlessSoundEffectsAreOff()
+	public void AButtonTapPlaysItsSelectSoundUnlessSoundEffectsAreOff()
 	{
 		BootAfterTutorial();
 		List<AudioClip> played = Scene.Path("Sound").GetComponent<AudioSource>().oneShots;
@@ -177,7 +177,7 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void A6_TheBackKeyClosesThePopupThenWalksScreensPausesResumesAndQuits()
+	public void TheBackKeyClosesThePopupThenWalksScreensPausesResumesAndQuits()
 	{
 		BootAfterTutorial();
 		var results = new List<PopupResult>();

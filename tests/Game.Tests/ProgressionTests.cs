@@ -7,7 +7,7 @@ using Xunit;
 using Text = Toolbox.Text;
 
 /// <summary>
-/// Progression (jobs D1-D9): missions and mission sets, skipping, achievements, the daily and weekly
+/// Progression: missions and mission sets, skipping, achievements, the daily and weekly
 /// challenges, collections, the Stats tab and the score table.
 /// </summary>
 public class ProgressionTests
@@ -61,7 +61,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D1_RunMetricsAndEventsCompleteTheSetsMissions()
+	public void RunMetricsAndEventsCompleteTheSetsMissions()
 	{
 		Boot();
 		// Set 3, slot C: survive 2 crossroads in total.
@@ -91,7 +91,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D2_SummaryNextMovesToTheNextSetThenToTheScoreScreen()
+	public void SummaryNextMovesToTheNextSetThenToTheScoreScreen()
 	{
 		Boot();
 		Run();
@@ -120,7 +120,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D3_SkippingAMissionCostsItsNuts()
+	public void SkippingAMissionCostsItsNuts()
 	{
 		Boot();
 		Currency.instance.IncreaseBy(CurrencyType.Nuts, 300);
@@ -134,7 +134,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D4_AchievementsProgressAndComplete()
+	public void AchievementsProgressAndComplete()
 	{
 		Boot();
 		Run();
@@ -152,7 +152,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D5_TheDailyChallengeCountsCogsAndGivesItsPrizeAtTheResults()
+	public void TheDailyChallengeCountsCogsAndGivesItsPrizeAtTheResults()
 	{
 		Boot();
 		// Day 3: 20 cogs for a mystery box.
@@ -171,7 +171,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D6_TheWeeklyChallengeCountsHelmets()
+	public void TheWeeklyChallengeCountsHelmets()
 	{
 		Boot();
 		Run();
@@ -189,7 +189,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D7_ACompleteCollectionPackGivesItsRewardOnceAlsoAfterAReload()
+	public void ACompleteCollectionPackGivesItsRewardOnceAlsoAfterAReload()
 	{
 		Boot();
 		UI.instance.Forward(UI.instance.meScreen);
@@ -219,7 +219,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D8_TheStatsTabShowsTheLifetimeFigures()
+	public void TheStatsTabShowsTheLifetimeFigures()
 	{
 		Boot();
 		// A set finished in a run, then quitting on the mission summary and starting again: the set counts once.
@@ -247,7 +247,7 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void D9_TheFriendsListAndTheHudsNextFriendComeFromTheScoreTable()
+	public void TheFriendsListAndTheHudsNextFriendComeFromTheScoreTable()
 	{
 		Boot();
 		// Two friends' scores kept by Facebook for the game.

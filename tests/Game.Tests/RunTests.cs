@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The run (jobs C1-C12): start from Home, steer, the endless track, nuts and pickups, powerups, the shield and +5
+/// The run: start from Home, steer, the endless track, nuts and pickups, powerups, the shield and +5
 /// boosts, pause, save-me, game over and the tutorial, played through the host's scene (run.txt) with the host's
 /// swipes, taps and delivered contacts.
 /// </summary>
@@ -51,7 +51,7 @@ public class RunTests
 	static CurrentGame Game { get { return CurrentGame.instance; } }
 
 	[Fact]
-	public void C1_TapToPlayStartsARunOnTheHudWithTheTrackBuilt()
+	public void TapToPlayStartsARunOnTheHudWithTheTrackBuilt()
 	{
 		Boot();
 		Play();
@@ -67,7 +67,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C2_SwipesChangeLaneJumpDuckAndSlamAndObstaclesBounce()
+	public void SwipesChangeLaneJumpDuckAndSlamAndObstaclesBounce()
 	{
 		Boot();
 		Play();
@@ -97,7 +97,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C3_TheTrackSpawnsAndRecyclesChunksAndSpeedsUp()
+	public void TheTrackSpawnsAndRecyclesChunksAndSpeedsUp()
 	{
 		Boot();
 		Play();
@@ -114,7 +114,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C4_NutsAddToScoreAndWalletAndTheDoublerDoublesThem()
+	public void NutsAddToScoreAndWalletAndTheDoublerDoublesThem()
 	{
 		Boot();
 		BoostsManager.instance.SetCount(BoostType.NutDoubler, 1);
@@ -132,7 +132,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C5_ASpannerPickupIsCountedAndPaid()
+	public void ASpannerPickupIsCountedAndPaid()
 	{
 		Boot();
 		PlacePickups(PickupType.Spanner);
@@ -144,7 +144,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C6_APowerupLastsItsLevelsDurationThenExpires()
+	public void APowerupLastsItsLevelsDurationThenExpires()
 	{
 		Boot();
 		PowerupManager.instance.SetLevel(PowerupType.Hoover, 1);
@@ -163,7 +163,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C6_RocketRobinGivenJustAfterASpeedChangeFliesAtCruiseSpeed()
+	public void RocketRobinGivenJustAfterASpeedChangeFliesAtCruiseSpeed()
 	{
 		Boot();
 		PowerupManager.instance.SetLevel(PowerupType.RocketRobin, 1);
@@ -183,7 +183,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C7_TheShieldAbsorbsOneDeathHit()
+	public void TheShieldAbsorbsOneDeathHit()
 	{
 		Boot();
 		BoostsManager.instance.SetCount(BoostType.IndestructableCar, 1);
@@ -205,7 +205,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C8_ThePlus5BoostIsOfferedAndTaken()
+	public void ThePlus5BoostIsOfferedAndTaken()
 	{
 		Boot();
 		BoostsManager.instance.SetCount(BoostType.MultiplierPlus5, 1);
@@ -217,7 +217,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C9_PauseFreezesTheRunAndResumeCountsDown()
+	public void PauseFreezesTheRunAndResumeCountsDown()
 	{
 		Boot();
 		Play();
@@ -234,7 +234,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C10_C11_ADeathOffersSaveMeThenTheRunEndsOnTheScoreScreen()
+	public void ADeathOffersSaveMeThenTheRunEndsOnTheScoreScreen()
 	{
 		Boot();
 		Currency.instance.IncreaseBy(CurrencyType.Spanners, 1);
@@ -272,7 +272,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C1_C3_C12_AfterALevelReloadARunPlaysAndNoHandlerOfTheRunsDestroyedObjectsIsLeft()
+	public void AfterALevelReloadARunPlaysAndNoHandlerOfTheRunsDestroyedObjectsIsLeft()
 	{
 		Boot();
 		Launch.Reload();
@@ -296,7 +296,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void C12_TheFirstRunIsTheTutorialAndRestartsOnADeath()
+	public void TheFirstRunIsTheTutorialAndRestartsOnADeath()
 	{
 		Boot(false);
 		Play();

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The social, ads and analytics jobs (F1-F6, G1-G6): bragging, the Facebook login reward, Google Play,
+/// The social, ads and analytics jobs: bragging, the Facebook login reward, Google Play,
 /// rate this app, profile pictures, back-end choice, interstitial and house ads, remove ads, analytics,
 /// the garage's info popup and the settings' links and audio toggles.
 /// </summary>
@@ -41,7 +41,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F1_BraggingOnFacebookAndTwitterPaysTheShownRewardOnce()
+	public void BraggingOnFacebookAndTwitterPaysTheShownRewardOnce()
 	{
 		Boot();
 		UI.instance.Forward(UI.instance.scoreScreen);
@@ -64,7 +64,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F2_FacebookLoginFromMatesPaysItsRewardOnce()
+	public void FacebookLoginFromMatesPaysItsRewardOnce()
 	{
 		string folder = Launch.NewFolder();
 		Boot(null, folder);
@@ -96,7 +96,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F3_GooglePlaySignInThenLeaderboardsAndAchievementsFromHome()
+	public void GooglePlaySignInThenLeaderboardsAndAchievementsFromHome()
 	{
 		Boot();
 		ToHome();
@@ -124,7 +124,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F3_AFailedSignInShowsItsErrorOnTheNextPopup()
+	public void AFailedSignInShowsItsErrorOnTheNextPopup()
 	{
 		Boot();
 		PlayGameServices.authenticationError = "network down";
@@ -139,7 +139,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F4_RateThisAppAfterTheThirdMissionSetPaysSpannersOncePerVersion()
+	public void RateThisAppAfterTheThirdMissionSetPaysSpannersOncePerVersion()
 	{
 		Boot();
 		int spanners = Currency.instance.spanners;
@@ -163,7 +163,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F5_ThePlayGamesPlayersPictureIsFetchedForTheirScoreEntryAndShownOnMates()
+	public void ThePlayGamesPlayersPictureIsFetchedForTheirScoreEntryAndShownOnMates()
 	{
 		Boot();
 		PlayGameServices.authenticate();
@@ -179,7 +179,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void F6_ManagersChooseTheAndroidBackEndsOrTheDummiesWhenDisabled()
+	public void ManagersChooseTheAndroidBackEndsOrTheDummiesWhenDisabled()
 	{
 		Boot();
 		Assert.IsType<AndroidFAA>(FAAManager.system);
@@ -215,7 +215,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G1_TheHomeAdShowsOnceCachedThenWaitsTheMinimumGap()
+	public void TheHomeAdShowsOnceCachedThenWaitsTheMinimumGap()
 	{
 		Boot(() => PersistentData.lifetime.games = 3);
 		StandIn.Frames(200);  // the cache loop asks every 5 s
@@ -230,7 +230,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G1_ResultsAdsFollowTheConfiguredFrequency()
+	public void ResultsAdsFollowTheConfiguredFrequency()
 	{
 		Boot(() => PersistentData.lifetime.games = 3);
 		StandIn.Frames(200);
@@ -248,7 +248,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G1_AHomeAdThatCannotShowYetIsNotCountedAsShown()
+	public void AHomeAdThatCannotShowYetIsNotCountedAsShown()
 	{
 		// A launch starts the Chartboost system's first answers of "not cached" afresh, as a new process does.
 		Boot(() => { PersistentData.lifetime.games = 3; typeof(CommonCB).GetField("firsttime", Any).SetValue(null, 10); });
@@ -258,7 +258,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G1_AFailedCacheOnHomeShowsNothingAndTheNextCachedAdShows()
+	public void AFailedCacheOnHomeShowsNothingAndTheNextCachedAdShows()
 	{
 		Boot(() => { PersistentData.lifetime.games = 3; ChartboostAndroid.noAds = true; });
 		StandIn.Frames(200);
@@ -269,7 +269,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G1_AFuseboxxHomeAdShowsOnceLoadedAndEachShowLoadsTheNext()
+	public void AFuseboxxHomeAdShowsOnceLoadedAndEachShowLoadsTheNext()
 	{
 		Boot(() => FuseSDK.noAds = true);
 		typeof(Ads).GetField("_adOnHome", Any).SetValue(Ads.instance, Ads.AdType.Fuseboxx);
@@ -291,7 +291,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G1_MoreAppsFromTheChartboostPanelReportsItsClose()
+	public void MoreAppsFromTheChartboostPanelReportsItsClose()
 	{
 		Boot();
 		Assert.True(StandIn.RunUntil(() => Common.Support.ControlPanel.instance != null, 100));
@@ -305,7 +305,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G1_BeforeTheEmbargoNoNetworkAdShows()
+	public void BeforeTheEmbargoNoNetworkAdShows()
 	{
 		Boot(() => PersistentData.lifetime.games = 2);
 		StandIn.Frames(200);
@@ -315,7 +315,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G2_AHouseAdShowsWhenNoNetworkAdIsCachedAndCloses()
+	public void AHouseAdShowsWhenNoNetworkAdIsCachedAndCloses()
 	{
 		Boot(() => { PersistentData.lifetime.games = 3; CBManager.instance.android_google.disabled = true; });
 		StandIn.Frames(200);
@@ -331,7 +331,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G3_RemovedAdsNeverShow()
+	public void RemovedAdsNeverShow()
 	{
 		Boot(() => { PersistentData.lifetime.games = 3; PersistentData.misc.adsEnabled = false; });
 		StandIn.Frames(200);
@@ -342,7 +342,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G4_AnalyticsEventsReachFlurryWithTheirParameters()
+	public void AnalyticsEventsReachFlurryWithTheirParameters()
 	{
 		Boot();
 		Assert.Equal("BOOTED_UP", FlurryAndroid.loggedEvents.FirstOrDefault());
@@ -356,7 +356,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G5_TheGarageInfoPopupOpensItsVideoAndCloses()
+	public void TheGarageInfoPopupOpensItsVideoAndCloses()
 	{
 		Boot();
 		string viewed = null;
@@ -382,7 +382,7 @@ public class SocialAdsTests
 	}
 
 	[Fact]
-	public void G6_SettingsLinksOpenTheWebViewAndToggleAudio()
+	public void SettingsLinksOpenTheWebViewAndToggleAudio()
 	{
 		Boot();
 		ChangeScreen(UI.instance.settingsScreen);

@@ -10,7 +10,7 @@ using Xunit;
 using Text = Toolbox.Text;
 
 /// <summary>
-/// Start-up, the save, Config and the data (jobs A1-A5): the scene boots to Idle, progress survives
+/// Start-up, the save, Config and the data: the scene boots to Idle, progress survives
 /// a restart, a tampered save is refused, and downloaded data wins over the bundled texts.
 /// </summary>
 public class StartupTests
@@ -39,7 +39,7 @@ public class StartupTests
 	}
 
 	[Fact]
-	public void A1_StartLoadsTheSaveReadsConfigReachesIdleAndStartsTheMusic()
+	public void StartLoadsTheSaveReadsConfigReachesIdleAndStartsTheMusic()
 	{
 		Assert.Equal(PersistentDataLoadResult.NoData, Boot(Launch.NewFolder()));
 		Assert.Equal(GameState.Idle, GameStateManager.state);
@@ -59,7 +59,7 @@ public class StartupTests
 	}
 
 	[Fact]
-	public void A2_A3_ProgressSavedOnTheNextFrameIsLoadedByARestart()
+	public void ProgressSavedOnTheNextFrameIsLoadedByARestart()
 	{
 		string folder = Launch.NewFolder();
 		Boot(folder);
@@ -85,7 +85,7 @@ public class StartupTests
 	}
 
 	[Fact]
-	public void A3_A4_AChangedChecksumKeepsTheFreshSave_ClearAndDeleteDoWhatTheySay()
+	public void AChangedChecksumKeepsTheFreshSave_ClearAndDeleteDoWhatTheySay()
 	{
 		string folder = Launch.NewFolder();
 		Boot(folder);
@@ -115,7 +115,7 @@ public class StartupTests
 	}
 
 	[Fact]
-	public void A5_DownloadedDataWinsOverTheBundledAndARestartReadsItsCache()
+	public void DownloadedDataWinsOverTheBundledAndARestartReadsItsCache()
 	{
 		Func<string, string> bundled = file => File.ReadAllText(Path.Combine(Scene.dataFolder, file));
 		var texts = new Dictionary<string, string> {
