@@ -57,7 +57,7 @@ public static partial class Scene
 					animation.AddClip(new AnimationClip { name = clip }, clip);
 		}
 		foreach (Trigger trigger in Find<Trigger>())
-			((BoxCollider)trigger.GetComponent<BoxCollider>()).size = new Vector3(2f, 2f, 2f);
+			trigger.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
 
 		// A duck lowers the car to half height for half a second.
 		foreach (CarCurves curves in Find<CarCurves>())
