@@ -219,8 +219,7 @@ namespace UnityEngine
 		Material Own(Material m)
 		{
 			if (m == null || ReferenceEquals(m.instanceOwner, this)) return m;
-			var copy = new Material(m) { name = m.name + " (Instance)", instanceOwner = this };
-			return copy;
+			return new Material(m) { name = m.name + " (Instance)", instanceOwner = this };
 		}
 
 		public Material material
