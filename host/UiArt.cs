@@ -113,7 +113,7 @@ public static partial class Scene
 		{ "UI/pitstopScreen/tabs/freeTab/cameraScroller", new Vector2(1400, 1500) },
 		{ "UI/matesScreen/tabs/matesTab/mateList/cameraScroller", new Vector2(1400, 1500) },
 		{ "UI/scoreScreen/tabs/scoreTab/mateList/cameraScroller", new Vector2(1400, 400) },
-		{ "UI/collectionReward/gfxRoot/touchBox", new Vector2(1536, 2048) },
+		{ "UI/collectionReward/gfxRoot/touchBox", new Vector2(UI.WIDTH, UI.HEIGHT) },
 	};
 
 	/// <summary>
