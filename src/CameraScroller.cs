@@ -89,7 +89,7 @@ public class CameraScroller : MonoBehaviour
         _initialTouchPosition = touch.position.y/_screenSize.y;
 		// During a drag the touch area grows to 1536x2048 so the finger can leave the original
 		// area without losing the touch.
-		_touchBox.size = new Vector2(1536, 2048);
+		_touchBox.size = new Vector2(UI.WIDTH, UI.HEIGHT);
 		_touchBox.offset = Vector2.zero;
     }
 
@@ -106,7 +106,7 @@ public class CameraScroller : MonoBehaviour
         }
 
         // Example: dragging half the screen height moves the camera 0.5 * 2048 = 1024 units.
-        float velocity = 2048.0f;
+        float velocity = UI.HEIGHT;
         float newPosition = _initialCameraPosition + velocity*touchDelta;
         float outOfBounds = 0;
         if (newPosition > max)

@@ -24,7 +24,7 @@ public abstract class ScrollingList<T> : MonoBehaviour where T : ScrollingListIt
 	[Watch] Vector2 _screenSize;
 
 	[Watch] float _screenAspect;
-	public float cameraWidth = 1536;
+	public float cameraWidth = UI.WIDTH;
 	protected List<T> _items;
 	Transform _itemsRoot;
 
@@ -79,7 +79,7 @@ public abstract class ScrollingList<T> : MonoBehaviour where T : ScrollingListIt
 
 		// Layout assumes a screen 2048 units tall; width follows the aspect, e.g. 4:3 gives 2048 *
 		// 1.333 = 2730.7.
-		float fixedSize = 2048;
+		float fixedSize = UI.HEIGHT;
 		float width = fixedSize * _screenAspect;
 		
 		// On narrow screens the smaller width wins, e.g. 3:4 gives 1536 vs 1536, while 16:9 keeps
@@ -105,10 +105,10 @@ public abstract class ScrollingList<T> : MonoBehaviour where T : ScrollingListIt
 
 		// Same mapping vertically, using the 2048 reference height and the orthographic size.
 		z = offsety - _camera.orthographicSize;
-		z /= 2048;
+		z /= UI.HEIGHT;
 		z += 0.5f;
 		r.yMin = z;
-		r.yMax = r.yMin + 2 * _camera.orthographicSize / 2048;
+		r.yMax = r.yMin + 2 * _camera.orthographicSize / UI.HEIGHT;
 		
 		_camera.rect = r;
 	}
@@ -370,7 +370,7 @@ public abstract class ScrollingList<T> : MonoBehaviour where T : ScrollingListIt
 		delta.y = _initialTouchPosition.y - touch.position.y / _screenSize.y;
 		
 		// convert to delta in items root space
-		float scale = isOrientationVertical ? 2048 : (_screenAspect * 2048);
+		float scale = isOrientationVertical ? UI.HEIGHT : (_screenAspect * UI.HEIGHT);
 
 
 		// find current position
