@@ -41,10 +41,8 @@ public class PauseTab : UITab {
   public override void Refresh () {
     base.Refresh();
     // This is here just in case we change the value programmatically
-    var _musicOn = Settings.instance.musicOn;
-    var _sfxOn = Settings.instance.sfxOn;
-    musicButton.state = _musicOn;
-    sfxButton.state = _sfxOn;
+    musicButton.state = Settings.instance.musicOn;
+    sfxButton.state = Settings.instance.sfxOn;
   }
 
 }

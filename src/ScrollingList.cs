@@ -220,15 +220,13 @@ public abstract class ScrollingList<T> : MonoBehaviour where T : ScrollingListIt
 		if( isOrientationVertical )
 		{
 			from = _itemsRoot.transform.localPosition.y;
-			float v = Mathf.Clamp( offset, _min, _max );
-			to = v;
+			to = Mathf.Clamp( offset, _min, _max );
 		}
 		else
 		{
 			from = _itemsRoot.transform.localPosition.x;
 			// Horizontal items extend in +x, so the root moves negative to bring later items in.
-			float v = Mathf.Clamp( -offset, _min, _max );
-			to = v;
+			to = Mathf.Clamp( -offset, _min, _max );
 		}
 		
 		// Each pass steps t first, so the last one sets the end position (SmoothStep clamps t to 1).
