@@ -80,8 +80,7 @@ public class CurrentGame : MonoBehaviour
 
     void Awake()
     {
-        // Last instance to wake wins; handlers are subscribed here and never removed in the shown
-        // code.
+        // Last instance to wake wins; handlers are subscribed here and removed in OnDestroy.
         _instance = this;
 
         GameStateManager.onGameStateTransition += OnGameStateTransition;

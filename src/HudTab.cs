@@ -84,7 +84,7 @@ public class HudTab : UITab {
     Shield.onStateChanged += OnShieldStateChanged;
     ScoreTable.onTableUpdated += OnScoreTableUpdated;
     ProfilePictureCache.onCached += OnProfilePictureCached;
-    // These static events are subscribed on Start and not removed in the code shown.
+    // These static events are subscribed on Start and removed in OnDestroy.
     ChunkManager.onPlayerCarDidEnterChunk += onPlayerCarDidEnterChunk;
   }
 

@@ -17,8 +17,8 @@ public class TabGroup : MyMonoBehaviour
   public static Action<UITab, UITab> onSwapEnded;
 
   /// <summary>
-  /// Per-instance hooks, raised inside the static pair: began after onSwapTabBegan, ended before
-  /// onSwapTabEnded.
+  /// Per-instance hooks, raised around the static pair: onSwapTabBegan before onSwapBegan,
+  /// onSwapTabEnded after onSwapEnded.
   /// </summary>
   public Action<UITab, UITab> onSwapTabBegan;
   public Action<UITab, UITab> onSwapTabEnded;
